@@ -13,13 +13,9 @@ using iConfig.Common;
 using iConfig.Language;
 using iConfig.Models;
 using iConfig.Controls;
-using iConfig.Drivers;
 using iConfig.LOG;
-using iConfig.LOG.File;
 using iConfig.Channel;
-using iConfig.Channel.Protocol;
 using iConfig.Protocol;
-using CSUST.Data;
 
 namespace iConfig
 {
@@ -581,7 +577,7 @@ namespace iConfig
             }
             
             byte[] bytData = null;
-            if (!chWork.readData(out bytData))
+            if (!chWork.readData(ref bytData))
             {
                 return;
             }

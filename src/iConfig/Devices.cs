@@ -26,6 +26,32 @@ namespace iConfig
 {
     public partial class mainForm : Form
     {
+        public delegate void memoEditAppendDelegate(string sText, int iribox);
+        private ClassSguAnaly classAnaly = new ClassSguAnaly();
+        private UdpManager classUDPmanager;
+        public fatherUpData classupdate;
+        private updateManager classupdateManager;
+        private DataColumn column_up;
+        private DataGridViewButtonColumn columnbtn = new DataGridViewButtonColumn();
+        private DataRow row_up;
+        private DataGridViewTextBoxColumn ColumnProgress = new DataGridViewTextBoxColumn { Name = "Time" };
+        private DataTable ResultUp_table = new DataTable();
+        private DataTable onlineUp_table = new DataTable();
+        private List<nodeup> listUpDev = new List<nodeup>();
+        public ClassDeviceSearchList objDevSearchList = new ClassDeviceSearchList(1);
+        private Thread thIapFun, thIapshow, thstop;
+        public bool bAdjustBaund = false;
+        public bool bIsUpdate = false;
+        public int[] formupstate = new int[0];     //每台设备的升级结果：1 失败，4 成功
+        public bool startNetIoUpgrade = false;
+        private DateTime dTimeStart;
+        private int proMaximum = 100, proSupPackLen = 5;   //进度满值，留给补包/结束阶段的部分
+        public string strUnknow = "unknow";
+        private string oneCurrentIp = "";
+        private bool isOneTimeUpFile = false;
+        private FormWaiting fWait;
+        public bool messageReturn = false;
+
         private void MakeSoftUp_tableDisplay()
         {
             try
@@ -152,6 +178,8 @@ namespace iConfig
             ColumnProgress.HeaderText = LanType.getText("msgUpProgress", "");
             dgvResult.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             dgvResult.Columns.Add(ColumnProgress);
+            string[] names = { "device", "before_UPver", "after_UPver", "Step", "upgrade_interval", "upgrade_info", "SN" };
+            for (int i = 0; i < names.Length; i++) dgvResult.Columns[i].Name = names[i];
             DataGridViewCellStyle dgvStype = new DataGridViewCellStyle();
             dgvStype.BackColor = Color.White;
             dgvResult.Columns[0].DefaultCellStyle = dgvStype;
@@ -277,7 +305,7 @@ namespace iConfig
         private string getSguName(string sgufile)
         {
             string path = sgufile.ToLower();
-            int pos1 = path.LastIndexOf("\\");
+            int pos1 = Math.Max(path.LastIndexOf("\\"), path.LastIndexOf("/"));
             int pos2 = path.LastIndexOf(".sgu");
             string name = sgufile.Substring(pos1 + 1, pos2 - pos1 - 1);
             return name;
@@ -392,6 +420,7 @@ namespace iConfig
             {
                 objDevSearchList = new ClassDeviceSearchList(1);
             }
+            readSystemIapCfg();
             try
             {
                 iapBtnEnable(false);
@@ -487,7 +516,7 @@ namespace iConfig
                 {
                     //根据节点text获取设备
                     Device devInLie = (Device)listNodes[i].Tag;
-                    devInLie.BeforeUpVer = btnReadMCU(devInLie.Addr, rgaddr, devInLie.Ipaddr);
+                    devInLie.sVersion = devInLie.BeforeUpVer = btnReadMCU(devInLie.Addr, rgaddr, devInLie.Ipaddr);
                     oneCurrentIp = devInLie.Ipaddr;
                     Thread.Sleep(100);
                 }

@@ -4,44 +4,28 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Data;
 using System.Text.RegularExpressions;
-using Omu.ValueInjecter;
-using iConfig.Services;
 using iConfig.Models;
-using iConfig.Log;
-using TimingHelper;
-using WPFTestApp;
 
 using System.Net.NetworkInformation;
 using IapAtributeAnaly;
 using System.Threading;
 using System.Security.Permissions;
-using ZedGraph;
 using System.Drawing;
 using log4net;
 using System.Reflection;
 using System.Diagnostics;
 using System.Runtime.InteropServices.ComTypes;
-using DBdataset;
 
 
 #region insert
 
-using iConfig.DAL;
 using iConfig.Controls;
-using DevComponents.DotNetBar.Metro;
-using RichTextBoxEx;
 using Timer = System.Windows.Forms.Timer;
 using System.Timers;
 using iConfig.Common;
-using TestTSmartProgressBar;
 using System.Resources;
 using Microsoft.Win32;
-using ZedGraph.Web;
-using ZedGraph.GraphDemo;
 using System.Drawing.Drawing2D;
-using DevComponents.Editors;
-using DevComponents.Editors.DateTimeAdv;
-using iConfig.Models.Generic;
 
 
 using System.Net.Mail;

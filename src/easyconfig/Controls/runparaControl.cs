@@ -1,6 +1,5 @@
 using System;
 using iConfig.Common;
-using iConfig.Drive;
 using System.Data;
 using iConfig.Models;
 using iConfig.Dbopt;
@@ -239,7 +238,7 @@ namespace iConfig.Controls
             {
                 gvs.mainfrm.tabPage30.Parent = null;
             }
-            DataSet ds10 = SQLiteHelper.QueryToDataset("SELECT subid FROM subPage where parentid='3-9' and devtypes like '%" + typeSql + "%' AND password LIKE '%" + pwdSql + "%'");
+            DataSet ds10 = SQLiteHelper.QueryToDataset("SELECT subid FROM subPage where parentid='3-10' and devtypes like '%" + typeSql + "%' AND password LIKE '%" + pwdSql + "%'");
             if (ds10.Tables[0].Rows.Count > 0)
             {
                 gvs.mainfrm.tabPage31.Parent = gvs.mainfrm.tabControlRUN;

@@ -8,16 +8,12 @@ using IapAtributeAnaly;
 using Common;
 using iConfig;
 using iConfig.Models;
-using iConfig.MyControl;
 using Device_Manager;
 using iConfig.LOG;
 using iConfig.Language;
 using iConfig.BLL;
-using iConfig.Models.MiddleObject;
-using iConfig.Cfg;
 using iConfig.Channel;
 using iConfig.Protocol;
-using iConfig.BLL.Cfg;
 using log4net;
 namespace iConfig
 {
@@ -118,11 +114,11 @@ namespace iConfig
                                 int tm1 = 0, tm2 = 0, tm3 = 0;
 
                                 //LEVEL0中有DSP且不是特殊情况
-                                if (classforupsn.ilevel == 0 && (!uptoversion.Contains("DSP") || !uptoversion.Contains("PVD")))
+                                if (classforupsn.ilevel == 0 && (!uptoversion.Contains("DSP") && !uptoversion.Contains("PVD")))
                                 {
                                     tm1 = proMaximum - proSupPackLen;
                                 }//LEVEL0全有或者LEVEL1无DSP
-                                else if (classforupsn.ilevel == 1 && (!uptoversion.Contains("DSP") || !uptoversion.Contains("PVD")) ||
+                                else if (classforupsn.ilevel == 1 && (!uptoversion.Contains("DSP") && !uptoversion.Contains("PVD")) ||
                                   classforupsn.ilevel == 0 && (uptoversion.Contains("DSP") || uptoversion.Contains("PVD")))
                                 {
                                     tm1 = proMaximum / 2;
@@ -466,7 +462,7 @@ namespace iConfig
                         this.Invoke(new MethodInvoker(delegate()
                         {
                             //升级中
-                            dgvResult.Rows[i].Cells["upgrade_state"].Value = Language.LanType.getText("msgDevStateUping");
+                            dgvResult.Rows[i].Cells["upgrade_info"].Value = Language.LanType.getText("msgDevStateUping");
                             dgvResult.Rows[i].Cells["Time"].Value = iProgress.ToString();
                         }));
                         //剩余时间
@@ -545,7 +541,7 @@ namespace iConfig
                                 //检查升级结果
                                 switch (istate[j])
                                 {
-                                    case 0:
+                                    case 4:
                                         dgvResult.Rows[i].Cells["upgrade_info"].Value =
                                             Language.LanType.getText("msgUpSucc");
                                         break;
@@ -561,7 +557,7 @@ namespace iConfig
                                         dgvResult.Rows[i].Cells["upgrade_info"].Value =
                                             Language.LanType.getText("msgUpFailNoMatFile");
                                         break;
-                                    case 4:
+                                    case 0:
                                         dgvResult.Rows[i].Cells["upgrade_info"].Value =
                                             Language.LanType.getText("msgUpFailRevNewVers");
                                         break;

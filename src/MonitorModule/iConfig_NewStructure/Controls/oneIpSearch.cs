@@ -110,7 +110,7 @@ namespace iConfig.Controls
             Application.DoEvents();
             Console.WriteLine(countbuff);
             byte[] buff = null;
-            if (chWork.readData(out buff) == false)
+            if (chWork.readData(ref buff) == false)
                 return;
 
 
@@ -118,7 +118,7 @@ namespace iConfig.Controls
             for (int nStart = 0; nStart <= buff.Length - 1; nStart++)
             {
                 byte[] mydata = new byte[0];
-                if (gvs.mainfrm.getSubBytesNET(buff, nStart, 31, out mydata))
+                if (gvs.mainfrm.getSubBytesNET(buff, nStart, 31, ref mydata))
                 {
                     if (mydata[1] == 0x04)
                     {

@@ -2,9 +2,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Management;
 using System.Timers;
-using TSmartProgressBar;
 using System.Data.SQLite;
-using ZedGraph;
 
 
 namespace Device_Manager

@@ -24,13 +24,14 @@ namespace Device_Manager
             try
             {
                 string[] strings = new string[3];
+                string key = Common.ClassINI.IniReadValue("IAP", "SguKey", System.Windows.Forms.Application.StartupPath + "\\Config\\SystemMemoParameters.ini");
                 byte[] dataArray = BinFile.TestRead(souPath);
                 int infolen = BitConverter.ToInt32(dataArray, 26);
                 int crcinfo = BitConverter.ToInt32(dataArray, 32);
                 int crccode = BitConverter.ToInt32(dataArray, 38);
                 byte[] strInfo = new byte[infolen];
                 Array.Copy(dataArray, 64, strInfo, 0, infolen);
-                byte[] tmpty = AESDecrypt128(strInfo, "");
+                byte[] tmpty = AESDecrypt128(strInfo, key);
                 byte[] crcinfoch4 = CRC32Ret4(tmpty);
                 if (crcinfo != BitConverter.ToInt32(crcinfoch4, 0))
                 {
@@ -39,7 +40,7 @@ namespace Device_Manager
                 }
                 byte[] tmp = new byte[dataArray.Length - 64 - infolen];
                 Array.Copy(dataArray, 64 + infolen, tmp, 0, tmp.Length);
-                byte[] code = AESDecrypt128(tmp, "");
+                byte[] code = AESDecrypt128(tmp, key);
                 byte[] crccodech4 = CRC32Ret4(code);
                 if (crccode != BitConverter.ToInt32(crccodech4, 0))
                 {
@@ -157,7 +158,7 @@ namespace Device_Manager
         private static string getSguName(string sgufile)
         {
             string tuPath = sgufile.ToLower();
-            int startindex = tuPath.LastIndexOf(@"\");
+            int startindex = Math.Max(tuPath.LastIndexOf(@"\"), tuPath.LastIndexOf("/"));
             int endindex = tuPath.LastIndexOf(@".sgu");
             string crcfile = sgufile.Substring(startindex + 1, endindex - startindex - 1);
             return crcfile;

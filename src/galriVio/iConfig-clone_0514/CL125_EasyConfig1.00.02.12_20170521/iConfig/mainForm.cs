@@ -18,6 +18,168 @@ namespace iConfig
 {
 	public partial class mainForm : Form
 	{
+        public string general_password;
+        public string advance_password;
+        public int isFirst = 0;
+        public int isGuide = 0;
+        public string searchType = "COM";
+        public string lastProtocol = "";
+        public string oldSN = "";
+        public bool CancelManualSearch = false;
+        public oneIpSearchCls[] oneIpThreads;
+        private bool GetData_Tick_blnBusy = false;
+        private int GetData_Tick_iCounter = 0;
+        private frmAsk frmask_continueSearch;
+        private DialogResult dlgresult_continueSearch;
+        private FormWaiting sendwait;
+        private FormWaiting assignAddrWait_mannel;
+        private System.Drawing.Point start;
+        private System.Drawing.Point locat;
+        private System.ComponentModel.ComponentResourceManager res = new System.ComponentModel.ComponentResourceManager(typeof(mainForm));
+        public delegate void rowsdeleteDelegate(DataRow dt);
+        public delegate void rowsaddDelegate(DataRow dt);
+        public delegate void ShowProgressDelegate(int totalStep, int currentStep);
+        public delegate void ShowUsedTimeDelegate(string text);
+        public delegate void VisableUsedTimeDelegate(bool visable);
+        public delegate void VisableProgressDelegate(bool visable);
+        public delegate void VisableLblCancelDelegate(bool visable);
+
+        public mainForm()
+        {
+            InitializeComponent();
+            gvs.mainfrm = this;
+            getLocalLanguage();
+            table = new DataTable();
+            Info_tabledgv = new DataTable();
+            Debug_tabledgv = new DataTable();
+            newInfo_tabledgv = new DataTable();
+            newDebug_tabledgv = new DataTable();
+            new LanType();
+            DataSet ds = Dbopt.SQLiteHelper.QueryToDataset("SELECT Id,Password FROM login ORDER BY Id");
+            general_password = ds.Tables[0].Rows[0][1].ToString();
+            advance_password = ds.Tables[0].Rows[1][1].ToString();
+            super_password = ds.Tables[0].Rows[2][1].ToString();
+            BLL.devBLL.getDeviceType();
+            this.Load += (sender, e) => { loadLastDevices(); showLogin(); };
+        }
+
+        //上次关闭时保存的设备
+        private void loadLastDevices()
+        {
+            if (BLL.devBLL.haveDevice_com() == 0 && BLL.devBLL.haveDevice_net() > 0)
+            {
+                LanType.channeltype = 0;
+                BLL.devBLL.getHashDev_net();
+                BLL.devBLL.addTreehash_NET();
+                addTree_NET();
+            }
+            else
+            {
+                BLL.devBLL.getHashDev_com();
+                foreach (Device dev in devCommon.hashdev.Values)
+                {
+                    searchobj.comPort = dev.Channelname;
+                }
+                BLL.devBLL.addTreehash_COM();
+                addTree_COM();
+            }
+            MakeDataTableAndDisplay();
+            TabPageView(0);
+        }
+
+        private void showLogin()
+        {
+            loginForm login = new loginForm();
+            login.Opener = this;
+            //登录成功后登录框只是隐藏，结束其模态
+            login.VisibleChanged += (sender, e) => { if (!login.Visible) login.DialogResult = DialogResult.OK; };
+            login.ShowDialog();
+            if (permi_password == null)
+            {
+                Close();
+            }
+        }
+
+        //设备表：选择、Did、通道、SN、地址、类型（网口：IP、类型）
+        public void MakeDataTableAndDisplay()
+        {
+            table = new DataTable();
+            table.Columns.Add(" ", typeof(bool));
+            table.Columns.Add(LanType.getText("column_no", "No."), typeof(int));
+            table.Columns.Add(LanType.getText(LanType.channeltype == 0 ? "column_text_net" : "column_text_com", "Channel"), typeof(string));
+            table.Columns.Add(LanType.getText("column_sn", "SN"), typeof(string));
+            table.Columns.Add(LanType.getText("column_devaddr", "Address"), typeof(int));
+            if (LanType.channeltype == 0)
+            {
+                table.Columns.Add(LanType.getText("column_ipaddr", "IP"), typeof(string));
+            }
+            table.Columns.Add(LanType.getText("column_type", "Type"), typeof(string));
+            ArrayList keys = new ArrayList(devCommon.hashdev.Keys);
+            keys.Sort();
+            foreach (int did in keys)
+            {
+                addNewComRow((Device)devCommon.hashdev[did]);
+            }
+            dgv.DataSource = table;
+            for (int i = 1; i < dgv.Columns.Count; i++)
+            {
+                dgv.Columns[i].ReadOnly = i != 4 && i != 5 || i == 5 && LanType.channeltype == 1;
+            }
+        }
+
+        public void addTree_COM()
+        {
+            addTree(searchobj.comPort);
+        }
+
+        public void addTree_NET()
+        {
+            addTree(LanType.getText("column_text_net", "NET"));
+        }
+
+        //树：通道 -> 类型 -> 设备 "#地址(SN)"
+        private void addTree(string channelName)
+        {
+            treeView1.Nodes.Clear();
+            if (devCommon.treeHash.Count == 0)
+            {
+                return;
+            }
+            TreeNode root = treeView1.Nodes.Add(channelName);
+            ArrayList types = new ArrayList(devCommon.treeHash.Keys);
+            types.Sort();
+            foreach (string typename in types)
+            {
+                TreeTypeObj treeObj = devCommon.getTreeHash(typename);
+                if (treeObj.channelViewName != null && treeObj.channelViewName != "")
+                {
+                    root.Text = treeObj.channelViewName;
+                }
+                TreeNode typeNode = root.Nodes.Add(typename);
+                ArrayList dids = new ArrayList(treeObj.devicesHash.Keys);
+                dids.Sort();
+                foreach (int did in dids)
+                {
+                    Device dev = treeObj.getDeviceFrmTree(did);
+                    TreeNode devNode = typeNode.Nodes.Add("#" + dev.Addr + "(" + dev.Sn + ")");
+                    devNode.Tag = dev;
+                }
+            }
+            treeView1.ExpandAll();
+        }
+
+        private void FindCheckNode(TreeNode node, List<TreeNode> nodes)
+        {
+            if (node.Checked)
+            {
+                nodes.Add(node);
+            }
+            foreach (TreeNode child in node.Nodes)
+            {
+                FindCheckNode(child, nodes);
+            }
+        }
+
         private void treeView1_AfterCheck(object sender, TreeViewEventArgs e)
         {
             try
