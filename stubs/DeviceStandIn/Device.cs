@@ -77,7 +77,7 @@ namespace DeviceStandIn
         static byte[] Exc(byte[] p, int code) { return new byte[] { p[0], (byte)(p[1] | 0x80), (byte)code }; }
 
         // Handles one request PDU (unit, fc, ...). Returns the reply PDU or null (no reply).
-        // bcast: unit 0. serial: RTU bus (broadcast writes get no reply there). p2p: TCP, where
+        // bcast: unit 0 (only an SN-targeted broadcast write gets a reply, from that device). p2p: TCP, where
         // unit 0 simply means "this device".
         public byte[] Handle(byte[] p, bool serial, bool p2p)
         {
@@ -120,7 +120,7 @@ namespace DeviceStandIn
                 bool snMatch;
                 int code = Write(start, n, data, out snMatch);
                 if (code < 0) return null;                               // SN-targeted, not this device
-                if (bcast && !p2p && (serial || !snMatch)) return null;  // plain broadcast: no reply
+                if (bcast && !p2p && !snMatch) return null;                 // plain broadcast: no reply; SN-targeted ones answer
                 if (code > 0) return Exc(p, code);
                 byte u = bcast ? (byte)Addr : p[0];
                 return fc == 6 ? new byte[] { u, 6, p[2], p[3], p[4], p[5] }

@@ -1,6 +1,12 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
+using Timer = System.Windows.Forms.Timer;
 using iConfig.Dbopt;
 using iConfig.Models;
 using Xunit;
@@ -30,6 +36,16 @@ namespace iConfig.Tests
             return dir;
         }
 
+        /// <summary>The main window as the program shows it, logged in with the given password.</summary>
+        public static mainForm OpenMain(string password)
+        {
+            mainForm main = new mainForm();
+            main.permi_password = password;
+            main.Show();
+            Dialogs.Pump(() => Application.OpenForms.Count == 1, 5000);
+            return main;
+        }
+
         public static object Call(object target, string method, params object[] args)
         {
             MethodInfo mi = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
@@ -39,6 +55,70 @@ namespace iConfig.Tests
         public static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+    }
+
+    /// <summary>
+    /// Answers the program's modal dialogs (frmAsk, MessageBox, ...) while a test pumps messages;
+    /// FormWaiting is left to the worker that closes it. Seen holds each dialog's texts.
+    /// </summary>
+    public sealed class Dialogs : IDisposable
+    {
+        private readonly Timer timer = new Timer { Interval = 200 };
+        public readonly List<string> Seen = new List<string>();
+        public Func<Form, string, DialogResult> Answer = (f, text) => DialogResult.Yes;
+
+        public Dialogs()
+        {
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in new ArrayList(Application.OpenForms))
+                {
+                    if (!f.Visible || !f.Modal || f is mainForm || f is FormWaiting) continue;
+                    string text = Describe(f);
+                    Seen.Add(text);
+                    DialogResult r = Answer(f, text);
+                    if (r != DialogResult.None) f.DialogResult = r;
+                }
+            };
+            timer.Start();
+        }
+
+        public string All
+        {
+            get { return string.Join("\n", Seen); }
+        }
+
+        private static string Describe(Control c)
+        {
+            string text = c.Text;
+            for (Type t = c.GetType(); t != typeof(Form) && t != typeof(Control) && t != null; t = t.BaseType)
+            {
+                foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (fi.FieldType == typeof(string)) text += " " + fi.GetValue(c);
+                }
+            }
+            foreach (Control child in c.Controls) text += " " + Describe(child);
+            return text;
+        }
+
+        public void Dispose()
+        {
+            timer.Dispose();
+        }
+
+        /// <summary>Pumps the message loop until the condition holds or the time is up.</summary>
+        public static bool Pump(Func<bool> until, int ms)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                if (until()) return true;
+                Thread.Sleep(20);
+            }
+            return until();
         }
     }
 
