@@ -206,7 +206,7 @@ namespace DeviceStandIn
 
         public static void StartNet()
         {
-            foreach (int port in Ports)
+            foreach (int port in Program.NoUdpAny ? new int[0] : Ports)
             {
                 try
                 {

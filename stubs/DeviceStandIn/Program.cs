@@ -15,6 +15,7 @@ namespace DeviceStandIn
         public static readonly List<Device> Devices = new List<Device>();
         public static int SlotMs = 300;
         public static bool CheckBaud;
+        public static bool NoUdpAny;      // no UDP on 0.0.0.0: this stand-in hears no broadcast
         static readonly object logLock = new object();
 
         const string Usage =
@@ -29,6 +30,7 @@ namespace DeviceStandIn
   --no-first N      device N (1-based) ignores the first 'search first' broadcast
   --slot-ms MS      serial search reply slot (default 300; limited by the 4885 window)
   --check-baud      a device hears serial frames only at its own speed (set by 21003/21005)
+  --no-udp-any      no UDP on 0.0.0.0 (no broadcasts heard; several stand-ins can run side by side)
   --baud N          initial serial speed of the devices (default 9600)
   DeviceStandIn.exe --make-sgu OUT.sgu --info INFO.txt --code CODE.txt --key KEY";
 
@@ -58,6 +60,7 @@ namespace DeviceStandIn
                         case "--no-first": noFirst.Add(int.Parse(next())); break;
                         case "--slot-ms": SlotMs = int.Parse(next()); break;
                         case "--check-baud": CheckBaud = true; break;
+                        case "--no-udp-any": NoUdpAny = true; break;
                         case "--baud": baud = int.Parse(next()); break;
                         case "--make-sgu": sgu = next(); break;
                         case "--info": info = next(); break;
