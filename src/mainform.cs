@@ -272,7 +272,7 @@ namespace iConfig
             {
                 if (chWork.InitalUDP(502))
                 {
-                    int iDelay_sec = searchobj.ReplyMaxDelayTime / searchobj.ReplyMaxDelayTime;
+                    int iDelay_sec = searchobj.ReplyMaxDelayTime / 1000;
                     byte bytDelayFactor = (byte)(searchobj.currSearchCount * iDelay_sec + 10);
                     byte[] byt1 = ModbusAutoSearch.getCmdSetTimeout(ModbusAutoSearch.ProtocolMode.ModbusTcp, bytDelayFactor);
                     chWork.writeData(byt1);
@@ -692,7 +692,7 @@ namespace iConfig
                 if (searchObj.SearchDevHash.Contains(sSn))
                 {
                     int rwIndex = findTableIndex(sSn);
-                    table.Rows[rwIndex][1] = rwIndex + 1;
+                    int did = Convert.ToInt32(table.Rows[rwIndex][1]);
                     if (LanType.channeltype == 0)
                     {
                         table.Rows[rwIndex][2] = LanType.getText("column_text_net");
@@ -710,13 +710,13 @@ namespace iConfig
                     }
                     //由于存在, 用新获得的数据更新原有信息
                     //得到set devs hash里原有Sn对应的device, 把新搜索得到的设备信息赋给Sn相同的Device
-                    Device comdeviceold = devCommon.getDeviceFrmComm(rwIndex + 1);
-                    comdeviceold.Did = rwIndex + 1;
+                    Device comdeviceold = devCommon.getDeviceFrmComm(did);
+                    comdeviceold.Did = did;
                     comdeviceold.Sn = sd.Sn;
                     comdeviceold.Addr = sd.Addr;
                     comdeviceold.Devtype = sd.Devtype;
                     comdeviceold.Ipaddr = sd.Ipaddr;
-                    sd.Did = rwIndex + 1;
+                    sd.Did = did;
                     searchObj.SearchDevHash[sd.Sn] = sd;
                 }
                 else

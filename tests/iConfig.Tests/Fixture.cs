@@ -41,8 +41,10 @@ namespace iConfig.Tests
         {
             mainForm main = new mainForm();
             main.permi_password = password;
-            main.Show();
-            Dialogs.Pump(() => Application.OpenForms.Count == 1, 5000);
+            using (new Dialogs())
+            {
+                main.Show();
+            }
             return main;
         }
 
@@ -66,6 +68,7 @@ namespace iConfig.Tests
     {
         private readonly Timer timer = new Timer { Interval = 200 };
         public readonly List<string> Seen = new List<string>();
+        private readonly HashSet<Form> handled = new HashSet<Form>();
         public Func<Form, string, DialogResult> Answer = (f, text) => DialogResult.Yes;
 
         public Dialogs()
@@ -74,7 +77,7 @@ namespace iConfig.Tests
             {
                 foreach (Form f in new ArrayList(Application.OpenForms))
                 {
-                    if (!f.Visible || !f.Modal || f is mainForm || f is FormWaiting) continue;
+                    if (!f.Visible || !f.Modal || f is mainForm || f is FormWaiting || !handled.Add(f)) continue;
                     string text = Describe(f);
                     Seen.Add(text);
                     DialogResult r = Answer(f, text);
