@@ -342,3 +342,47 @@ INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('defaultset_gateway','�
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('defaultset_setpc','设置网卡','Set adapter');
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('defaultset_fail','无法设置网卡，请手动设置。','The network adapter could not be set; please set it by hand.');
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('btn_ok','确定','OK');
+
+-- running information view: point names by the number the grid shows (view, pointno, Cn, En; Cn = En below)
+-- info: 24 rows, 1-21 left and 22-42 right, then 43|44, 45|46, 47|48 (addTable_RunInfo); info_new 1-29|30-58, debug 1-22, debug_new 1-22|23-44
+INSERT INTO viewPoint(view,pointno,En) VALUES('info',1,'Device type'),('info',2,'Serial number'),('info',3,'Fault'),('info',4,'Status word'),('info',5,'Device time'),
+('info',6,'DC power (W)'),('info',7,'AC active power (W)'),('info',8,'Total load power (W)'),('info',9,'Total energy (kWh)'),('info',10,'Daily energy (kWh)'),
+('info',11,'Battery voltage (V)'),('info',12,'Total running time (h)'),('info',13,'Internal temperature (°C)'),('info',14,'MPPT1 voltage (V)'),('info',15,'MPPT1 current (A)'),
+('info',16,'MPPT2 voltage (V)'),('info',17,'MPPT2 current (A)'),('info',18,'MPPT3 voltage (V)'),('info',19,'MPPT3 current (A)'),('info',20,'Charge voltage (V)'),
+('info',21,'Equalizing voltage (V)'),('info',22,'Output type'),('info',23,'Phase A voltage (V)'),('info',24,'Phase A current (A)'),('info',25,'Power reduction start (kW)'),
+('info',26,'Phase B voltage (V)'),('info',27,'Phase B current (A)'),('info',28,'Power reduction end (kW)'),('info',29,'Phase C voltage (V)'),('info',30,'Phase C current (A)'),
+('info',31,'Genset/load limit power (kW)'),('info',32,'Other power management'),('info',33,'Load power factor'),('info',34,'Load frequency (Hz)'),('info',35,'Load A current (A)'),
+('info',36,'Load A voltage (V)'),('info',37,'Load A active power (kW)'),('info',38,'Load A reactive power (kvar)'),('info',39,'Load A PF'),('info',40,'Load B current (A)'),
+('info',41,'Load B voltage (V)'),('info',42,'Load B active power (kW)'),('info',43,'Load B reactive power (kvar)'),('info',44,'Load B PF'),('info',45,'Load C current (A)'),
+('info',46,'Load C voltage (V)'),('info',47,'Load C active power (kW)'),('info',48,'Load C reactive power (kvar)');
+INSERT INTO viewPoint(view,pointno,En) VALUES('info_new',1,'Device type'),('info_new',2,'Serial number'),('info_new',3,'Fault'),('info_new',4,'Status word'),('info_new',5,'Device time'),
+('info_new',6,'DC power (W)'),('info_new',7,'Grid active power (W)'),('info_new',8,'Nominal power (kW)'),('info_new',9,'Total energy (kWh)'),('info_new',10,'Daily energy (kWh)'),
+('info_new',11,'Battery voltage (V)'),('info_new',12,'Total running time (h)'),('info_new',13,'Internal temperature (°C)'),('info_new',14,'MPPT1 voltage (V)'),('info_new',15,'MPPT1 current (A)'),
+('info_new',16,'MPPT2 voltage (V)'),('info_new',17,'MPPT2 current (A)'),('info_new',18,'MPPT3 voltage (V)'),('info_new',19,'MPPT3 current (A)'),('info_new',20,'Charge voltage (V)'),
+('info_new',21,'Equalizing voltage (V)'),('info_new',22,'Float voltage (V)'),('info_new',23,'Discharge cut-off voltage (V)'),('info_new',24,'Output type'),('info_new',25,'Phase A voltage (V)'),
+('info_new',26,'Phase B voltage (V)'),('info_new',27,'Phase C voltage (V)'),('info_new',28,'Phase A current (A)'),('info_new',29,'Phase B current (A)'),('info_new',30,'Phase C current (A)'),
+('info_new',31,'AC active power (W)'),('info_new',32,'Reactive power (var)'),('info_new',33,'Power factor'),('info_new',34,'Grid frequency (Hz)'),('info_new',35,'Nominal reactive power (kvar)'),
+('info_new',36,'Insulation resistance (kOhm)'),('info_new',37,'Battery SOC (%)'),('info_new',38,'Battery temperature (°C)'),('info_new',39,'Battery resistance coefficient'),('info_new',40,'Battery temperature compensation'),
+('info_new',41,'Load power factor'),('info_new',42,'Load frequency (Hz)'),('info_new',43,'Load A current (A)'),('info_new',44,'Load A voltage (V)'),('info_new',45,'Load A active power (kW)'),
+('info_new',46,'Load A reactive power (kvar)'),('info_new',47,'Load A PF'),('info_new',48,'Load B current (A)'),('info_new',49,'Load B voltage (V)'),('info_new',50,'Load B active power (kW)'),
+('info_new',51,'Load B reactive power (kvar)'),('info_new',52,'Load B PF'),('info_new',53,'Load C current (A)'),('info_new',54,'Load C voltage (V)'),('info_new',55,'Load C active power (kW)'),
+('info_new',56,'Load C reactive power (kvar)'),('info_new',57,'Load C PF'),('info_new',58,'Load active power (kW)');
+INSERT INTO viewPoint(view,pointno,En) VALUES('debug',1,'Inverter PF setpoint'),('debug',2,'Inverter load power (kW)'),('debug',3,'Inverter output power (kW)'),('debug',4,'Active power setpoint (kW)'),
+('debug',5,'Reactive power setpoint (kvar)'),('debug',6,'Reactive power (var)'),('debug',7,'Power factor'),('debug',8,'Power management mode'),('debug',9,'Grid controller present'),
+('debug',10,'Renewable controller present'),('debug',11,'Heat exchanger load'),('debug',12,'Genset controller present'),('debug',13,'Inverter power factor'),('debug',14,'Inverter power working point'),
+('debug',15,'Switching frequency (Hz)'),('debug',16,'HMI version'),('debug',17,'DSP version'),('debug',18,'PVD version'),('debug',19,'CPLD version'),
+('debug',20,'Inverter frequency working point'),('debug',21,'Base load power working point'),('debug',22,'Inverter PF working point');
+INSERT INTO viewPoint(view,pointno,En) VALUES('debug_new',1,'Output mode'),('debug_new',2,'Active power limit mode'),('debug_new',3,'Genset state'),('debug_new',4,'PV state'),('debug_new',5,'Inverter state'),
+('debug_new',6,'Grid voltage L1 (V)'),('debug_new',7,'Grid voltage L2 (V)'),('debug_new',8,'Grid voltage L3 (V)'),('debug_new',9,'Grid active power L1 (W)'),('debug_new',10,'Grid active power L2 (W)'),
+('debug_new',11,'Grid active power L3 (W)'),('debug_new',12,'Grid active power (W)'),('debug_new',13,'Genset frequency (Hz)'),('debug_new',14,'Grid frequency (Hz)'),('debug_new',15,'Inverter voltage L1 (V)'),
+('debug_new',16,'Inverter voltage L2 (V)'),('debug_new',17,'Inverter voltage L3 (V)'),('debug_new',18,'System failure code'),('debug_new',19,'System warning code'),('debug_new',20,'Custom alarm code'),
+('debug_new',21,'Machine lock state'),('debug_new',22,'DC bus voltage (V)'),('debug_new',23,'DC bus amplitude (V)'),('debug_new',24,'Inverter current L1 (A)'),('debug_new',25,'Inverter current L2 (A)'),
+('debug_new',26,'Inverter current L3 (A)'),('debug_new',27,'Inverter active power L1 (W)'),('debug_new',28,'Inverter active power L2 (W)'),('debug_new',29,'Inverter active power L3 (W)'),('debug_new',30,'Grid current L1 (A)'),
+('debug_new',31,'Grid current L2 (A)'),('debug_new',32,'Grid current L3 (A)'),('debug_new',33,'Inverter reactive power L1 (var)'),('debug_new',34,'Inverter reactive power L2 (var)'),('debug_new',35,'Inverter reactive power L3 (var)'),
+('debug_new',36,'Genset current A (A)'),('debug_new',37,'Genset current B (A)'),('debug_new',38,'Operating mode'),('debug_new',39,'Active power working point (%)'),('debug_new',40,'Power factor setpoint'),
+('debug_new',41,'Frequency working point (Hz)'),('debug_new',42,'Base load power (W)'),('debug_new',43,'Inverter PF'),('debug_new',44,'Switching frequency (Hz)');
+UPDATE viewPoint SET Cn=En;
+-- fault texts of register 5038 (LanType.getErrorText)
+INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('fault_0','正常','No fault'),('fault_1','电网过压','Grid overvoltage'),('fault_2','电网欠压','Grid undervoltage'),
+('fault_3','电网过频','Grid overfrequency'),('fault_4','电网欠频','Grid underfrequency'),('fault_5','孤岛','Islanding'),('fault_6','绝缘阻抗低','Low insulation resistance'),
+('fault_7','漏电流过大','Leakage current too high'),('fault_8','过温','Overtemperature'),('fault_9','直流过压','PV overvoltage');

@@ -132,7 +132,8 @@ namespace DeviceStandIn
         public int Read(int fc, int w)
         {
             ushort v;
-            if (fc == 3) return HoldLive(w, out v) || hold.TryGetValue(w, out v) ? v : 0;
+            int x;
+            if (fc == 3) return HoldLive(w, out v) || hold.TryGetValue(w, out v) ? v : w >= 32199 && w < 32263 && Running(w + 1, out x) ? x : 0;
             if (InputLive(w, out v) || input.TryGetValue(w, out v)) return v;
             return hold.TryGetValue(w, out v) ? v : 0;   // FC04 falls back to what FC10 wrote
         }
@@ -251,12 +252,14 @@ namespace DeviceStandIn
             return int.Parse(ip[2]) << 8 | int.Parse(ip[3]);
         }
 
-        // Running values of the info view, by the code's register number (U32: low word first).
+        // Running values of the info view, by the code's register number (U32: low word first); FC04,
+        // and FC03 for 32200-32263. Registers not named here read 0 or what FC10 wrote (5038 fault code).
         bool Running(int r, out int x)
         {
             double t = (DateTime.Now - started).TotalSeconds;
             double p = Rated * (0.6 + 0.2 * Math.Sin(t * 2 * Math.PI / 300));   // AC power, W
-            double pdc = p * 1.03;
+            double pdc = p * 1.03, pl = 0.4 * p, pg = p - pl;                    // DC, local load, grid export
+            long pl32 = (long)pl, pg3 = (long)(pg / 3), pg32 = (long)pg;
             long daily = (long)(0.6 * Rated * t / 3600 / 100);                   // 0.1 kWh
             long totalKwh = 20000 + daily / 10, hours = 1000 + (long)(t / 3600);
             switch (r)
@@ -277,6 +280,46 @@ namespace DeviceStandIn
                 case 5035: x = 1000; break;                                       // power factor 0.001
                 case 5036: x = 500; break;                                        // 0.1 Hz
                 case 5071: x = 1500; break;                                       // insulation, kOhm
+                case 5049: x = Rated / 200; break;                                // 0.1 kvar
+                case 5113: case 5114: x = r == 5113 ? 48 : 80; break;             // battery V, SOC %
+                case 5115: case 5116: x = r == 5115 ? 564 : 576; break;           // 0.1 V
+                case 5117: case 5118: x = 0xFFFF; break;                          // not present
+                case 5128: case 5147: x = r == 5128 ? 250 : 30; break;
+                case 5146: x = 0xFFF6; break;                                     // -1.0
+                // local load 7013-7030 (0.01): PF, Hz, then per phase A, B, C: A, V, kW, kvar, PF; total kW
+                case 7013: case 7019: case 7024: case 7029: x = 98; break;
+                case 7014: x = 5000; break;
+                case 7015: case 7020: case 7025: x = (int)(pl / 3 / 230 * 100); break;
+                case 7016: case 7021: case 7026: x = 23000; break;
+                case 7017: case 7022: case 7027: x = (int)(pl / 3 / 10); break;
+                case 7018: case 7023: case 7028: x = (int)(pl / 3 / 50); break;
+                case 7030: x = (int)(pl / 10); break;
+                // old protocol power management 36125-36256
+                case 36125: case 36126: case 36129: x = 100; break;
+                case 36127: x = 50; break;
+                case 36130: case 36131: case 36132: x = r == 36130 ? 2700 : r == 36131 ? 3000 : 2000; break;   // 0.01 kW
+                case 36139: case 36140: x = (int)(r == 36139 ? pl32 & 0xFFFF : pl32 >> 16); break;
+                case 36191: x = 10; break;
+                case 36192: case 36193: x = (int)((r == 36192 ? pl : p) / 100); break;   // 0.1 kW
+                case 36195: case 36196: case 36200: x = 1; break;
+                case 36253: x = 5000; break;                                      // switching frequency, Hz
+                case 36255: x = Rated / 100; break;
+                // new protocol 32200-32263 (FC03) and 30020-30030
+                case 32203: case 32204: case 32263: x = 1; break;
+                case 32205: case 32206: case 32207: x = 23000; break;             // 0.01 V
+                case 32208: case 32210: case 32212: x = (int)(pg3 & 0xFFFF); break;
+                case 32209: case 32211: case 32213: x = (int)(pg3 >> 16); break;
+                case 32214: case 32215: x = (int)(r == 32214 ? pg32 & 0xFFFF : pg32 >> 16); break;
+                case 32218: x = 500; break;
+                case 32219: case 32220: case 32221: x = 2300; break;
+                case 32226: case 32228: x = r == 32226 ? 650 : 5; break;
+                case 32230: case 32231: case 32232: x = (int)(p / 3 / 230 * 10); break;
+                case 32233: case 32234: case 32235: x = (int)(p / 3); break;
+                case 32236: case 32237: case 32238: x = (int)(pg / 3 / 230); break;
+                case 30020: x = 1000; break;
+                case 30021: case 30024: x = 10; break;
+                case 30022: x = 500; break;
+                case 30030: x = 5000; break;
                 default: x = 0; return false;
             }
             return true;

@@ -691,7 +691,7 @@ namespace iConfig
                 dgvInfo.Columns[0].Width = 24;
                 dgvInfo.Columns[1].Width = 100;
                 dgvInfo.Columns[2].Width = 80;
-                dgvInfo.Columns[3].Width = -1;
+                dgvInfo.Columns[3].Width = dgvInfo.Columns[3].MinimumWidth;
                 dgvInfo.Columns[4].Width = 24;
                 dgvInfo.Columns[5].Width = 100;
                 dgvInfo.Columns[6].Width = 90;
@@ -851,7 +851,7 @@ namespace iConfig
                 dgvDebug.Columns[0].Width = 24;
                 dgvDebug.Columns[1].Width = 100;
                 dgvDebug.Columns[2].Width = 80;
-                dgvDebug.Columns[3].Width = -1;
+                dgvDebug.Columns[3].Width = dgvDebug.Columns[3].MinimumWidth;
                 dgvDebug.Columns[4].Width = 24;
                 dgvDebug.Columns[5].Width = 100;
                 dgvDebug.Columns[6].Width = 90;

@@ -659,7 +659,7 @@ namespace iConfig.Controls
 
                 int iDeviceType = Convert.ToInt32(parabyte[23] * 256 + parabyte[24]);
                 device.devpoint.HsInfoView[5000] = Convert.ToString(searchObj.DeviceType[iDeviceType]); //通过匹配找到设备类型
-                device.devpoint.HsInfoView[5001] = (Convert.ToInt16(parabyte[25] * 256 + parabyte[26])) * 0.1;//初始电压
+                device.devpoint.HsInfoView[5001] = ((short)(parabyte[25] * 256 + parabyte[26])) * 0.1;//初始电压
                 device.devpoint.HsInfoView[5002] = parabyte[27] * 256 + parabyte[28];//寄存器首地址
                 device.devpoint.HsInfoView[5003] = (parabyte[29] * 256 + parabyte[30]) * 0.1;
                 byte[] i32b = new byte[4];
@@ -1168,8 +1168,6 @@ namespace iConfig.Controls
                    iConfig.Common.gvs.mainfrm.Info_tabledgv.Rows[22][6] = device.devpoint.HsInfoView[7026].ToString().Equals("655.35") ? "N/A" : device.devpoint.HsInfoView[7026];
                    iConfig.Common.gvs.mainfrm.Info_tabledgv.Rows[23][2] = device.devpoint.HsInfoView[7027].ToString().Equals("655.35") ? "N/A" : device.devpoint.HsInfoView[7027];
                    iConfig.Common.gvs.mainfrm.Info_tabledgv.Rows[23][6] = device.devpoint.HsInfoView[7028].ToString().Equals("655.35") ? "N/A" : device.devpoint.HsInfoView[7028];
-                   iConfig.Common.gvs.mainfrm.Info_tabledgv.Rows[24][2] = device.devpoint.HsInfoView[7029].ToString().Equals("655.35") ? "N/A" : device.devpoint.HsInfoView[7029];
-                   iConfig.Common.gvs.mainfrm.Info_tabledgv.Rows[24][6] = device.devpoint.HsInfoView[7030].ToString().Equals("655.35") ? "N/A" : device.devpoint.HsInfoView[7030];
 
                 }
             }

@@ -587,7 +587,8 @@ namespace iConfig
             {
                 string sendStr = richTextBoxSend.Text.Trim ( );
                 byte[] bytsend = new byte[0];
-                bytsend = strToToHexByte ( sendStr );
+                try { bytsend = strToToHexByte ( sendStr ); }
+                catch (FormatException ex) { this.richTextBoxRecv.AppendText ( ex.Message + "\n" ); return; }
                 int crc = (int)proMgr.CRC16 ( bytsend );
                 if (0 == crc)
                 {
@@ -597,7 +598,7 @@ namespace iConfig
                 {
                     byte b1 = (byte)(crc & 0xFF);
                     byte b2 = Convert.ToByte ( (crc / 256) & 0xFF );
-                    checkBoxCRC.Text = Convert.ToString ( b1 , 16 ).ToUpper ( ) + " " + Convert.ToString ( b2 , 16 ).ToUpper ( );
+                    checkBoxCRC.Text = b1.ToString ( "X2" ) + " " + b2.ToString ( "X2" );
                 }
             }
             else
@@ -658,6 +659,7 @@ namespace iConfig
             {
                 System.Console.WriteLine ( ex.ToString ( ) );
                 LogOut.Error ( ex.ToString ( ) );
+                this.richTextBoxRecv.AppendText ( ex.Message + "\n" );
             }
             if (this.richTextBoxRecv.Text.Trim ( ).Length > 5000)
             {
@@ -739,7 +741,7 @@ namespace iConfig
                 {
                     //如果现在还是同样设备类型，判断是否更换SN序列号，
                     //如果更换，必须把DataTable中的数据更换成无效数据
-                    if (bnewdev)
+                    if (!bnewdev)
                     {
                         if (!this.oldSN.Contains ( dev.Sn ))
                         {

@@ -498,6 +498,7 @@ namespace iConfig
                     tabPage19.Parent = null;
                     break;
             }
+            if (tabControlView.SelectedTab != null) tabControlView.SelectedTab.Show();//移除选中页后 Mono 不显示新的选中页
         }
 
         //系统参数设置
@@ -687,7 +688,7 @@ namespace iConfig
             }
 
             TabPageView(6);
-            this.dgvInfo.Columns[3].Width = -1;
+            this.dgvInfo.Columns[3].Width = this.dgvInfo.Columns[3].MinimumWidth;
             try { this.dgvDebug.Columns[3].Width = -1; } catch (Exception excepabc) { }
         }
 
@@ -765,7 +766,7 @@ namespace iConfig
                 this.dgvInfo.Columns[0].Width = 24;//编号
                 this.dgvInfo.Columns[1].Width = 100;//点名
                 this.dgvInfo.Columns[2].Width = 80;//数据
-                this.dgvInfo.Columns[3].Width = -1;
+                this.dgvInfo.Columns[3].Width = this.dgvInfo.Columns[3].MinimumWidth;
                 this.dgvInfo.Columns[4].Width = 24;//编号
                 this.dgvInfo.Columns[5].Width = 100;//点名
                 this.dgvInfo.Columns[6].Width = 90;
