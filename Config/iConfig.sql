@@ -199,7 +199,7 @@ INSERT INTO subPage VALUES('1','3-5','SG30KTL,SG60KTL','user1111,admin2222,super
 INSERT INTO subPage VALUES('1','3-6','SG30KTL,SG60KTL','user1111,admin2222,super3333');
 INSERT INTO subPage VALUES('1','3-7','SG30KTL,SG60KTL','user1111,admin2222,super3333'),('2','3-7','SG30KTL,SG60KTL','user1111,admin2222,super3333');
 INSERT INTO subPage VALUES('1','3-8','SG30KTL,SG60KTL','user1111,admin2222,super3333');
-INSERT INTO subPage VALUES('1','3-9','SG30KTL,SG60KTL','user1111,admin2222,super3333');
+INSERT INTO subPage VALUES('1','3-9','SG30KTL,SG60KTL','admin2222,super3333');
 INSERT INTO subPage VALUES('1','3-10','SG30KTL,SG60KTL','user1111,admin2222,super3333');
 INSERT INTO subPage VALUES('1','4','SG30KTL,SG60KTL','admin2222,super3333'),('2','4','SG30KTL,SG60KTL','admin2222,super3333');
 INSERT INTO subPage VALUES('1','5','SG30KTL,SG60KTL','admin2222,super3333'),('2','5','SG30KTL,SG60KTL','admin2222,super3333'),('3','5','SG30KTL,SG60KTL','admin2222,super3333'),('4','5','SG30KTL,SG60KTL','admin2222,super3333');
@@ -221,7 +221,7 @@ INSERT INTO sub_new_Page VALUES('1','3-5','SG110CX','user1111,admin2222,super333
 INSERT INTO sub_new_Page VALUES('1','3-6','SG110CX','user1111,admin2222,super3333'),('2','3-6','SG110CX','user1111,admin2222,super3333'),('3','3-6','SG110CX','user1111,admin2222,super3333');
 INSERT INTO sub_new_Page VALUES('1','3-7','SG110CX','user1111,admin2222,super3333'),('2','3-7','SG110CX','user1111,admin2222,super3333');
 INSERT INTO sub_new_Page VALUES('1','3-8','SG110CX','user1111,admin2222,super3333'),('2','3-8','SG110CX','user1111,admin2222,super3333');
-INSERT INTO sub_new_Page VALUES('1','3-9','SG110CX','user1111,admin2222,super3333');
+INSERT INTO sub_new_Page VALUES('1','3-9','SG110CX','admin2222,super3333');
 INSERT INTO sub_new_Page VALUES('1','3-10','SG110CX','user1111,admin2222,super3333');
 INSERT INTO sub_new_Page VALUES('1','4','SG110CX','admin2222,super3333'),('2','4','SG110CX','admin2222,super3333'),('3','4','SG110CX','admin2222,super3333');
 INSERT INTO sub_new_Page VALUES('1','5','SG110CX','admin2222,super3333'),('2','5','SG110CX','admin2222,super3333'),('3','5','SG110CX','admin2222,super3333');

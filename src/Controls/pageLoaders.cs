@@ -27,25 +27,10 @@ namespace iConfig.Controls
                 + SqlText(type) + "%' AND password LIKE '%" + SqlText(gvs.mainfrm.permi_password) + "%'");
         }
 
-        //页签是面板所在的 TabPage（mainForm 的 tabPage2/4/7 不公开）：无子页时隐藏，有子页时由 TabPageView 显示
-        public static void ShowTab(FlowLayoutPanel panel, int view, DataSet ds)
+        //页签是面板所在的 TabPage（mainForm 的 tabPage2/4/7 不公开）：本机型、本权限无子页时隐藏（如同选中类型节点时）
+        public static void ShowTab(FlowLayoutPanel panel, DataSet ds)
         {
-            Control tab = panel;
-            while (tab != null && !(tab is TabPage))
-            {
-                tab = tab.Parent;
-            }
-            if (ds.Tables[0].Rows.Count == 0)
-            {
-                if (tab != null)
-                {
-                    tab.Parent = null;
-                }
-            }
-            else if (tab != null && tab.Parent == null)
-            {
-                gvs.mainfrm.TabPageView(view);
-            }
+            panel.Parent.Visible = ds.Tables[0].Rows.Count > 0;
             panel.Controls.Clear();
         }
     }
@@ -59,7 +44,7 @@ namespace iConfig.Controls
         {
             FlowLayoutPanel panel = gvs.mainfrm.flowLayoutPanel1;
             DataSet ds = pageLoader.Query(type, "2");
-            pageLoader.ShowTab(panel, 2, ds);
+            pageLoader.ShowTab(panel, ds);
             foreach (DataRow row in ds.Tables[0].Rows)
             {
                 switch (Convert.ToInt16(row[0]))
@@ -104,7 +89,7 @@ namespace iConfig.Controls
             FlowLayoutPanel panel = gvs.mainfrm.flowLayoutPanelProtect;
             bool isnew = gvs.isNewDevtype(type);
             DataSet ds = pageLoader.Query(type, "4");
-            pageLoader.ShowTab(panel, 4, ds);
+            pageLoader.ShowTab(panel, ds);
             foreach (DataRow row in ds.Tables[0].Rows)
             {
                 switch (Convert.ToInt16(row[0]))
@@ -133,7 +118,7 @@ namespace iConfig.Controls
         {
             FlowLayoutPanel panel = gvs.mainfrm.flowLayoutPanelSN;
             DataSet ds = pageLoader.Query(type, "7");
-            pageLoader.ShowTab(panel, 7, ds);
+            pageLoader.ShowTab(panel, ds);
             foreach (DataRow row in ds.Tables[0].Rows)
             {
                 if (addr != 0 && 1 == Convert.ToInt16(row[0]))

@@ -175,6 +175,7 @@ namespace iConfig.Usercontrol
             btnSet.Click += btnSet_Click;
             timer1.Tick += timer1_Tick;
             Load += ParaPage_Load;
+            Disposed += (sender, e) => timer1.Dispose();
         }
 
         private void ParaPage_Load(object sender, EventArgs e)

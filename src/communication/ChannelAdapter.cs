@@ -180,7 +180,7 @@ namespace iConfig.Channel
                                     try
                                     {
                                         m_ComPropties.SerialPort.Open();
-                                        
+                                        m_ComPropties.SerialPort.DiscardInBuffer();//Windows 打开串口时清空接收缓冲，Linux 保留上次未读的回复
                                     }
                                     catch (Exception ex)
                                     {
@@ -464,7 +464,8 @@ namespace iConfig.Channel
                                 if (m_ComPropties.SerialPort.IsOpen == true)
                                 {
                                     bytDataA = new byte[m_ComPropties.SerialPort.BytesToRead - 1 + 1];
-                                    m_ComPropties.SerialPort.Read(bytDataA, 0, bytDataA.Length);
+                                    if (bytDataA.Length > 0)//Mono 读 0 字节时要等到 ReadTimeout
+                                        m_ComPropties.SerialPort.Read(bytDataA, 0, bytDataA.Length);
                                     return true;
                                 }
                                 else

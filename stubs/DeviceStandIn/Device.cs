@@ -17,6 +17,7 @@ namespace DeviceStandIn
         public int Type, Addr, Index;
         public bool Confirmed;          // confirmed by 4865 in the current search: no answer to "search rest"
         public int SkipFirst;           // number of "search first" broadcasts still to ignore (--no-first)
+        public bool BadCrc;             // serial replies carry a wrong CRC (--bad-crc)
         public int Window = 10;         // reply window factor written at 4885
         public int Baud, PendingBaud;   // serial speed the device listens at (checked only with --check-baud)
         public bool Dhcp;

@@ -184,14 +184,14 @@ namespace DeviceStandIn
                 return;
             }
             Program.Log("SER  " + Program.Hex(f, 16) + " | " + Who(res) + extra);
-            foreach (var kv in res) SerialSend(kv.Value);
+            foreach (var kv in res) SerialSend(kv.Value, kv.Key.BadCrc);
         }
 
-        static void SerialSend(byte[] pdu)
+        static void SerialSend(byte[] pdu, bool badCrc = false)
         {
             var f = new byte[pdu.Length + 2];
             Array.Copy(pdu, f, pdu.Length);
-            int c = Program.Crc16(pdu, pdu.Length);
+            int c = Program.Crc16(pdu, pdu.Length) ^ (badCrc ? 0xFFFF : 0);
             f[pdu.Length] = (byte)c; f[pdu.Length + 1] = (byte)(c >> 8);
             var pfd = new PollFd { fd = master, events = 4 };
             lock (serialWrite)

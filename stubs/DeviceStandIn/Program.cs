@@ -28,6 +28,7 @@ namespace DeviceStandIn
     FILE    one device per line in the same form; '#' starts a comment
   --serial NAME     pty link name (default /dev/ttyUSB9; 'none' = no serial)
   --no-first N      device N (1-based) ignores the first 'search first' broadcast
+  --bad-crc N       device N answers serial reads and writes with a wrong CRC
   --slot-ms MS      serial search reply slot (default 300; limited by the 4885 window)
   --check-baud      a device hears serial frames only at its own speed (set by 21003/21005)
   --no-udp-any      no UDP on 0.0.0.0 (no broadcasts heard; several stand-ins can run side by side)
@@ -38,6 +39,7 @@ namespace DeviceStandIn
         {
             var specs = new List<string>();
             var noFirst = new List<int>();
+            var badCrc = new List<int>();
             string serial = "/dev/ttyUSB9", sgu = null, info = null, code = null, key = null;
             int baud = 9600;
             try
@@ -58,6 +60,7 @@ namespace DeviceStandIn
                             break;
                         case "--serial": serial = next(); break;
                         case "--no-first": noFirst.Add(int.Parse(next())); break;
+                        case "--bad-crc": badCrc.Add(int.Parse(next())); break;
                         case "--slot-ms": SlotMs = int.Parse(next()); break;
                         case "--check-baud": CheckBaud = true; break;
                         case "--no-udp-any": NoUdpAny = true; break;
@@ -82,6 +85,11 @@ namespace DeviceStandIn
                     if (n < 1 || n > Devices.Count) throw new ArgumentException("--no-first " + n + ": no such device");
                     Devices[n - 1].SkipFirst = 1;
                 }
+                foreach (int n in badCrc)
+                {
+                    if (n < 1 || n > Devices.Count) throw new ArgumentException("--bad-crc " + n + ": no such device");
+                    Devices[n - 1].BadCrc = true;
+                }
             }
             catch (Exception e) when (e is ArgumentException || e is FormatException || e is IOException)
             {
@@ -95,7 +103,7 @@ namespace DeviceStandIn
                 var d = Devices[i];
                 d.Index = i + 1;
                 Log("device " + d.Index + ": SN " + d.Sn + ", type " + d.Type.ToString("X4") + " (" + d.Name + "), address "
-                    + d.Addr + ", IP " + d.Ip + (d.SkipFirst > 0 ? ", ignores the first search" : ""));
+                    + d.Addr + ", IP " + d.Ip + (d.SkipFirst > 0 ? ", ignores the first search" : "") + (d.BadCrc ? ", wrong CRC on serial" : ""));
             }
             Console.CancelKeyPress += (s, e) => { Links.RemoveSerialLink(); };
             if (serial != "none") Links.StartSerial(serial);

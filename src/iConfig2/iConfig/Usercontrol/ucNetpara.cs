@@ -136,7 +136,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("port下发控制");
-                byte[] portbyte = runtimeControl((byte)modbusaddr, 0x7b28);
+                byte[] portbyte = runtimeControl((byte)modbusaddr, 0x7b38);
                 gvs.mainfrm.SendControlBytes(portbyte, device.Ipaddr);
                 string str2 = BitConverter.ToString(portbyte).Replace('-', ' ');
                 Console.WriteLine(str2);

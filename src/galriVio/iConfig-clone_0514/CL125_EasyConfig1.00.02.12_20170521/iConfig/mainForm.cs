@@ -884,7 +884,7 @@ namespace iConfig
                 Console.WriteLine("$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$listNodes[i].Text");
                 for (int i = 0; i < listNodes.Count; i++)
                 {
-                    if (listNodes[i].Parent != null)
+                    if (listNodes[i].Tag != null)//设备节点（类型节点的 Tag 为空）
                     {
                         Console.WriteLine(listNodes[i].Text);
                         Device devObj = (Device)listNodes[i].Tag;

@@ -498,6 +498,10 @@ namespace iConfig
                     tabPage19.Parent = null;
                     break;
             }
+            foreach (TabPage page in tabControlView.TabPages)//Mono 不显示取代被移走的选中页的页签
+            {
+                page.Show();
+            }
         }
 
         //系统参数设置
