@@ -145,9 +145,12 @@ namespace iConfig
             }
             
             Thread.Sleep(15000);
-            this.Invoke(new MethodInvoker(() => { assignAddrWait.Close(); }));
-            frmDefaultSet frmAddr = new frmDefaultSet();
-            frmAddr.ShowDialog();
+            this.Invoke(new MethodInvoker(() =>
+            {
+                assignAddrWait.Close();
+                frmDefaultSet frmAddr = new frmDefaultSet();
+                frmAddr.ShowDialog();
+            }));
         }
 
         private void frmSettingAddr_Load(object sender, EventArgs e)
