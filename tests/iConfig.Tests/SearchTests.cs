@@ -216,6 +216,29 @@ namespace iConfig.Tests
         }
 
         [Fact]
+        public void SearchFormRefusesAnAddressRangeThatEndsBeforeItStarts()
+        {
+            Fixture.NewWorkDir();
+            using (Dialogs dialogs = new Dialogs())
+            using (mainForm main = Fixture.OpenMain("super3333"))
+            {
+                main.isFirst = 1;
+                main.searchobj.successCount = 7;
+                dialogs.Answer = (f, text) =>
+                {
+                    if (!(f is frmSearch_multi)) return DialogResult.OK;
+                    Fixture.Field<NumericUpDown>(f, "numBegin").Value = 5;
+                    Fixture.Field<NumericUpDown>(f, "numEnd").Value = 2;
+                    f.BeginInvoke((Action)(() => { Fixture.Call(f, "btnStart_Click", null, EventArgs.Empty); f.Close(); }));
+                    return DialogResult.None;
+                };
+                main.showSearchFrm("COM");
+                Assert.Contains("The start address must not be greater than the end address.", dialogs.All);
+                Assert.Equal(7, main.searchobj.successCount);
+            }
+        }
+
+        [Fact]
         public void SearchRepliesAreTakenOnlyWithAValidCrcAmidNoise()
         {
             Fixture.NewWorkDir();
