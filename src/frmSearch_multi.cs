@@ -29,8 +29,9 @@ namespace iConfig
 
         public frmSearch_multi(int isFirst, string searchType)
         {
-            this.isFirst = isFirst;
             this.isNet = searchType == "NET";
+            //登录向导只搜串口：转到网口后的第一次搜索也是广播搜索
+            this.isFirst = isFirst = isNet && LanType.channeltype != 0 ? 0 : isFirst;
             searchObj so = gvs.mainfrm.searchobj;
             this.Text = isFirst == 0 ? LanType.getText("search_title_first", "Broadcast search") : LanType.getText("search_title_manual", "Manual search");
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -147,6 +148,7 @@ namespace iConfig
                 so.stopBits = (StopBits)cboStopBits.SelectedItem;
             }
             LanType.channeltype = isNet ? 0 : 1;
+            gvs.mainfrm.MakeDataTableAndDisplay();
             if (numBegin != null)
             {
                 so.beginaddr = (int)numBegin.Value;

@@ -120,7 +120,14 @@ namespace iConfig
             {
                 string ipaddr = ipTextBox1.IPaddress;
                 string ipadd1 = ipaddr.Substring(0, ipaddr.LastIndexOf('.') + 1) + "254";
-                Common.gvs.mainfrm.SetIpAdapter(ipadd1, ipTextBox2.IPaddress, ipTextBox3.IPaddress);
+                try
+                {
+                    Common.gvs.mainfrm.SetIpAdapter(ipadd1, ipTextBox2.IPaddress, ipTextBox3.IPaddress);
+                }
+                catch (Exception ex)
+                {
+                    LOG.LogOut.Error(ex.ToString());
+                }
                 Common.gvs.mainfrm.searchobj.currentip = ipadd1;
                 Common.gvs.mainfrm.searchobj.subnets = ipTextBox2.IPaddress;
                 Common.gvs.mainfrm.searchobj.defaultGateway = ipTextBox3.IPaddress;

@@ -101,6 +101,7 @@ namespace iConfig
                 string[] beginIp = searchobj.beginip.Split('.');
                 string[] endIp = searchobj.endip.Split('.');
                 oneIpThreads = new oneIpSearchCls[gvs.mainfrm.searchobj.searchAllIpCounts];
+                timerNetManualSech.Enabled = true;
                 StartIpManualSearch(Convert.ToInt16(beginIp[0]), Convert.ToInt16(beginIp[1]), Convert.ToInt16(beginIp[2]), Convert.ToInt16(beginIp[3]), Convert.ToInt16(endIp[0]), Convert.ToInt16(endIp[1]), Convert.ToInt16(endIp[2]), Convert.ToInt16(endIp[3]));
             }
             else

@@ -40,7 +40,7 @@ namespace iConfig.Controls
             }
             finally
             {
-               
+                isOverSearch = true;
             }
         }
 
@@ -184,7 +184,8 @@ namespace iConfig.Controls
             else
             {
                 //此更改是为了添加新设备时序号可以自动增加
-                dev.Did = gvs.mainfrm.table.Rows.Count > 0 ? Convert.ToInt32(gvs.mainfrm.table.Rows[gvs.mainfrm.table.Rows.Count - 1][1]) + 1 : 1;
+                dev.Did = 1;
+                while (devCommon.hashdev.ContainsKey(dev.Did)) dev.Did++;
 
                 gvs.mainfrm.addNewComRow(dev);
                 devCommon.addDeviceToCommon(dev);

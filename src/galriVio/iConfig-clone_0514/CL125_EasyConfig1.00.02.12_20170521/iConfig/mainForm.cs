@@ -93,7 +93,14 @@ namespace iConfig
             login.Opener = this;
             //登录成功后登录框只是隐藏，结束其模态
             login.VisibleChanged += (sender, e) => { if (!login.Visible) login.DialogResult = DialogResult.OK; };
+            int channel = LanType.channeltype;
             login.ShowDialog();
+            //登录只设串口：上次保存的是网口设备且未开始新的搜索时，恢复网口
+            if (isGuide == 0 && channel != LanType.channeltype)
+            {
+                LanType.channeltype = channel;
+                MakeDataTableAndDisplay();
+            }
             if (permi_password == null)
             {
                 Close();
