@@ -131,7 +131,7 @@ namespace iConfig
             {
                 if (MessageBox.Show("You can only have one firmware upgrade file. Please delete the existing one first, then add a new one.", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
-                    dataGridViewUP.Rows.RemoveAt(0);
+                    onlineUp_table.Rows.RemoveAt(0);
                     addFileSelect();
                 }
             }
@@ -149,7 +149,7 @@ namespace iConfig
                 //点击删除
                 if (e.ColumnIndex == 5)
                 {
-                    dataGridViewUP.Rows.RemoveAt(e.RowIndex);
+                    onlineUp_table.Rows.RemoveAt(e.RowIndex);
                 }
 
             }
@@ -179,7 +179,7 @@ namespace iConfig
             dgvResult.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             dgvResult.Columns.Add(ColumnProgress);
             string[] names = { "device", "before_UPver", "after_UPver", "Step", "upgrade_interval", "upgrade_info", "SN" };
-            for (int i = 0; i < names.Length; i++) dgvResult.Columns[i].Name = names[i];
+            for (int i = 0; i < names.Length; i++) { dgvResult.Columns[i].HeaderText = dgvResult.Columns[i].HeaderText; dgvResult.Columns[i].Name = names[i]; }   //先定标题：Mono 里列改名后标题随之改变
             DataGridViewCellStyle dgvStype = new DataGridViewCellStyle();
             dgvStype.BackColor = Color.White;
             dgvResult.Columns[0].DefaultCellStyle = dgvStype;

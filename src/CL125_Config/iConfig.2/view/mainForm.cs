@@ -955,7 +955,7 @@ namespace iConfig
                     }
                     else
                     {
-                        dataGridViewUP.Columns.RemoveAt ( 0 );
+                        dataGridViewUP.Columns.Remove ( columnbtn );
                         dataGridViewUP.Columns.Add ( columnbtn );
 
                         //更新升级界面上面按钮的语言
@@ -973,7 +973,7 @@ namespace iConfig
                             }
                         }
 
-                        dgvResult.Columns.RemoveAt ( 0 );
+                        dgvResult.Columns.Remove ( ColumnProgress );
                         dgvResult.Columns.Add ( ColumnProgress );
 
                         if (dgvResult.Rows.Count > 0)
