@@ -64,7 +64,7 @@ namespace iConfig.Tests
                     Fixture.Field<RadioButton>(f, dhcp ? "radioButton1" : "radioButton2").Checked = true;
                     Fixture.Field<NumericUpDown>(f, "numericUpDown1").Value = 10;
                     if (!dhcp) Fixture.Field<ipTextbox.ipTextBox>(f, "ipTextBox1").IPaddress = "127.0.0.75";
-                    Fixture.Field<Button>(f, "btnYES").PerformClick();
+                    f.BeginInvoke((Action)Fixture.Field<Button>(f, "btnYES").PerformClick);
                     return DialogResult.None;
                 };
                 using (mainForm main = Fixture.OpenMain("super3333"))
