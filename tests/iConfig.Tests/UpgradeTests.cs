@@ -69,6 +69,8 @@ namespace iConfig.Tests
             File.WriteAllBytes("LCD_SG30KTL_V14_A.sgu", b);
             string[] bad = { Path.GetFullPath("LCD_SG30KTL_V13_A.sgu"), Path.GetFullPath("LCD_SG30KTL_V14_A.sgu"), Sgu("LCD_SG30KTL_V15_A", 1000, "AnotherKey123456") };
             Dbopt.SQLiteHelper.ExecuteSql("INSERT INTO devcomMgr VALUES(1,'" + Port + "','NET0001',1,'SG30KTL')");
+            // Mono's file dialog opens its last folder, else the Desktop, and stops at a box when neither exists
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             using (Dialogs dialogs = new Dialogs())
             using (mainForm main = Fixture.OpenMain("super3333"))
             {
