@@ -137,7 +137,7 @@ namespace iConfig.Controls
             }
             byte[] bytesn;
             bytesn = new byte[20];
-            int codeid = addr;
+            int codeid = bytDevDataA[0];   // the unit the reply answers: a reply later than 50 ms is read after the next address is asked
             int localaddr = Convert.ToInt32(bytDevDataA[24] + bytDevDataA[23] * 256);
             string sSnHex = Convert.ToString("");
             for (int i = 0; i <= 19; i++)
