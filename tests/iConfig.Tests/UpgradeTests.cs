@@ -163,7 +163,7 @@ namespace iConfig.Tests
         public void StopDuringAnUpgradeLogsTheDeviceOutAndReportsTheStop()
         {
             Fixture.NewWorkDir();
-            Settings(Sgu("LCD_SG30KTL_V11_A", 60000, Key));
+            Settings(Sgu("LCD_SG30KTL_V11_A", 600000, Key));
             Dbopt.SQLiteHelper.ExecuteSql("INSERT INTO devcomMgr VALUES(1,'" + Port + "','NET0001',1,'SG30KTL')");
             LanType.channeltype = 1;
             using (StandIn standIn = new StandIn(Port, "--no-udp-any", "NET0001,A001,1,127.0.0.72"))
