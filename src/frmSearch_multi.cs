@@ -31,7 +31,8 @@ namespace iConfig
         {
             this.isNet = searchType == "NET";
             //登录向导只搜串口：转到网口后的第一次搜索也是广播搜索
-            this.isFirst = isFirst = isNet && LanType.channeltype != 0 ? 0 : isFirst;
+            if (isNet && LanType.channeltype != 0) isFirst = 0;
+            this.isFirst = isFirst;
             searchObj so = gvs.mainfrm.searchobj;
             this.Text = isFirst == 0 ? LanType.getText("search_title_first", "Broadcast search") : LanType.getText("search_title_manual", "Manual search");
             this.FormBorderStyle = FormBorderStyle.FixedDialog;

@@ -29,11 +29,17 @@ namespace iConfig.Tests
             }
             Environment.CurrentDirectory = dir;
             SQLiteHelper.DbPath = Path.Combine(dir, "Config", "iConfig.db");
+            NewStart();
+            return dir;
+        }
+
+        /// <summary>Empties the program's static device lists, as a new start of the program finds them.</summary>
+        public static void NewStart()
+        {
             searchObj.DeviceType.Clear();
             searchObj.SearchDevHash.Clear();
             devCommon.hashdev.Clear();
             devCommon.treeHash.Clear();
-            return dir;
         }
 
         /// <summary>The main window as the program shows it, logged in with the given password.</summary>

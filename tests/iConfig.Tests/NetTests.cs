@@ -128,7 +128,7 @@ namespace iConfig.Tests
                     Assert.Contains("NET0002 now address 2, IP 127.0.0.78", standIn.Text);
                     main.Close();
                 }
-                searchObj.DeviceType.Clear(); searchObj.SearchDevHash.Clear(); devCommon.hashdev.Clear(); devCommon.treeHash.Clear();
+                Fixture.NewStart();
                 dialogs.Answer = (f, text) =>
                 {
                     if (!(f is loginForm)) return DialogResult.No;

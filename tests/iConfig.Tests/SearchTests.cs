@@ -203,10 +203,7 @@ namespace iConfig.Tests
                 {
                     Fixture.Call(main, "mainForm_FormClosed", main, new FormClosedEventArgs(CloseReason.UserClosing));
                 }
-                Models.devCommon.hashdev.Clear();
-                Models.devCommon.treeHash.Clear();
-                Models.searchObj.SearchDevHash.Clear();
-                Models.searchObj.DeviceType.Clear();
+                Fixture.NewStart();
                 using (mainForm next = Fixture.OpenMain("super3333"))
                 {
                     Assert.Equal(new[] { "SN0001|1|SG30KTL", "SN0002|2|SG60KTL", "SN0003|3|SG110CX" }, Rows(next));
