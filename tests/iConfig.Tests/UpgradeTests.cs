@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using IapAtributeAnaly;
 using iConfig.Language;
@@ -52,7 +53,8 @@ namespace iConfig.Tests
         private static bool Upgraded(mainForm main, int row, string text)
         {
             DataGridViewCell c = Result(main, row);
-            return c != null && text.Equals(c.Value) && !main.bIsUpdate;
+            // the upgrade thread has ended, so nothing of it reaches the window after the test closes it
+            return c != null && text.Equals(c.Value) && !main.bIsUpdate && !Fixture.Field<Thread>(main, "thIapshow").IsAlive;
         }
 
         [Fact]

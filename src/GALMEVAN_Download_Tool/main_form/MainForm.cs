@@ -96,8 +96,11 @@ namespace iConfig
                 return true;
             }
             matchchinfo1 += mismatch1;
-            frmMessageShow frm = new frmMessageShow(matchchinfo1 + LanType.getText("msgUpForcedUp", ""));
-            frm.ShowDialog();
+            this.Invoke(new MethodInvoker(delegate()
+            {
+                frmMessageShow frm = new frmMessageShow(matchchinfo1 + LanType.getText("msgUpForcedUp", ""));
+                frm.ShowDialog();
+            }));
             if (!messageReturn)
             {
                 if (List_mismatch.Count == counts)
