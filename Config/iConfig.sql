@@ -181,7 +181,7 @@ INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('searchipRemaind','Remi
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('setfailure','Set failed','Set failed');
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('setipRepeat','Repeated IP address.','Repeated IP address.');
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('setover','Set successfully','Set successfully');
-INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('subweberror','The IP is not in the subnet of this computer.','The IP is not in the subnet of this computer.');
+INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('subweberror','子网掩码无效。','The subnet mask is not valid.');
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('sureUpdate','Are you sure to update?','Are you sure to update?');
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('title_ask','Question','Question');
 INSERT OR IGNORE INTO languageText(MsgText,Cn,En) VALUES('updateover','Update finished','Update finished');

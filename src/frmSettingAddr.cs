@@ -63,7 +63,7 @@ namespace iConfig
 
         private void setDHCP()
         {
-            if (Common.gvs.mainfrm.chWork == null)
+            if (Common.gvs.mainfrm.chWork == null || Common.gvs.mainfrm.chWork.Mode != Channel.ChannelAdapter.ChannelMode.Udp)
             {
                 Common.gvs.mainfrm.chWork = new Channel.ChannelAdapter(Channel.ChannelAdapter.ChannelMode.Udp);
 

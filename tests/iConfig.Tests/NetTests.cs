@@ -126,6 +126,7 @@ namespace iConfig.Tests
                     Fixture.Call(main, "submit_Click", main, EventArgs.Empty);
                     Assert.True(Dialogs.Pump(() => dialogs.All.Contains("Update finished"), 10000), dialogs.All);
                     Assert.Contains("NET0002 now address 2, IP 127.0.0.78", standIn.Text);
+                    Dbopt.SQLiteHelper.ExecuteSql("INSERT INTO devcomMgr VALUES(1,'/dev/ttyUSB9','SN0001',3,'SG30KTL')");//saved by an earlier serial run
                     main.Close();
                 }
                 Fixture.NewStart();

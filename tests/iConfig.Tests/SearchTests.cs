@@ -174,6 +174,29 @@ namespace iConfig.Tests
         }
 
         [Fact]
+        public void ASearchAfterADeletionGivesTheFoundDeviceANumberNoListedDeviceHas()
+        {
+            Fixture.NewWorkDir();
+            using (new StandIn(Port, "--no-udp-any", Devs))
+            using (Dialogs dialogs = new Dialogs())
+            using (mainForm main = Search(dialogs))
+            {
+                Row(main, "SN0002")[0] = true;
+                Fixture.Call(main, "btnDelete_Click", null, EventArgs.Empty);
+                dialogs.Answer = (f, text) =>
+                {
+                    if (f is frmSearch_multi) f.BeginInvoke((Action)(() => Fixture.Call(f, "btnStart_Click", null, EventArgs.Empty)));
+                    return f is frmSearch_multi ? DialogResult.None : DialogResult.No;
+                };
+                main.isFirst = 0;
+                main.showSearchFrm("COM");
+                Assert.True(Dialogs.Pump(() => DeviceNodes(main).Length == 3, 30000), dialogs.All);
+                Assert.Equal(new[] { "SN0001|1", "SN0002|2", "SN0003|3" }, main.table.Rows.Cast<DataRow>().Select(r => r[3] + "|" + r[1]).OrderBy(s => s));
+                Assert.Equal(3, Models.devCommon.hashdev.Count);
+            }
+        }
+
+        [Fact]
         public void TreeKeepsOneDeviceTypeCheckedAtATime()
         {
             Fixture.NewWorkDir();

@@ -236,19 +236,17 @@ namespace iConfig
                 Device olddev = devCommon.getDeviceFrmComm(System.Convert.ToInt32(this.table.Rows[rowindex][1]));//[DID]没改，仍是第一次找到的 did
                 
                 //更新设备通用table列表
-                this.table.Rows[rowindex][1] = rowindex + 1;// did
                 this.table.Rows[rowindex][2] = searchobj.comPort;
                 this.table.Rows[rowindex][3] = sSn;
                 this.table.Rows[rowindex][4] = addr;
                 this.table.Rows[rowindex][5] = System.Convert.ToString(searchObj.DeviceType[System.Convert.ToInt32 (bytDevDataA[23] * 256 + bytDevDataA[24] )]);
 
                 //假如等于设备号的话，更新设备列表
-                olddev.Did = rowindex + 1;
                 olddev.Sn = newDev.Sn;
                 olddev.Addr = newDev.Addr;
                 olddev.Devtype = newDev.Devtype;
 
-                newDev.Did = rowindex + 1;
+                newDev.Did = olddev.Did;
 
                 //设置成新的设备
                 searchObj.SearchDevHash[newDev.Sn] = newDev;
@@ -256,14 +254,8 @@ namespace iConfig
             else
             {
                 //注意did的顺序，不然会导致dgv中itemtag顺序不一致
-                if (table.Rows.Count == 0)
-                {
-                    newDev.Did = 1;
-                }
-                else
-                {
-                    newDev.Did = System.Convert.ToInt32 ( table.Rows[table.Rows.Count - 1][1] ) + 1;
-                }
+                newDev.Did = 1;
+                while (devCommon.hashdev.ContainsKey ( newDev.Did )) newDev.Did++;
                 this.addNewComRow ( newDev );//绑定datagridview的上层datatable：mainfrm.table
 
                 //更新设备通用列表

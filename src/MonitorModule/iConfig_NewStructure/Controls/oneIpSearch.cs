@@ -163,22 +163,20 @@ namespace iConfig.Controls
             if (searchObj.SearchDevHash.Contains(strsn))
             {
                 int row = gvs.mainfrm.findTableIndex(strsn);
-                Device devinfo = devCommon.getDeviceFrmComm(Convert.ToInt32(gvs.mainfrm.table.Rows[row][1]));
+                int did = Convert.ToInt32(gvs.mainfrm.table.Rows[row][1]);
+                Device devinfo = devCommon.getDeviceFrmComm(did);
 
-                //+1是为了序号从1开始显示
-                gvs.mainfrm.table.Rows[row][1] = row + 1;
                 gvs.mainfrm.table.Rows[row][2] = LanType.getText("column_text_net");
                 gvs.mainfrm.table.Rows[row][3] = strsn;
                 gvs.mainfrm.table.Rows[row][4] = codeid;
                 gvs.mainfrm.table.Rows[row][5] = ip;
                 gvs.mainfrm.table.Rows[row][6] = Convert.ToString(searchObj.DeviceType[localaddr]);
 
-                devinfo.Did = row + 1;
                 devinfo.Sn = dev.Sn;
                 devinfo.Addr = dev.Addr;
                 devinfo.Devtype = dev.Devtype;
 
-                dev.Did = row + 1;
+                dev.Did = did;
                 searchObj.SearchDevHash[dev.Sn] = dev;
             }
             else

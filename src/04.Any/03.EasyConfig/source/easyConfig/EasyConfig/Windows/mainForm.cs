@@ -294,12 +294,14 @@ namespace iConfig
                 {
                     deleterows = devBLL.DeleteTabel("devnetMgr");
                     insertrows = devBLL.InsertTable_net();
+                    devBLL.DeleteTabel("devcomMgr");//下次启动显示本次（网口）的设备
 
                 }
                 else
                 {
                     deleterows = devBLL.DeleteTabel("devcomMgr");
                     insertrows = devBLL.InsertTable_com();
+                    devBLL.DeleteTabel("devnetMgr");
 
                 }
                 Console.WriteLine("deleterows:" + deleterows + "  insertrows:" + insertrows);
