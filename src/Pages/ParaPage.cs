@@ -73,7 +73,7 @@ namespace iConfig.Usercontrol
             { "ucIslandActive", D("pg_islandactive", F(31230, "p_enable")) },
             { "ucIslandDetect", D("pg_islanddetect", F(31231, "p_enable"), R(31232, "p_time", 1, "s")) },
             { "ucISO", D("pg_iso", F(31233, "p_enable"), R(31234, "p_iso", 1, "kΩ")) },
-            // 旧协议高级、调试参数 31700-31707, 31714-31729；SN 31730-31739
+            // 旧协议高级、调试参数 31700-31707, 31714-31729；SN 在 4990-4999（搜索与运行信息读到的 SN）
             { "ucModbus", D("pg_modbus", R(31700, "p_baud", 100, "bps"), R(31701, "p_delay", 1, "ms")) },
             { "ucCompara", D("pg_compara", R(31702, "p_parity"), R(31703, "p_stopbits")) },
             { "ucBank", D("pg_bank", F(31704, "p_enable"), R(31705, "p_period", 1, "s")) },
@@ -86,8 +86,8 @@ namespace iConfig.Usercontrol
             { "ucPID", D("pg_pid", F(31724, "p_enable"), R(31725, "p_voltage", 0.1, "V")) },
             { "ucBoost", D("pg_boost", R(31726, "p_voltage", 0.1, "V"), R(31727, "p_current", 0.1, "A")) },
             { "ucMPPT", D("pg_mppt", F(31728, "p_enable"), R(31729, "p_period", 1, "min")) },
-            { "snupdate", D("pg_sn", R(31730, "p_sn", -10)) },
-            // 新协议（CX）31605-31669
+            { "snupdate", D("pg_sn", R(4990, "p_sn", -10)) },
+            // 新协议（CX）31605-31658
             { "newSpeedControl", D("pg_speed", F(31605, "p_enable"), R(31606, "p_rate_up", 0.1, "%/min"), R(31607, "p_rate_down", 0.1, "%/min")) },
             { "newWG", D("pg_wg", F(31608, "p_enable"), R(31609, "p_qratio", 0.1, "%"), R(31610, "p_pf", 0.001)) },
             { "ucRunTime_new", D("pg_runtime", R(31611, "p_start_time", 1, "s"), R(31612, "p_restart_time", 1, "s")) },
@@ -111,7 +111,7 @@ namespace iConfig.Usercontrol
             { "newMPPT", D("pg_mppt", F(31653, "p_enable"), R(31654, "p_period", 1, "min")) },
             { "newRatePower", D("pg_ratepower", R(31655, "p_power", 0.1, "kW")) },
             { "ucDebugAdvance", D("pg_debugadv", R(31656, "p_kp", 0.001), R(31657, "p_ki", 0.001), R(31658, "p_kd", 0.001)) },
-            { "snupdate_new", D("pg_sn", R(31660, "p_sn", -10)) },
+            { "snupdate_new", D("pg_sn", R(4990, "p_sn", -10)) },
         };
 
         protected int modbusaddr = 0;
@@ -335,7 +335,7 @@ namespace iConfig.Usercontrol
                 else
                 {
                     int v = (int)Math.Round(double.Parse(Boxes[k].Text.Trim(), CultureInfo.InvariantCulture) / r.Scale);
-                    if (v < short.MinValue || v > ushort.MaxValue)
+                    if (v < short.MinValue || v > short.MaxValue)
                     {
                         throw new OverflowException(r.Key + " = " + Boxes[k].Text);
                     }

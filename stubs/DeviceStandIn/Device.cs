@@ -216,6 +216,7 @@ namespace DeviceStandIn
                 var c = Clock();
                 x = new[] { c.Year, c.Month, c.Day, c.Hour, c.Minute, c.Second }[w - 4999];
             }
+            else if (w >= 4989 && w <= 4998) return InputLive(w, out v);   // SN: FC03 reads it where FC04 does (SN page)
             else if (w == 19999) x = 0x0100;   // protocol version: updata.iapVer reads 8208 (V2)
             else if (w == 20000) x = 0x0200;
             else if (w == 20002) x = McuCount;

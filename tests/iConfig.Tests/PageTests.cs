@@ -133,6 +133,32 @@ namespace iConfig.Tests
         }
 
         [Fact]
+        public void SnPageShowsTheDeviceSnAndTheSnSetThereIsTheOneASearchFinds()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (mainForm main = Open("admin2222"))
+            {
+                Fixture.Call(main, "tsbSnUpdate_Click", null, EventArgs.Empty);
+                ParaPage sn = (ParaPage)main.flowLayoutPanelSN.Controls[0];
+                Assert.True(Dialogs.Pump(() => sn.lbl_uclwrite.Text != "", 10000), standIn.Text);
+                Assert.Equal("SN0002", sn.Boxes[0].Text);
+                sn.Boxes[0].Text = "SNNEW0002";
+                sn.btnSet.PerformClick();
+                dialogs.Answer = (f, text) =>
+                {
+                    if (!(f is frmSearch_multi)) return DialogResult.No;
+                    Fixture.Field<ComboBox>(f, "cboPort").SelectedItem = Port;
+                    Fixture.Field<NumericUpDown>(f, "numBegin").Value = Fixture.Field<NumericUpDown>(f, "numEnd").Value = 2;
+                    f.BeginInvoke((Action)(() => Fixture.Call(f, "btnStart_Click", null, EventArgs.Empty)));
+                    return DialogResult.None;
+                };
+                main.isFirst = 1;
+                main.showSearchFrm("COM");
+                Assert.True(Dialogs.Pump(() => main.table.Rows.Cast<System.Data.DataRow>().Any(r => (string)r[3] == "SNNEW0002"), 20000), dialogs.All + standIn.Text);
+            }
+        }
+
+        [Fact]
         public void AdvancedTabsFollowTypeChannelAndPermission()
         {
             using (new Dialogs())

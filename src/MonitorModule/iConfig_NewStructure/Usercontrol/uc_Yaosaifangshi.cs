@@ -48,6 +48,11 @@ namespace iConfig.Usercontrol
             timer1.Enabled = false;
         }
 
+        private void btnRead_Click(object sender, EventArgs e)
+        {
+            btnReadData();
+        }
+
         private void btnReadData()
         {
             try
@@ -190,6 +195,7 @@ namespace iConfig.Usercontrol
             resources.ApplyResources(this.btnRead, "btnRead");
             this.btnRead.Name = "btnRead";
             this.btnRead.UseVisualStyleBackColor = true;
+            this.btnRead.Click += new System.EventHandler(this.btnRead_Click);
             // 
             // timer1
             // 

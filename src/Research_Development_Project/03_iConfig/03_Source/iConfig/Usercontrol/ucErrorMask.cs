@@ -80,11 +80,15 @@ namespace iConfig.Usercontrol
                 {
                     radioButton3.Checked = true;
                 }
+                else
+                    radioButton4.Checked = true;
                 int j = parabyte[5] * 256 + parabyte[6];
                 if (j == 170)
                 {
                     radioButton1.Checked = true;
                 }
+                else
+                    radioButton2.Checked = true;
             }
             return 0;
         }
