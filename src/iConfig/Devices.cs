@@ -484,6 +484,8 @@ namespace iConfig
             this.Invoke(new MethodInvoker(
                 delegate()
                 {
+                    btnAddFile.Enabled = dataGridViewUP.Enabled = radioButtonHMI.Enabled = radioButtonDSP.Enabled = radioButtonNETIO.Enabled = bstate;
+                    btnSave.Enabled = btnClsLog.Enabled = bstate;
                 }));
 
         }

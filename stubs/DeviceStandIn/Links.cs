@@ -20,7 +20,7 @@ namespace DeviceStandIn
         static List<KeyValuePair<Device, byte[]>> Run(byte[] pdu, IEnumerable<Device> hearers, bool serial, bool p2p)
         {
             var res = new List<KeyValuePair<Device, byte[]>>();
-            if (pdu.Length < 2) return res;
+            if (pdu.Length < 2) { Program.Log("     frame too short for a request, ignored: " + Program.Hex(pdu, 16)); return res; }
             lock (Program.Sync)
                 foreach (var d in hearers)
                 {
@@ -161,7 +161,7 @@ namespace DeviceStandIn
             var hearers = Program.Devices.Where(d => !Program.CheckBaud || d.Baud == line).ToList();
             var res = Run(pdu, hearers, true, false);
             string extra = Program.CheckBaud ? " [line " + line + " baud, " + hearers.Count + " listening]" : "";
-            if (pdu[0] == 0 && pdu[1] == 4 && res.Count > 0)
+            if (res.Count > 0 && pdu[0] == 0 && pdu[1] == 4)
             {   // broadcast search: each device answers in its own slot of the reply window
                 var slots = new List<KeyValuePair<int, byte[]>>();
                 for (int k = 0; k < res.Count; k++)
@@ -310,7 +310,7 @@ namespace DeviceStandIn
                 while (ReadFull(s, hdr, 6))
                 {
                     int len = hdr[4] << 8 | hdr[5];
-                    if (len < 2 || len > 260) break;
+                    if (len > 260) break;
                     var pdu = new byte[len];
                     if (!ReadFull(s, pdu, len)) break;
                     var res = Run(pdu, new[] { d }, false, true);
@@ -338,7 +338,7 @@ namespace DeviceStandIn
                     continue;
                 }
                 int len = n >= 6 ? buf[4] << 8 | buf[5] : 0;
-                if (len < 2 || 6 + len > n) continue;
+                if (n >= 6 && 6 + len > n) continue;
                 var hdr = new byte[6];
                 Array.Copy(buf, hdr, 6);
                 var pdu = new byte[len];

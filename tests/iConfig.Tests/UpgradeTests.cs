@@ -175,8 +175,10 @@ namespace iConfig.Tests
                 Fixture.Call(main, "toolStripButton1_Click", main, EventArgs.Empty);
                 Fixture.Field<RadioButton>(main, "radioButtonHMI").Checked = true;
                 Assert.True(Dialogs.Pump(() => standIn.Text.Contains("IAP file"), 20000), dialogs.All + standIn.Text);
+                Assert.False(Fixture.Field<Button>(main, "btnAddFile").Enabled || Fixture.Field<RadioButton>(main, "radioButtonDSP").Enabled);
                 Fixture.Call(main, "btnStop_Click", main, EventArgs.Empty);
                 Assert.True(Dialogs.Pump(() => Upgraded(main, 0, "Fail: Stop upgrade"), 60000), dialogs.All + standIn.Text);
+                Assert.True(Fixture.Field<Button>(main, "btnAddFile").Enabled && Fixture.Field<RadioButton>(main, "radioButtonDSP").Enabled);
                 Assert.Contains("NET0001 IAP logout", standIn.Text);
                 Assert.DoesNotContain("IAP image complete", standIn.Text);
             }
