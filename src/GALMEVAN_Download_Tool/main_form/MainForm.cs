@@ -466,7 +466,6 @@ namespace iConfig
                             childnode.Checked = false;
                         }
                     }
-                    if (listNodes.Exists(n => !n.Checked)) treeView1_Click(sender, e);//Mono 先触发 Click：按剩下的选中节点重新收集
                 }
             }
         }

@@ -192,6 +192,7 @@ namespace iConfig
             try
             {
                 this.AfterTrees(e);
+                if (e.Action == TreeViewAction.ByMouse) treeView1_NodeMouseClick(sender, new TreeNodeMouseClickEventArgs(e.Node, MouseButtons.Left, 1, 0, 0));//Mono 先触发 Click 再触发 NodeMouseClick：勾选时就取消其它设备
             }
             catch (Exception ex)
             {
