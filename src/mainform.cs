@@ -725,8 +725,7 @@ namespace iConfig
                     //没搜索到这个设备就添加，并显示在列表中，搜索到了则不添加
                     searchobj.successCount++;
                     ShowProgress(searchobj.currSearchCount, searchobj.successCount);
-                    sd.Did = 1;
-                    while (devCommon.hashdev.ContainsKey(sd.Did)) sd.Did++;
+                    sd.Did = devCommon.freeDid();
                     addNewComRow(sd);//当非配地址的时候，搜到一个，通知界面增加，实际上已经没有搜索这一说，这个无关紧要，只是状态提示可能出错
                     devCommon.addDeviceToCommon(sd);
                     searchObj.SearchDevHash.Add(sd.Sn, sd);

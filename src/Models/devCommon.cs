@@ -25,6 +25,14 @@ namespace iConfig.Models
             return (Device)hashdev[did];
         }
 
+        /// <summary>没有设备在用的最小 Did（新设备的序号）</summary>
+        public static int freeDid()
+        {
+            int did = 1;
+            while (hashdev.ContainsKey(did)) did++;
+            return did;
+        }
+
         public static void addTreeHash(TreeTypeObj treeObj)
         {
             treeHash[treeObj.typeViewName] = treeObj;

@@ -254,8 +254,7 @@ namespace iConfig
             else
             {
                 //注意did的顺序，不然会导致dgv中itemtag顺序不一致
-                newDev.Did = 1;
-                while (devCommon.hashdev.ContainsKey ( newDev.Did )) newDev.Did++;
+                newDev.Did = devCommon.freeDid ( );
                 this.addNewComRow ( newDev );//绑定datagridview的上层datatable：mainfrm.table
 
                 //更新设备通用列表

@@ -182,8 +182,7 @@ namespace iConfig.Controls
             else
             {
                 //此更改是为了添加新设备时序号可以自动增加
-                dev.Did = 1;
-                while (devCommon.hashdev.ContainsKey(dev.Did)) dev.Did++;
+                dev.Did = devCommon.freeDid();
 
                 gvs.mainfrm.addNewComRow(dev);
                 devCommon.addDeviceToCommon(dev);
