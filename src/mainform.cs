@@ -689,6 +689,8 @@ namespace iConfig
                 sd.Addr = iaddr;
                 sd.Devtype = Convert.ToString(searchObj.DeviceType[idevtype]);
                 sd.Ipaddr = sIp;
+                searchobj.successCount++;
+                ShowProgress(searchobj.currSearchCount, searchobj.successCount);
                 
                 if (searchObj.SearchDevHash.Contains(sSn))
                 {
@@ -717,14 +719,13 @@ namespace iConfig
                     comdeviceold.Addr = sd.Addr;
                     comdeviceold.Devtype = sd.Devtype;
                     comdeviceold.Ipaddr = sd.Ipaddr;
-                    sd.Did = did;
+                    comdeviceold.Channelname = sd.Channelname;
+                    sd = comdeviceold;
                     searchObj.SearchDevHash[sd.Sn] = sd;
                 }
                 else
                 {
                     //没搜索到这个设备就添加，并显示在列表中，搜索到了则不添加
-                    searchobj.successCount++;
-                    ShowProgress(searchobj.currSearchCount, searchobj.successCount);
                     sd.Did = devCommon.freeDid();
                     addNewComRow(sd);//当非配地址的时候，搜到一个，通知界面增加，实际上已经没有搜索这一说，这个无关紧要，只是状态提示可能出错
                     devCommon.addDeviceToCommon(sd);

@@ -197,6 +197,27 @@ namespace iConfig.Tests
         }
 
         [Fact]
+        public void ASearchThatFindsTheListedDevicesAgainEndsByItselfAndTheirAssignmentShowsInTheTree()
+        {
+            Fixture.NewWorkDir();
+            using (new StandIn(Port, "--no-udp-any", Devs))
+            using (Dialogs dialogs = new Dialogs())
+            using (mainForm main = Search(dialogs))
+            {
+                dialogs.Answer = (f, text) =>
+                {
+                    if (f is frmSettingAddr) Fixture.Field<NumericUpDown>(f, "numericUpDown1").Value = 10;
+                    if (f is frmSearch_multi || f is frmSettingAddr) f.BeginInvoke((Action)(() => Fixture.Call(f, f is frmSettingAddr ? "btnYES_Click" : "btnStart_Click", null, EventArgs.Empty)));
+                    return f is frmSearch_multi || f is frmSettingAddr ? DialogResult.None : text.Contains("Assign addresses") ? DialogResult.Yes : DialogResult.No;
+                };
+                main.isFirst = 0;
+                main.showSearchFrm("COM");
+                Assert.True(Dialogs.Pump(() => DeviceNodes(main).Contains("#12(SN0003)"), 45000), dialogs.All);
+                Assert.DoesNotContain("Continue searching?", dialogs.All);
+            }
+        }
+
+        [Fact]
         public void TreeKeepsOneDeviceTypeCheckedAtATime()
         {
             Fixture.NewWorkDir();

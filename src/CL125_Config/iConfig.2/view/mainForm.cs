@@ -245,8 +245,9 @@ namespace iConfig
                 olddev.Sn = newDev.Sn;
                 olddev.Addr = newDev.Addr;
                 olddev.Devtype = newDev.Devtype;
+                olddev.Channelname = newDev.Channelname;
 
-                newDev.Did = olddev.Did;
+                newDev = olddev;
 
                 //设置成新的设备
                 searchObj.SearchDevHash[newDev.Sn] = newDev;

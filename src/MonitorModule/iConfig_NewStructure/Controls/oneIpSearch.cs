@@ -175,8 +175,10 @@ namespace iConfig.Controls
                 devinfo.Sn = dev.Sn;
                 devinfo.Addr = dev.Addr;
                 devinfo.Devtype = dev.Devtype;
+                devinfo.Channelname = dev.Channelname;
+                devinfo.Ipaddr = dev.Ipaddr;
 
-                dev.Did = did;
+                dev = devinfo;
                 searchObj.SearchDevHash[dev.Sn] = dev;
             }
             else
