@@ -94,7 +94,6 @@ namespace iConfig
             this.btnStop = new System.Windows.Forms.Button();
             this.dgvResult = new System.Windows.Forms.DataGridView();
             this.richTextBoxIap = new System.Windows.Forms.RichTextBox();
-            this.richTextBoxEx1 = new System.Windows.Forms.RichTextBox();
             this.btnSave = new System.Windows.Forms.Button();
             this.btnClsLog = new System.Windows.Forms.Button();
             this.TimerGetData = new System.Windows.Forms.Timer();
@@ -411,9 +410,8 @@ namespace iConfig
             this.dgvResult.AllowUserToAddRows = false;
             this.dgvResult.Dock = System.Windows.Forms.DockStyle.Fill;
             this.grpLog.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.grpLog.Controls.AddRange(new System.Windows.Forms.Control[] { this.richTextBoxIap, this.richTextBoxEx1, this.btnSave, this.btnClsLog });
+            this.grpLog.Controls.AddRange(new System.Windows.Forms.Control[] { this.richTextBoxIap, this.btnSave, this.btnClsLog });
             this.richTextBoxIap.SetBounds(10, 20, 620, 120);
-            this.richTextBoxEx1.Visible = false;
             this.btnSave.SetBounds(640, 20, 100, 26);
             this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
             this.btnClsLog.SetBounds(640, 52, 100, 26);
@@ -522,7 +520,6 @@ namespace iConfig
             this.btnStop.Name = "btnStop";
             this.dgvResult.Name = "dgvResult";
             this.richTextBoxIap.Name = "richTextBoxIap";
-            this.richTextBoxEx1.Name = "richTextBoxEx1";
             this.btnSave.Name = "btnSave";
             this.btnClsLog.Name = "btnClsLog";
             this.tabPage18.Name = "tabPage18";
@@ -661,7 +658,6 @@ namespace iConfig
         private System.Windows.Forms.Button btnStop;
         private System.Windows.Forms.DataGridView dgvResult;
         private System.Windows.Forms.RichTextBox richTextBoxIap;
-        private System.Windows.Forms.RichTextBox richTextBoxEx1;
         private System.Windows.Forms.Button btnSave;
         private System.Windows.Forms.Button btnClsLog;
         private System.Windows.Forms.Timer TimerGetData;

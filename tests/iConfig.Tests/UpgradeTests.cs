@@ -131,6 +131,7 @@ namespace iConfig.Tests
                 Assert.Contains("NET0001 IAP file LCD_SG30KTL_V11_A, 3024 bytes, 15 packages", standIn.Text);
                 Assert.Contains("NET0001 IAP image complete, state 4", standIn.Text);
                 Assert.Equal(serial, standIn.Text.Contains("NET0001 serial speed now 57600"));
+                Assert.Contains("File packages:15", Fixture.Field<RichTextBox>(main, "richTextBoxIap").Text);
             }
         }
 

@@ -163,7 +163,7 @@ namespace iConfig
             string str = "";
             this.Invoke(new MethodInvoker(delegate
                  {
-                     str = richTextBoxEx1.Text;
+                     str = richTextBoxIap.Text;
                  }));
             return str;
         }
