@@ -163,8 +163,7 @@ namespace iConfig.Controls
             if (searchObj.SearchDevHash.Contains(strsn))
             {
                 int row = gvs.mainfrm.findTableIndex(strsn);
-                int did = Convert.ToInt32(gvs.mainfrm.table.Rows[row][1]);
-                Device devinfo = devCommon.getDeviceFrmComm(did);
+                Device devinfo = devCommon.getDeviceFrmComm(Convert.ToInt32(gvs.mainfrm.table.Rows[row][1]));
 
                 gvs.mainfrm.table.Rows[row][2] = LanType.getText("column_text_net");
                 gvs.mainfrm.table.Rows[row][3] = strsn;
