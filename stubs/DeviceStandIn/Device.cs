@@ -98,6 +98,7 @@ namespace DeviceStandIn
                 }
                 else if (bcast && !p2p) return null;
                 if (n < 1 || n > 125) return Exc(p, 3);
+                if (Program.NoReg.Contains(start + 1)) return Exc(p, 2);
                 var r = new byte[3 + 2 * n];
                 r[0] = search ? (byte)Addr : p[0]; r[1] = (byte)fc; r[2] = (byte)(2 * n);
                 for (int i = 0; i < n; i++)

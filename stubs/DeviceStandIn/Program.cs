@@ -16,6 +16,7 @@ namespace DeviceStandIn
         public static int SlotMs = 300;
         public static bool CheckBaud;
         public static bool NoUdpAny;      // no UDP on 0.0.0.0: this stand-in hears no broadcast
+        public static readonly List<int> NoReg = new List<int>();   // reads starting here get exception 2 (--no-reg)
         static readonly object logLock = new object();
 
         const string Usage =
@@ -33,6 +34,7 @@ namespace DeviceStandIn
   --check-baud      a device hears serial frames only at its own speed (set by 21003/21005)
   --no-udp-any      no UDP on 0.0.0.0 (no broadcasts heard; several stand-ins can run side by side)
   --baud N          initial serial speed of the devices (default 9600)
+  --no-reg R        a read starting at register R (the code's number, wire R-1) gets exception 2
   DeviceStandIn.exe --make-sgu OUT.sgu --info INFO.txt --code CODE.txt --key KEY";
 
         static int Main(string[] args)
@@ -65,6 +67,7 @@ namespace DeviceStandIn
                         case "--check-baud": CheckBaud = true; break;
                         case "--no-udp-any": NoUdpAny = true; break;
                         case "--baud": baud = int.Parse(next()); break;
+                        case "--no-reg": NoReg.Add(int.Parse(next())); break;
                         case "--make-sgu": sgu = next(); break;
                         case "--info": info = next(); break;
                         case "--code": code = next(); break;

@@ -66,6 +66,19 @@ namespace iConfig.Tests
             }
         }
 
+        // A device without register 5071 answers its read with an exception: that cell keeps its initial 0, the rest is read
+        [Fact]
+        public void AnExceptionReplyLeavesItsCellAsItWasAndTheViewGoesOn()
+        {
+            using (StandIn standIn = new StandIn(Port, "--no-udp-any --no-reg 5071", "SN0061,A080,1,127.0.0.61"))
+            using (Dialogs dialogs = new Dialogs())
+            using (mainForm main = OpenInfoView("super3333", "SG110CX,SN0061,1"))
+            {
+                Assert.True(Dialogs.Pump(() => Cell(main, "dgvInfo", 4, 2).Contains(DateTime.Now.Year + " "), 20000), standIn.Text);
+                Assert.Equal("0", Cell(main, "dgvInfo", 6, 6));
+            }
+        }
+
         [Fact]
         public void DebugInfoIsForTheSuperPasswordOnlyAndSeveralDevicesAreRefused()
         {

@@ -81,10 +81,10 @@ namespace iConfig.Controls
                 {
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[10][2] = device.devpoint.HsInfoView[5113];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[7][6] = device.devpoint.HsInfoView[5114];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[19][2] = device.devpoint.HsInfoView[5115].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5115];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[20][2] = device.devpoint.HsInfoView[5116].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5116];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[21][2] = device.devpoint.HsInfoView[5117].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5117];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[22][2] = device.devpoint.HsInfoView[5118].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5118];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[19][2] = device.devpoint.HsInfoView[5115].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5115];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[20][2] = device.devpoint.HsInfoView[5116].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5116];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[21][2] = device.devpoint.HsInfoView[5117].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5117];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[22][2] = device.devpoint.HsInfoView[5118].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5118];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[8][6] = device.devpoint.HsInfoView[5128];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[9][6] = device.devpoint.HsInfoView[5146];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[10][6] = device.devpoint.HsInfoView[5147];
@@ -176,17 +176,23 @@ namespace iConfig.Controls
                 Console.WriteLine(BitConverter.ToString(b4990).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result4990 = gvs.mainfrm.ReadBytes(b4990, device.Ipaddr);//读取数据
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result4990).Replace('-', ' '));
-                parseData_4990_5045_5049_new(result4990);
+                if (result4990 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result4990).Replace('-', ' '));
+                    parseData_4990_5045_5049_new(result4990);
+                }
 
                 Console.WriteLine("动态刷新数据5071：");
                 byte[] b5071 = Read_03_04(0x04, (byte)modbusaddr, 5071, 1);
                 Console.WriteLine(BitConverter.ToString(b5071).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result5071 = gvs.mainfrm.ReadBytes(b5071, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result5071).Replace('-', ' '));
-                device.devpoint.HsInfoView[5071] = Convert.ToInt32(result5071[3] * 256 + result5071[4]);
-                iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[6][6] = device.devpoint.HsInfoView[5071];
+                if (result5071 != null && proMgr.CRC16(result5071) == 0 && result5071.Length >= 5 && result5071[1] == 0x04)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result5071).Replace('-', ' '));
+                    device.devpoint.HsInfoView[5071] = Convert.ToInt32(result5071[3] * 256 + result5071[4]);
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[6][6] = device.devpoint.HsInfoView[5071];
+                }
 
                 
 
@@ -199,8 +205,11 @@ namespace iConfig.Controls
                 Console.WriteLine(BitConverter.ToString(b5113).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result5113 = gvs.mainfrm.ReadBytes(b5113, device.Ipaddr);//读取数据
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result5113).Replace('-', ' '));
-                parseData_5113_5147(result5113);
+                if (result5113 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result5113).Replace('-', ' '));
+                    parseData_5113_5147(result5113);
+                }
 
                 Console.WriteLine("动态刷新数据7013：");
                 byte[] b7013 =  Read_7013((byte)modbusaddr);
@@ -238,8 +247,11 @@ namespace iConfig.Controls
                 Console.WriteLine(BitConverter.ToString(b32200).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result32200 = gvs.mainfrm.ReadBytes(b32200, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result32200).Replace('-', ' '));
-                parseData_32200_0x3(result32200);
+                if (result32200 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result32200).Replace('-', ' '));
+                    parseData_32200_0x3(result32200);
+                }
 
 
                 if (iConfig.Common.gvs.mainfrm.tabControlInfo.SelectedTab.Name.Contains("tpDebug"))
@@ -249,9 +261,12 @@ namespace iConfig.Controls
                     Console.WriteLine(BitConverter.ToString(b32263).Replace('-', ' '));
                     if (gvs.mainfrm.timerReadView.Enabled == false) return;
                     byte[] result32263 = gvs.mainfrm.ReadBytes(b32263, device.Ipaddr);
-                    Console.WriteLine("回读报文：" + BitConverter.ToString(result32263).Replace('-', ' '));
-                    device.devpoint.HsInfoView[32263] = Convert.ToInt32(result32263[3] * 256 + result32263[4]);
-                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[15][6] = device.devpoint.HsInfoView[32263];
+                    if (result32263 != null && proMgr.CRC16(result32263) == 0 && result32263.Length >= 5 && result32263[1] == 0x03)
+                    {
+                        Console.WriteLine("回读报文：" + BitConverter.ToString(result32263).Replace('-', ' '));
+                        device.devpoint.HsInfoView[32263] = Convert.ToInt32(result32263[3] * 256 + result32263[4]);
+                        iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[15][6] = device.devpoint.HsInfoView[32263];
+                    }
 
                 }
                 #endregion 光伏-可编程
@@ -263,8 +278,11 @@ namespace iConfig.Controls
                  Console.WriteLine(BitConverter.ToString(b30020).Replace('-', ' '));
                  if (gvs.mainfrm.timerReadView.Enabled == false) return;
                  byte[] result30020 = gvs.mainfrm.ReadBytes(b30020, device.Ipaddr);
-                 Console.WriteLine("回读报文：" + BitConverter.ToString(result30020).Replace('-', ' '));
-                 parseData_30020_0x4(result30020);
+                 if (result30020 != null)
+                 {
+                     Console.WriteLine("回读报文：" + BitConverter.ToString(result30020).Replace('-', ' '));
+                     parseData_30020_0x4(result30020);
+                 }
 
                 #endregion 并网-可编程
                 gvs.mainfrm.timerReadFlag = false;
@@ -602,6 +620,10 @@ namespace iConfig.Controls
                     iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[14][6] = device.devpoint.HsInfoView[32243];
 
                 }
+                if (iConfig.Common.gvs.mainfrm.tabControlInfo.SelectedTab.Name.Contains("tpRunInfo"))
+                {
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[6][2] = device.devpoint.HsInfoView[32214];
+                }
             }
         }
 
@@ -629,11 +651,11 @@ namespace iConfig.Controls
                 if (iConfig.Common.gvs.mainfrm.tabControlInfo.SelectedTab.Name.Contains("tpDebug"))
                 {
 
-                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[16][6] = device.devpoint.HsInfoView[70020].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[70020];
-                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[17][6] = device.devpoint.HsInfoView[70021].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[70021];
-                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[18][6] = device.devpoint.HsInfoView[70022].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[70022];
+                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[16][6] = device.devpoint.HsInfoView[70020].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[70020];
+                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[17][6] = device.devpoint.HsInfoView[70021].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[70021];
+                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[18][6] = device.devpoint.HsInfoView[70022].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[70022];
                     iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[19][6] = device.devpoint.HsInfoView[70023].ToString().Equals(("65535")) ? "N/A" : device.devpoint.HsInfoView[70023];
-                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[20][6] = device.devpoint.HsInfoView[70024].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[70024];
+                    iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[20][6] = device.devpoint.HsInfoView[70024].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[70024];
                     iConfig.Common.gvs.mainfrm.newDebug_tabledgv.Rows[21][6] = device.devpoint.HsInfoView[70030].ToString().Equals(("65535")) ? "N/A" : device.devpoint.HsInfoView[70030];
                 }
             }
@@ -759,12 +781,11 @@ namespace iConfig.Controls
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[12][2] = device.devpoint.HsInfoView[5008];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[13][2] = device.devpoint.HsInfoView[5011];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[14][2] = device.devpoint.HsInfoView[5012];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[15][2] = device.devpoint.HsInfoView[5013].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5013];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[16][2] = device.devpoint.HsInfoView[5014].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5014];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[17][2] = device.devpoint.HsInfoView[5015].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5015];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[18][2] = device.devpoint.HsInfoView[5016].ToString().Equals("6553.5") ? "N/A" : device.devpoint.HsInfoView[5016];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[15][2] = device.devpoint.HsInfoView[5013].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5013];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[16][2] = device.devpoint.HsInfoView[5014].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5014];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[17][2] = device.devpoint.HsInfoView[5015].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5015];
+                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[18][2] = device.devpoint.HsInfoView[5016].Equals(6553.5) ? "N/A" : device.devpoint.HsInfoView[5016];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[5][2] = device.devpoint.HsInfoView[5017];
-                    iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[6][2] = device.devpoint.HsInfoView[32214];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[24][2] = device.devpoint.HsInfoView[5019];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[25][2] = device.devpoint.HsInfoView[5020];
                     iConfig.Common.gvs.mainfrm.newInfo_tabledgv.Rows[26][2] = device.devpoint.HsInfoView[5021];
@@ -803,8 +824,11 @@ namespace iConfig.Controls
                 Console.WriteLine(BitConverter.ToString(b4990).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result4990 = gvs.mainfrm.ReadBytes(b4990, device.Ipaddr);//读取数据
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result4990).Replace('-', ' '));
-                parseData_4990_5045(result4990);
+                if (result4990 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result4990).Replace('-', ' '));
+                    parseData_4990_5045(result4990);
+                }
 
                 #endregion 读取基本信息
 
@@ -815,8 +839,11 @@ namespace iConfig.Controls
                 Console.WriteLine(BitConverter.ToString(b5113).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result5113 = gvs.mainfrm.ReadBytes(b5113, device.Ipaddr);//读取数据
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result5113).Replace('-', ' '));
-                parseData_5113(result5113);
+                if (result5113 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result5113).Replace('-', ' '));
+                    parseData_5113(result5113);
+                }
 
                 Console.WriteLine("动态刷新数据7013：");
                 byte[] b7013 = Read_7013((byte)modbusaddr);
@@ -855,32 +882,44 @@ namespace iConfig.Controls
                 Console.WriteLine(BitConverter.ToString(b36000).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result36000 = gvs.mainfrm.ReadBytes(b36000, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result36000).Replace('-', ' '));
-                parseData_36000(result36000);
+                if (result36000 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result36000).Replace('-', ' '));
+                    parseData_36000(result36000);
+                }
 
                 Console.WriteLine("动态刷新数据36125：");
                 byte[] b36125 = Read_36125((byte)modbusaddr);
                 Console.WriteLine(BitConverter.ToString(b36125).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result36125 = gvs.mainfrm.ReadBytes(b36125, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result36125).Replace('-', ' '));
-                parseData_36125(result36125);
+                if (result36125 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result36125).Replace('-', ' '));
+                    parseData_36125(result36125);
+                }
 
                 Console.WriteLine("动态刷新数据36191：");
                 byte[] b36191 = Read_36191((byte)modbusaddr);
                 Console.WriteLine(BitConverter.ToString(b36191).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result36191 = gvs.mainfrm.ReadBytes(b36191, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result36191).Replace('-', ' '));
-                parseData_36191(result36191);
+                if (result36191 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result36191).Replace('-', ' '));
+                    parseData_36191(result36191);
+                }
 
                 Console.WriteLine("动态刷新数据36253：");
                 byte[] b36253 = Read_36253((byte)modbusaddr);
                 Console.WriteLine(BitConverter.ToString(b36253).Replace('-', ' '));
                 if (gvs.mainfrm.timerReadView.Enabled == false) return;
                 byte[] result36253 = gvs.mainfrm.ReadBytes(b36253, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(result36253).Replace('-', ' '));
-                parseData_36253(result36253);
+                if (result36253 != null)
+                {
+                    Console.WriteLine("回读报文：" + BitConverter.ToString(result36253).Replace('-', ' '));
+                    parseData_36253(result36253);
+                }
 
 
                 #endregion 光伏-可编程

@@ -564,7 +564,7 @@ namespace iConfig
         {
             hexString = hexString.Replace ( " " , "" );
             if ((hexString.Length % 2) != 0)
-                hexString += " ";
+                hexString = hexString.Insert ( hexString.Length - 1 , "0" );
 
             byte[] returnBytes = new byte[hexString.Length / 2];
             for (int i = 0 ; i < returnBytes.Length ; i++)
