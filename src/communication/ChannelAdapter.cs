@@ -189,6 +189,7 @@ namespace iConfig.Channel
                                        
                                         System.Windows.Forms.MessageBox.Show(LanType.getText("msgport_error"));
                                         System.Windows.Forms.Application.Exit();
+                                        return false;
                                     }
                                        
                                     return true;
@@ -277,6 +278,8 @@ namespace iConfig.Channel
                                     }
                                     else
                                     {
+                                        m_NetProperties.socWork.Close();
+                                        m_NetProperties.socWork = null;
                                         return false;
                                     }
                                 }
@@ -508,8 +511,9 @@ namespace iConfig.Channel
                                     m_udpProperties.udpWork.Client.ReceiveTimeout = 1000;
                                     System.Console.WriteLine(" m_udpProperties.iep" + m_udpProperties.iep + "pre get bytes:");
                                       
+                                    int udpport = m_udpProperties.iep.Port;
                                     bytDataA = m_udpProperties.udpWork.Receive(ref m_udpProperties.iep);
-                                    m_udpProperties.iep = new IPEndPoint(IPAddress.Parse(gvs.mainfrm.searchobj.broadcastip), 502);
+                                    m_udpProperties.iep = new IPEndPoint(IPAddress.Parse(gvs.mainfrm.searchobj.broadcastip), udpport);
                                
                                     return true;
                                 }

@@ -82,6 +82,32 @@ namespace iConfig.Tests
         }
 
         [Fact]
+        public void UdpChannelOfTheNetIoUpgradeKeepsItsPortAfterAReply()
+        {
+            Fixture.NewWorkDir();
+            using (mainForm main = Fixture.OpenMain("super3333"))
+            using (System.Net.Sockets.UdpClient netIo = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9999)))
+            {
+                main.searchobj.broadcastip = "127.0.0.1";
+                main.startNetIoUpgrade = true;
+                Channel.ChannelAdapter ch = new Channel.ChannelAdapter(Channel.ChannelAdapter.ChannelMode.Udp);
+                Assert.True(ch.InitalUDP());
+                netIo.Client.ReceiveTimeout = 2000;
+                System.Net.IPEndPoint from = null;
+                Assert.True(ch.writeData(new byte[] { 1 }));
+                Assert.Equal(new byte[] { 1 }, netIo.Receive(ref from));
+                netIo.Send(new byte[] { 9 }, 1, from);
+                byte[] reply = null;
+                Assert.True(ch.readData(ref reply));
+                Assert.Equal(new byte[] { 9 }, reply);
+                Assert.True(ch.writeData(new byte[] { 2 }));
+                Assert.Equal(new byte[] { 2 }, netIo.Receive(ref from));
+                ch.closeChannel();
+                main.startNetIoUpgrade = false;
+            }
+        }
+
+        [Fact]
         public void SubmitRefusesAnIpOutsideTheSubnetARepeatedIpAndThePcsOwnIp()
         {
             Fixture.NewWorkDir();
