@@ -141,12 +141,12 @@ namespace Device_Manager
                 return -8;
             XmlDocument objXmlDoc = new XmlDocument();
             objXmlDoc.Load(strXmlPath);
-            XmlNodeList nodeList = objXmlDoc.DocumentElement.ChildNodes;
+            XmlNodeList nodeList = objXmlDoc.DocumentElement.SelectNodes("*");
             foreach (XmlElement eleDevice in nodeList)
             {
                 if (eleDevice.Name.ToLower() == "device")
                 {
-                    XmlNodeList nodeSecondList = eleDevice.ChildNodes;
+                    XmlNodeList nodeSecondList = eleDevice.SelectNodes("*");
                     if (nodeSecondList.Count <= 0)
                         return -9;
                     int i = 0;
@@ -159,7 +159,7 @@ namespace Device_Manager
                 {
                     if (eleDevice.Attributes["timeinterval"].Value != "")
                          iTimeInterval = Convert .ToInt32 ( eleDevice.Attributes["timeinterval"].Value);
-                    XmlNodeList nodeSecondList = eleDevice.ChildNodes;
+                    XmlNodeList nodeSecondList = eleDevice.SelectNodes("*");
                     if (nodeSecondList.Count > 0)
                     {
                         strsPassWord = new string[nodeSecondList.Count, 2];
@@ -277,7 +277,7 @@ namespace Device_Manager
                 {
                     if (strPntId == eleDevice.Attributes["id"].Value)
                     {
-                        XmlNodeList nodelist = eleDevice.ChildNodes;
+                        XmlNodeList nodelist = eleDevice.SelectNodes("*");
                         objPntExp.strArrayWord = new string[nodelist.Count, 2];
                         int iq = 0;
                         foreach (XmlElement eleDeviceChild in nodelist)
@@ -293,7 +293,7 @@ namespace Device_Manager
                     
                     if (strPntId == eleDevice.Attributes["id"].Value)
                     {
-                        XmlNodeList nodelist = eleDevice.ChildNodes;
+                        XmlNodeList nodelist = eleDevice.SelectNodes("*");
                         int iIndex = 0;
                         if ( strDataType.Contains ("32"))
                         {
@@ -349,7 +349,7 @@ namespace Device_Manager
         {
             if (strId != "")
             {
-                string[] sIds = strId.Split(' ');
+                string[] sIds = strId.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                 ipntNoList = new List<int>();
                 foreach (string strs in sIds)
