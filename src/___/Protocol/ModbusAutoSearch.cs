@@ -25,6 +25,7 @@ namespace iConfig.Protocol
                     dat = proMgr.getCmdReadData2((byte)addr, 4, 4989, 0, 11);
                     break;
                 case ProtocolMode.ModbusTcp:
+                case ProtocolMode.ModbusUdp:
                     dat = proMgr.getCmdReadData2_net((byte)addr, 4, 4989, 0, 11);
                     break;
                 default:
@@ -118,7 +119,7 @@ namespace iConfig.Protocol
                 case ProtocolMode.ModbusTcp:
                 case ProtocolMode.ModbusUdp:
                     byte[] bytSN2 = snToBytes(sSN, 16);
-                    byte[] bytData2 = new byte[2 + 16 + 1 + 4]; // 最后四位 是IP地址
+                    byte[] bytData2 = new byte[2 + 16 + 4]; // 最后四位 是IP地址
                     for (int i = 0; i <= 15; i++)
                     {
                         bytData2[i] = bytSN2[i];
@@ -148,6 +149,7 @@ namespace iConfig.Protocol
                     dat = proMgr.getCmdWriteData(0, 16, 4885, bytData);
                     break;
                 case ProtocolMode.ModbusTcp:
+                case ProtocolMode.ModbusUdp:
                     dat = proMgr.getCmdWriteData_net(0, 16, 4885, bytData);
                     break;
                 default:
