@@ -122,7 +122,7 @@ namespace iConfig.BLL
         {
             StringBuilder sb = new StringBuilder();
             ArrayList keys = new ArrayList(devCommon.hashdev.Keys);
-            int result = 0;
+            int result = 0, terms = 0;
             if (keys.Count > 0)
             {
                 keys.Sort();
@@ -130,6 +130,11 @@ namespace iConfig.BLL
                 {
                     Console.WriteLine("did:------------ " + did);
                     Device dev = (Device)devCommon.hashdev[did];
+                    if (++terms % 500 == 0)//SQLite 一条复合 SELECT 最多 500 项，分批插入
+                    {
+                        result += SQLiteHelper.ExecuteSql(sb.ToString());
+                        sb.Clear();
+                    }
                     if (string.IsNullOrEmpty(sb.ToString()))
                     {
                         sb.AppendFormat("INSERT INTO [devcomMgr](d_id,channel,sn,addr,dtype) select {0},'{1}','{2}',{3},'{4}' ",
@@ -141,7 +146,7 @@ namespace iConfig.BLL
                             did, Quote(dev.Channelname.Trim()), Quote(dev.Sn.Replace('\0', ' ').Trim()), dev.Addr, Quote(dev.Devtype.Trim()));
                     }
                 }
-                result = SQLiteHelper.ExecuteSql(sb.ToString());
+                result += SQLiteHelper.ExecuteSql(sb.ToString());
                 sb.Clear();
             }
             return result;
@@ -151,7 +156,7 @@ namespace iConfig.BLL
         {
             StringBuilder sb = new StringBuilder();
             ArrayList keys = new ArrayList(devCommon.hashdev.Keys);
-            int result = 0;
+            int result = 0, terms = 0;
             if (keys.Count > 0)
             {
                 keys.Sort();
@@ -159,6 +164,11 @@ namespace iConfig.BLL
                 {
                     Console.WriteLine("did:------------ " + did);
                     Device dev = (Device)devCommon.hashdev[did];
+                    if (++terms % 500 == 0)//SQLite 一条复合 SELECT 最多 500 项，分批插入
+                    {
+                        result += SQLiteHelper.ExecuteSql(sb.ToString());
+                        sb.Clear();
+                    }
                     if (string.IsNullOrEmpty(sb.ToString()))
                     {
                         sb.AppendFormat("INSERT INTO [devnetMgr](d_id,channel,sn,addr,ipaddr,dtype) select {0},'{1}','{2}',{3},'{4}','{5}' ",
@@ -170,7 +180,7 @@ namespace iConfig.BLL
                             did, Quote(dev.Channelname.Trim()), Quote(dev.Sn.Replace('\0', ' ').Trim()), dev.Addr, Quote(dev.Ipaddr), Quote(dev.Devtype.Trim()));
                     }
                 }
-                result = SQLiteHelper.ExecuteSql(sb.ToString());
+                result += SQLiteHelper.ExecuteSql(sb.ToString());
                 sb.Clear();
             }
             return result;
