@@ -114,7 +114,7 @@ namespace DeviceStandIn
                 if (fc == 6) { n = 1; data = new[] { p[4], p[5] }; }
                 else
                 {
-                    // the NET set-address frame (4873) carries 23 bytes for n = 11: a byte count of 2n+1 is taken too
+                    // a byte count of 2n+1 (one byte past the last register) is taken too
                     if (p.Length < 7 || n < 1 || n > 123 || p[6] / 2 != n || p.Length < 7 + p[6])
                         return bcast && !p2p ? null : Exc(p, 3);
                     data = new byte[p[6]];
