@@ -25,6 +25,7 @@ namespace iConfig.Usercontrol
         {
             InitializeComponent();
             this.getLanguage(btnset, lblwriten);
+            this.device = new Device();//地址 0：广播，IP 为空
         }
         public void getLanguage(string btnset, string lblwriten)
         {
@@ -34,6 +35,10 @@ namespace iConfig.Usercontrol
         public void SetDevinfo(int maddr, int  raddr, int rcount)
         {
             this.modbusaddr = maddr;
+            foreach (Device dev in devCommon.hashdev.Values)
+            {
+                if (dev.Addr == maddr) this.device = dev;
+            }
             regaddr = raddr;
             regcount = rcount;
         }
@@ -55,9 +60,9 @@ namespace iConfig.Usercontrol
             switch (LanType.channeltype)
             {
                 case 1:
-                    return proMgr.getCmdWriteData(addr, 16, 30042, cmd);
+                    return proMgr.getCmdWriteData(addr, 16, regaddr, cmd);
                 case 0:
-                    return proMgr.getCmdWriteData_net(addr, 16, 30042, cmd);
+                    return proMgr.getCmdWriteData_net(addr, 16, regaddr, cmd);
                 default:
                     return new byte[0];
             }

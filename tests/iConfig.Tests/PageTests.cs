@@ -75,6 +75,71 @@ namespace iConfig.Tests
             }
         }
 
+        private static bool ReadDone(Label state)
+        {
+            return state.Text == LanType.getText("readsuccess", "") || state.Text == LanType.getText("readfailure", "");
+        }
+
+        [Fact]
+        public void SystemPagesMadeFromTheirTextsWriteAndABadEtotalReplyIsAFailure()
+        {
+            using (new Dialogs())
+            using (mainForm main = Open("super3333"))
+            {
+                Fixture.Call(new ucReset("Reset", "", 1), "btn_ucbt_Click", null, EventArgs.Empty);
+                ucReset_30050 reset = new ucReset_30050("Reset", "", 2);
+                Fixture.Call(reset, "btn_ucbt_Click", null, EventArgs.Empty);
+                Assert.Equal(Color.Green, Fixture.Field<Label>(reset, "lbl_ucwrite").ForeColor);
+                Fixture.Call(reset, "btnReset_Click", null, EventArgs.Empty);
+                Fixture.Call(reset, "button1_Click", null, EventArgs.Empty);
+                Fixture.Call(new ucRestore3scr("Restore", ""), "btn_ucbt_Click", null, EventArgs.Empty);
+                Fixture.Call(new ucTextbox("Etotal", "Set", ""), "btn_uctwrite_Click", null, EventArgs.Empty);
+                Assert.True(Dialogs.Pump(() => standIn.Text.Contains("00 10 75 54 00 01 02"), 3000), standIn.Text);
+                Assert.Contains("01 10 75 57 00 01 02 00 AA", standIn.Text);
+                Assert.Contains("02 10 75 61 00 01 02 00 AA", standIn.Text);
+                Assert.Contains("02 10 75 4E 00 01 02 00 AA", standIn.Text);
+                Assert.Contains("02 10 75 62 00 01 02 00 AA", standIn.Text);
+                Assert.Contains("00 10 75 5A 00 01 02 00 AA", standIn.Text);
+
+                Fixture.Call(main, "tsbSysPara_Click", null, EventArgs.Empty);
+                Pick(main, Type(main, 1).Nodes[1]);
+                ucTextbox etotal = main.flowLayoutPanel1.Controls.OfType<ucTextbox>().Single();
+                Label state = Fixture.Field<Label>(etotal, "lbl1111");
+                Assert.True(Dialogs.Pump(() => ReadDone(state), 10000), standIn.Text);
+                Assert.Contains("SN0003 -> 03 03 02", standIn.Text);
+                Assert.Equal(Color.Red, state.ForeColor);
+            }
+        }
+
+        [Fact]
+        public void SystemPagesWriteAndReadBackOverTcp()
+        {
+            Fixture.NewWorkDir();
+            SQLiteHelper.ExecuteSql("INSERT INTO devnetMgr VALUES(1,'NET','SN0001',1,'127.0.0.51','SG30KTL')");
+            using (new Dialogs())
+            using (mainForm main = Fixture.OpenMain("super3333"))
+            {
+                Fixture.Call(main, "tsbSysPara_Click", null, EventArgs.Empty);
+                ucTextbox etotal = main.flowLayoutPanel1.Controls.OfType<ucTextbox>().Single();
+                Label state = Fixture.Field<Label>(etotal, "lbl1111");
+                NumericUpDown value = Fixture.Field<NumericUpDown>(etotal, "numericUpDown1");
+                Assert.True(Dialogs.Pump(() => ReadDone(state), 10000), standIn.Text);
+                value.Value = 123;
+                Fixture.Call(etotal, "btn_uctwrite_Click", null, EventArgs.Empty);
+                value.Value = 0;
+                Fixture.Call(etotal, "button1_Click", null, EventArgs.Empty);
+                Assert.Equal(Color.Green, state.ForeColor);
+                Assert.Equal(123, value.Value);
+
+                Fixture.Call(new ucReset("Reset", "", 1), "btn_ucbt_Click", null, EventArgs.Empty);
+                ucRestore3scr restore = new ucRestore3scr("Restore", "");
+                restore.SetDevinfo(1, 30042, 1);
+                Fixture.Call(restore, "btn_ucbt_Click", null, EventArgs.Empty);
+                Assert.Contains("TCP  127.0.0.51:502 01 10 75 57 00 01 02 00 AA", standIn.Text);
+                Assert.Contains("TCP  127.0.0.51:502 01 10 75 5A 00 01 02 00 AA", standIn.Text);
+            }
+        }
+
         [Fact]
         public void RunPagesHoldTheDatabasePagesOfTheTypeAndPermission()
         {

@@ -26,6 +26,7 @@ namespace iConfig
         {
             InitializeComponent();
             getLanguage(strtime, state, chktext, settext);
+            device = new Device();//地址 0：广播，IP 为空
         }
 
         public void getLanguage(string strtime, string state, string chktext, string settext)
@@ -70,6 +71,7 @@ namespace iConfig
         private void btn_ucset_Click(object sender, EventArgs e)
         {
             Console.WriteLine("时钟设置下发控制");
+            if (chk_uctimecheck.Checked) dateTimePicker1.Value = DateTime.Now;//下发时的当前时间
             byte[] senddate = TimeControl((byte)modbusaddr);
             Common.gvs.mainfrm.SendControlBytes(senddate,device.Ipaddr);
             string hexvalue = BitConverter.ToString(senddate).Replace('-', ' ');
@@ -135,10 +137,9 @@ namespace iConfig
                 Console.WriteLine(hexvalue2);
                 byte[] parabyte = Common.gvs.mainfrm.ReadBytes(senddata, device.Ipaddr);
                 Console.WriteLine("回读报文：" + BitConverter.ToString(parabyte).Replace('-', ' '));
+                parseData(parabyte);
                 lbl_ucdtwrite.Text = Language.LanType.getText("readsuccess", "");
                 lbl_ucdtwrite.ForeColor = Color.Green;
-
-                parseData(parabyte);
             }
             catch (Exception ex)
             {
@@ -164,8 +165,10 @@ namespace iConfig
                     int second = parabyte[13] * 256 + parabyte[14];
                     device.devpoint.time_5000 = new DateTime(year, month, day, hour, mini, second);
                     dateTimePicker1.Value = device.devpoint.time_5000;
+                    return;
                 }
             }
+            throw new Exception("日期回读报文错误：" + BitConverter.ToString(parabyte));
         }
 
         private void timer1_Tick(object sender, EventArgs e)

@@ -28,6 +28,7 @@ namespace iConfig
         {
             InitializeComponent();
             getLanguage(lbllanguage, btnset, lblwriten);
+            device = new Device();//地址 0：广播，IP 为空
         }
 
         public void getLanguage(string lbllanguage, string btnset, string lblwriten)
@@ -95,9 +96,9 @@ namespace iConfig
                 Console.WriteLine(hexvalue2);
                 byte[] parabyte = Common.gvs.mainfrm.ReadBytes(senddata, device.Ipaddr);
                 Console.WriteLine("回读报文：" + BitConverter.ToString(parabyte).Replace('-', ' '));
+                parseData(parabyte);
                 lbl1111.Text = Language.LanType.getText("readsuccess", "");
                 lbl1111.ForeColor = Color.Green;
-                parseData(parabyte);
 
             }
             catch (Exception ex)
@@ -113,7 +114,7 @@ namespace iConfig
         {
             if (Protocol.proMgr.CRC16(parabyte) == 0)
             {
-                if (parabyte.Length > 5)
+                if (parabyte.Length >= 5 + 2 * Language.LanType.channeltype)//串口回复另有 2 字节 CRC，网络回复没有
                 {
                     byte[] b = new byte[4] { parabyte[4], parabyte[3], 0xff, 0xff };
                     if (parabyte[3] * 256 + parabyte[4] < 32768)
@@ -126,9 +127,10 @@ namespace iConfig
                     device.devpoint.bcEtotal_30037 = etvalue;
 
                     numericUpDown1.Value = (decimal)etvalue;
-
+                    return;
                 }
             }
+            throw new Exception("发电量补偿回读报文错误：" + BitConverter.ToString(parabyte));
         }
         /// <summary>
         /// 发电量补偿回读的报文
