@@ -277,9 +277,37 @@ namespace iConfig.Tests
                 Assert.True(Dialogs.Pump(() => Fixture.Field<Label>(net, "lbl_uclwrite").Text != "" && bank.lbl_uclwrite.Text != "", 10000), standIn.Text);
                 Assert.Equal("192.168.1.20", Fixture.Field<ipTextbox.ipTextBox>(net, "ipTextBox1").IPaddress);
                 Assert.Equal(8502, Fixture.Field<NumericUpDown>(net, "numericUpDown1").Value);
+                Assert.True(Fixture.Field<RadioButton>(net, "radioButton2").Checked);
                 Assert.Equal(Color.Green, bank.lbl_uclwrite.ForeColor);
                 Assert.Equal("15", bank.Boxes[1].Text);
                 Assert.True(((CheckBox)bank.Boxes[0]).Checked);
+            }
+        }
+
+        [Fact]
+        public void FaultMaskWritesItsTwoRegistersAndRefusesABadCrc()
+        {
+            using (new Dialogs())
+            using (mainForm main = Open("super3333"))
+            {
+                Fixture.Call(main, "tsbProPara_Click", null, EventArgs.Empty);
+                Pick(main, Type(main, 1).Nodes[0]);
+                ucErrorMask mask = (ucErrorMask)main.flowLayoutPanelProtect.Controls[0];
+                Label status = Fixture.Field<Label>(mask, "lbl_uclwrite");
+                Assert.True(Dialogs.Pump(() => status.Text != "", 10000), standIn.Text);
+                Assert.Equal(Color.Green, status.ForeColor);
+                Fixture.Field<RadioButton>(mask, "radioButton3").Checked = true;
+                Fixture.Field<RadioButton>(mask, "radioButton1").Checked = true;
+                Fixture.Field<Button>(mask, "btn_uctwrite").PerformClick();
+                Assert.Contains("01 10 7C C2 00 02 04 00 AA 00 AA", standIn.Text);
+
+                Type(main, 1).Nodes[0].Checked = false;
+                Pick(main, Type(main, 1).Nodes[1]);
+                mask = (ucErrorMask)main.flowLayoutPanelProtect.Controls[0];
+                status = Fixture.Field<Label>(mask, "lbl_uclwrite");
+                Assert.True(Dialogs.Pump(() => status.Text != "", 10000), standIn.Text);
+                Assert.Contains("SN0003 -> 03 03 04", standIn.Text);
+                Assert.Equal(Color.Red, status.ForeColor);
             }
         }
     }

@@ -107,11 +107,12 @@ namespace iConfig.Usercontrol
             {
                 if (parabyte.Length < 0x29)
                 {
-                    return;
+                    throw new Exception("Netpara read reply: " + BitConverter.ToString(parabyte));
                 }
                 int condata = (parabyte[15] * 0x100) + parabyte[0x10];
                 if (condata == 0x55)
                 {
+                    radioButton2.Checked = true;
                     panelNet.Visible = true;
                     ipTextBox1.IPaddress = parabyte[3] + "." + parabyte[4] + "." + parabyte[5] + "." + parabyte[6];
                     ipTextBox2.IPaddress = parabyte[7] + "." + parabyte[8] + "." + parabyte[9] + "." + parabyte[10];
@@ -119,10 +120,15 @@ namespace iConfig.Usercontrol
                 }
                 else
                 {
+                    radioButton1.Checked = true;
                     panelNet.Visible = false;
                 }
                 int randata = (parabyte[0x27] * 0x100) + parabyte[40];
                 numericUpDown1.Value = randata;
+            }
+            else
+            {
+                throw new Exception("Netpara read reply CRC: " + BitConverter.ToString(parabyte));
             }
         }
 

@@ -74,7 +74,7 @@ namespace iConfig.Usercontrol
             if (Protocol.proMgr.CRC16(parabyte) == 0)
             {
                 if (parabyte.Length < 7)
-                    return 0;
+                    throw new Exception("ErrorMask read reply: " + BitConverter.ToString(parabyte));
                 int i = parabyte[3] * 256 + parabyte[4];
                 if (i == 170)
                 {
@@ -90,6 +90,8 @@ namespace iConfig.Usercontrol
                 else
                     radioButton2.Checked = true;
             }
+            else
+                throw new Exception("ErrorMask read reply CRC: " + BitConverter.ToString(parabyte));
             return 0;
         }
 
@@ -122,7 +124,7 @@ namespace iConfig.Usercontrol
 
         private byte[] runtimeControl(byte addr, int regaddr)
         {
-            byte[] sendb = new byte[6];
+            byte[] sendb = new byte[4];
             if (radioButton3.Checked)
             {
                 sendb[0] = 0x00;
