@@ -120,7 +120,7 @@ namespace iConfig.Usercontrol
         {
             if (proMgr.CRC16(parabyte) == 0)
             {
-                if (parabyte.Length < 7) return;
+                if (parabyte.Length < 5) throw new Exception("svg read reply: " + BitConverter.ToString(parabyte));
                 int k2 = (parabyte[3] * 256 + parabyte[4]);
                 if (k2 == 0xFFFF)
                 {
@@ -136,6 +136,10 @@ namespace iConfig.Usercontrol
                     else
                         radioButton2.Checked = true;
                 }
+            }
+            else
+            {
+                throw new Exception("svg read reply CRC: " + BitConverter.ToString(parabyte));
             }
         }
 

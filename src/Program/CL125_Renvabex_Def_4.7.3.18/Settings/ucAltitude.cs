@@ -101,10 +101,14 @@ namespace iConfig
         {
             if (proMgr.CRC16(parabyte) == 0)
             {
-                if (parabyte.Length <= 5) return;
+                if (parabyte.Length < 5) throw new Exception("Altitude read reply: " + BitConverter.ToString(parabyte));
                 int k2 = Convert.ToInt16(parabyte[3] * 256 + parabyte[4]);
                 device.newpoint.altitude_30112 = k2;
                 numericUpDown1.Value = k2;
+            }
+            else
+            {
+                throw new Exception("Altitude read reply CRC: " + BitConverter.ToString(parabyte));
             }
         }
 
