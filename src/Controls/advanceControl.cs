@@ -193,7 +193,7 @@ namespace iConfig.Controls
         //加载通讯页
         private void LoadComPara_new(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel6.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel6);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -212,7 +212,7 @@ namespace iConfig.Controls
         //加载通讯页
         private void LoadComPara(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel6.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel6);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 //加载Modbus
@@ -243,7 +243,7 @@ namespace iConfig.Controls
         //加载Enter页
         private void LoadEnter(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel7.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel7);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -257,7 +257,7 @@ namespace iConfig.Controls
         //加载电量页
         private void LoadEtodayPara(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanelFdlxs.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelFdlxs);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -271,7 +271,7 @@ namespace iConfig.Controls
         //加载PVD页
         private void LoadPVD(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel8.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel8);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -291,7 +291,7 @@ namespace iConfig.Controls
         //加载AFD页
         private void LoadAFD(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel9.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel9);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -305,7 +305,7 @@ namespace iConfig.Controls
         //加载DI页
         private void LoadDI(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel10.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel10);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -319,7 +319,7 @@ namespace iConfig.Controls
         //加载DO页
         private void LoadDO(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel11.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel11);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -334,7 +334,7 @@ namespace iConfig.Controls
         //加载PVD/AFD页
         private void LoadPvdAfd(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel19.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel19);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -348,7 +348,7 @@ namespace iConfig.Controls
         //加载XB页
         private void LoadXBContorl(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel20.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel20);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -362,7 +362,7 @@ namespace iConfig.Controls
         //加载LDL页
         private void LoadLDLControl(string type, int addr, Device mdev, DataSet datasetdev)
         {
-            gvs.mainfrm.flowLayoutPanel21.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel21);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))

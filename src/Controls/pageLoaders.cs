@@ -31,7 +31,19 @@ namespace iConfig.Controls
         public static void ShowTab(FlowLayoutPanel panel, DataSet ds)
         {
             panel.Parent.Visible = ds.Tables[0].Rows.Count > 0;
+            Clear(panel);
+        }
+
+        //清空流式面板并释放移走的子页（其句柄、定时器随之释放）
+        public static void Clear(Control panel)
+        {
+            Control[] old = new Control[panel.Controls.Count];
+            panel.Controls.CopyTo(old, 0);
             panel.Controls.Clear();
+            foreach (Control c in old)
+            {
+                c.Dispose();
+            }
         }
     }
 

@@ -254,7 +254,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelYG.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelYG);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -280,7 +280,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelYG.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelYG);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -307,7 +307,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelWG.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelWG);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -323,7 +323,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelWG.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelWG);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -340,7 +340,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelRunTime.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelRunTime);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -369,7 +369,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelLVRT.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelLVRT);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -386,7 +386,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelLVRT.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelLVRT);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -403,7 +403,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelFrequenceL.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelFrequenceL);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -418,7 +418,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanelFrequenceL.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanelFrequenceL);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -434,7 +434,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel12.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel12);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -460,7 +460,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel12.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel12);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -476,7 +476,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel13.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel13);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -497,7 +497,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel13.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel13);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -519,7 +519,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel14.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel14);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -539,7 +539,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel14.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel14);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -554,7 +554,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel15.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel15);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -570,7 +570,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel15.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel15);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -589,7 +589,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel16.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel16);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))
@@ -606,7 +606,7 @@ namespace iConfig.Controls
         {
 
 
-            gvs.mainfrm.flowLayoutPanel16.Controls.Clear();
+            pageLoader.Clear(gvs.mainfrm.flowLayoutPanel16);
             for (int i = 0; i < datasetdev.Tables[0].Rows.Count; i++)
             {
                 if (1 == Convert.ToInt16(datasetdev.Tables[0].Rows[i][0]))

@@ -43,7 +43,7 @@ namespace iConfig.Controls
                 if (1 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage15.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanelPID.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanelPID);
                     newPID tempctl = new newPID(addr, mdev);
                     gvs.mainfrm.flowLayoutPanelPID.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanelPID);
@@ -51,7 +51,7 @@ namespace iConfig.Controls
                 if (2 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage17.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanelMPPT.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanelMPPT);
                     newMPPT tempctl = new newMPPT(addr, mdev);
                     gvs.mainfrm.flowLayoutPanelMPPT.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanelMPPT);
@@ -59,7 +59,7 @@ namespace iConfig.Controls
                 if (3 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage18.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanelRatedPower.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanelRatedPower);
                     newRatePower tempctl = new newRatePower(addr, mdev);
                     gvs.mainfrm.flowLayoutPanelRatedPower.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanelRatedPower);
@@ -67,7 +67,7 @@ namespace iConfig.Controls
                 if (4 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage35.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanel22.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanel22);
                     ucDebugAdvance tempctl = new ucDebugAdvance(addr, mdev);
                     gvs.mainfrm.flowLayoutPanel22.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanel22);
@@ -86,7 +86,7 @@ namespace iConfig.Controls
                 if (1 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage15.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanelPID.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanelPID);
                     ucPID tempctl = new ucPID(addr, mdev);
                     gvs.mainfrm.flowLayoutPanelPID.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanelPID);
@@ -94,7 +94,7 @@ namespace iConfig.Controls
                 if (2 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage16.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanelBOOST.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanelBOOST);
                     ucBoost tempctl = new ucBoost(addr, mdev);
                     gvs.mainfrm.flowLayoutPanelBOOST.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanelBOOST);
@@ -102,7 +102,7 @@ namespace iConfig.Controls
                 if (3 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage17.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanelMPPT.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanelMPPT);
                     ucMPPT tempctl = new ucMPPT(addr, mdev);
                     gvs.mainfrm.flowLayoutPanelMPPT.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanelMPPT);
@@ -110,7 +110,7 @@ namespace iConfig.Controls
                 if (4 == Convert.ToInt16(ds.Tables[0].Rows[i][0]))
                 {
                     gvs.mainfrm.tabPage18.Parent = gvs.mainfrm.tabControl1;
-                    gvs.mainfrm.flowLayoutPanelRatedPower.Controls.Clear();
+                    pageLoader.Clear(gvs.mainfrm.flowLayoutPanelRatedPower);
                     ucRatePower tempctl = new ucRatePower(addr, mdev);
                     gvs.mainfrm.flowLayoutPanelRatedPower.Controls.Add(tempctl);
                     gvs.mainfrm.flowLayoutAutoSize(gvs.mainfrm.flowLayoutPanelRatedPower);
