@@ -395,6 +395,8 @@ namespace IapAtributeAnaly
             foreach (string s in AttrVer)
             {
                 int VindexS = s.LastIndexOf("V");
+                if (VindexS < 2)
+                    continue;
                 string strPrefix = s.Substring(0, VindexS - 2);
 
                 if (sgPrefix == strPrefix)
