@@ -82,7 +82,7 @@ namespace IapAtributeAnaly
 
                     Encoding encode = Encoding.GetEncoding("utf-8");
                     strTmp = encode.GetString(bvs);
-                    str[iRow, 3] = strTmp.Trim();
+                    str[iRow, 3] = strTmp.Trim('\0').Trim();
                 }
 
                 //30-31设备类型编号
@@ -106,7 +106,7 @@ namespace IapAtributeAnaly
                     bvs = new Byte[16];
                     Array.Copy(buf, 32 + i, bvs, 0, 16);
                     strTmp = System.Text.Encoding.GetEncoding("utf-8").GetString(bvs);
-                    str[iRow, 5] = strTmp.Trim();
+                    str[iRow, 5] = strTmp.Trim('\0').Trim();
                 }
 
                 //48-67硬件版本信息
@@ -119,7 +119,7 @@ namespace IapAtributeAnaly
                     bvs = new Byte[20];
                     Array.Copy(buf, 48+ i, bvs, 0, 20);
                     strTmp = System.Text.Encoding.GetEncoding("utf-8").GetString(bvs);
-                    str[iRow, 6] = strTmp.Trim();
+                    str[iRow, 6] = strTmp.Trim('\0').Trim();
                 }
 
                 //68-71应用协议编号
@@ -156,7 +156,7 @@ namespace IapAtributeAnaly
                 {
                     bvs = new Byte[6];
                     Array.Copy(buf, 84 + i, bvs, 0, 6);
-                    strTmp = System.Text.Encoding.GetEncoding("utf-8").GetString(bvs);
+                    strTmp = BitConverter.ToString(bvs);
                     str[iRow, 9] = strTmp.Trim();
                 }
 
@@ -169,7 +169,7 @@ namespace IapAtributeAnaly
                 {
                     bvs = new Byte[6];
                     Array.Copy(buf, 90 + i, bvs, 0, 6);
-                    strTmp = System.Text.Encoding.GetEncoding("utf-8").GetString(bvs);
+                    strTmp = BitConverter.ToString(bvs);
                     str[iRow, 10] = strTmp.Trim();
                 }
                 //96-97维护协议编号
@@ -304,7 +304,7 @@ namespace IapAtributeAnaly
                         bvs = new Byte[30];
                         Array.Copy(buf, i + 164 + j, bvs, 0, 30);
                         strTmp = System.Text.Encoding.GetEncoding("utf-8").GetString(bvs);
-                        str[iRow, k] = strTmp.Trim();
+                        str[iRow, k] = strTmp.Trim('\0').Trim();
                     }
                     k++;
                     j += 30;
@@ -322,7 +322,7 @@ namespace IapAtributeAnaly
             DataRow rtAttr = classgroupTab.dtabeAttrInfo.NewRow();
             rtAttr["DevAttributeProtolNo"] = str[0, 0];
             rtAttr["DevAttributeProtolVersion"] = str[0, 1];
-            rtAttr["ProtolAddrNumber"] = Convert.ToInt32(str[0, 2]);
+            rtAttr["ProtolAddrNumber"] = str[0, 2] == "nullempt" ? (object)DBNull.Value : Convert.ToInt32(str[0, 2]);
             rtAttr["DevSn"] = str[0, 3];
             rtAttr["DevTypeNumber"] = str[0, 4];
             rtAttr["DevType"] = str[0, 5];
@@ -331,7 +331,7 @@ namespace IapAtributeAnaly
             rtAttr["AppProtolVersion"] = str[0, 8];
             rtAttr["MAC1"] = str[0, 9];
             rtAttr["MAC2"] = str[0, 10];
-            rtAttr["MaintainProtolNo"] = Convert.ToInt32(str[0, 11]);
+            rtAttr["MaintainProtolNo"] = str[0, 11] == "nullempt" ? (object)DBNull.Value : Convert.ToInt32(str[0, 11]);
             rtAttr["IAPProtolNo"] = str[0, 12];
             rtAttr["IAPProtolVersion"] = str[0, 13];
             rtAttr["IACProtolNo"] = str[0, 14];
@@ -340,7 +340,7 @@ namespace IapAtributeAnaly
             rtAttr["IADProtolVersion"] = str[0, 17];
             rtAttr["IATProtolNo"] = str[0, 18];
             rtAttr["IATProtolVersion"] = str[0, 19];
-            rtAttr["FirmwareVersionNo"] = Convert.ToInt32(str[0, 20]);
+            rtAttr["FirmwareVersionNo"] = str[0, 20] == "nullempt" ? (object)DBNull.Value : Convert.ToInt32(str[0, 20]);
             rtAttr["MCUFirmwareVersionNumber1"] = str[0, 21];
             rtAttr["MCUFirmwareVersionNumber2"] = str[0, 22];
             rtAttr["MCUFirmwareVersionNumber3"] = str[0, 23];
@@ -401,7 +401,7 @@ namespace IapAtributeAnaly
                 drSub["DevAddr"] = Convert.ToInt32(str[i, 3]);
                 drSub["DevAttributeProtolNo"] = str[i, 5];
                 drSub["DevAttributeProtolVersion"] = str[i, 6];
-                drSub["ProtolAddrNumber"] = Convert.ToInt32(str[i, 7]);
+                drSub["ProtolAddrNumber"] = str[i, 7] == "nullempt" ? (object)DBNull.Value : Convert.ToInt32(str[i, 7]);
                 drSub["DevSn"] = str[i, 8];
                 drSub["DevTypeNumber"] = str[i, 9];
                 drSub["DevType"] = str[i, 10];
@@ -410,7 +410,7 @@ namespace IapAtributeAnaly
                 drSub["AppProtolVersion"] = str[i, 13];
                 drSub["MAC1"] = str[i, 14];
                 drSub["MAC2"] = str[i, 15];
-                drSub["MaintainProtolNo"] = Convert.ToInt32(str[i, 16]);
+                drSub["MaintainProtolNo"] = str[i, 16] == "nullempt" ? (object)DBNull.Value : Convert.ToInt32(str[i, 16]);
                 drSub["IAPProtolNo"] = str[i, 17];
                 drSub["IAPProtolVersion"] = str[i, 18];
                 drSub["IACProtolNo"] = str[i, 19];
@@ -419,7 +419,7 @@ namespace IapAtributeAnaly
                 drSub["IADProtolVersion"] = str[i, 22];
                 drSub["IATProtolNo"] = str[i, 23];
                 drSub["IATProtolVersion"] = str[i, 24];
-                drSub["FirmwareVersionNo"] = Convert.ToInt32(str[i, 25]);
+                drSub["FirmwareVersionNo"] = str[i, 25] == "nullempt" ? (object)DBNull.Value : Convert.ToInt32(str[i, 25]);
                 drSub["MCUFirmwareVersionNumber1"] = str[i, 26];
                 drSub["MCUFirmwareVersionNumber2"] = str[i, 27];
                 drSub["MCUFirmwareVersionNumber3"] = str[i, 28];
@@ -430,6 +430,7 @@ namespace IapAtributeAnaly
                 drSub["MCUFirmwareVersionNumber8"] = str[i, 33];
                 dtSubAttrInfo.Rows.Add(drSub);
             }
+            classgroupTab.dtabeSubAttrInfo = dtSubAttrInfo;
         }
     }
 }
