@@ -1071,7 +1071,7 @@ namespace iConfig
                         chWork.closeChannel();
                         chWork = null;
                     }
-                    return 0;
+                    return recbytes != null && recbytes.Length > 1 ? 0 : -1;
                 }
                 else
                 {
@@ -1087,7 +1087,7 @@ namespace iConfig
                         rbuf = new byte[recbytes.Length];
                         rbuf = recbytes;
                     }
-                    return 0;
+                    return recbytes != null && recbytes.Length > 1 ? 0 : -1;
                 }
 
             }
