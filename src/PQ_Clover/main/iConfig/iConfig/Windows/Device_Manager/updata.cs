@@ -170,7 +170,14 @@ namespace Device_Manager
                     }
                     else if (protocolVersion == 8208)
                     {
-                        prepared = this.iapupdatavar20(sock, i);
+                        if (this.iapupdatavar20(sock, i))
+                        {
+                            prepared = true;
+                        }
+                        else
+                        {
+                            this.zerohandstag[i] = 0;
+                        }
                     }
                     else
                     {
@@ -190,7 +197,7 @@ namespace Device_Manager
                 {
                     this.showUpInfo1();
                 }
-                else if (!this.SendUpFile(sock, 0) || this.iapstop)
+                else if (!this.SendUpFile(sock, Array.IndexOf(this.zerohandstag, 1)) || this.iapstop)
                 {
                     this.showUpInfo1();
                 }
@@ -199,7 +206,7 @@ namespace Device_Manager
                     for (int i = 0; i < this.iapaddr.Length; i++)
                     {
                         int lostCount = 0;
-                        if (this.iapcmd == 1 && this.zerohandstag[i] == 0)
+                        if (this.zerohandstag[i] == 0)
                         {
                             continue;
                         }
@@ -280,7 +287,7 @@ namespace Device_Manager
                             return;
                         }
                     }
-                    else
+                    else if (this.mainform.formupstate[0] != 4)
                     {
                         this.showUpInfo1();
                     }
@@ -1223,21 +1230,21 @@ namespace Device_Manager
         private string getDspFailNumber()
         {
             string failed = "";
-            for (long i = 0L; i <= (long)((ulong)(this.iapdspnum - 1U)); i++)
+            for (long i = 0L; i < Math.Min((long)this.iapdspnum, this.bitArray.Length); i++)
             {
                 if (this.bitArray[(int)i] == "0")
                 {
                     if (i != (long)((ulong)(this.iapdspnum - 1U)))
                     {
-                        failed = (i + 1L).ToString();
+                        failed += (i + 1L).ToString() + ",";
                     }
                     else
                     {
-                        failed = (i + 1L).ToString() + ",";
+                        failed += (i + 1L).ToString();
                     }
                 }
             }
-            return failed;
+            return failed.TrimEnd(',');
         }
 
         private bool SendUpFile(Socket sock, int addri)
@@ -1578,6 +1585,7 @@ namespace Device_Manager
                             }
                             if (this.targetnum != 0 && this.iapstate[addri] == 6U)
                             {
+                                this.mainform.formupstate[addri] = 4;
                                 updata.iaplog.Error(string.Concat(new object[]
                                 {
                                     "\n",
@@ -1600,6 +1608,7 @@ namespace Device_Manager
                             }
                             if (this.targetnum != 0 && this.iapstate[addri] == 7U)
                             {
+                                this.mainform.formupstate[addri] = 4;
                                 updata.iaplog.Error(string.Concat(new object[]
                                 {
                                     "\n",
@@ -1712,8 +1721,9 @@ namespace Device_Manager
                     this.LCDToDsp(addri);
                 }
                 uint lastState = this.iapstate[addri];
-                while (this.iapstate[addri] != 6U && this.iapstate[addri] != 7U && this.iapstate[addri] != 4U)
+                while (this.iapstate[addri] != 6U && this.iapstate[addri] != 7U && this.iapstate[addri] != 4U && this.iapstate[addri] != 3U)
                 {
+                    Thread.Sleep(UPDATE_TIME_OUT);
                     if (!this.iapupstate(sock, addri, 20002, 7))
                     {
                         this.mainform.memoEditAppend(string.Concat(new object[]
