@@ -319,7 +319,7 @@ namespace iConfig
             sfd.Filter = "Text file|*.txt";
             if (sfd.ShowDialog() == DialogResult.OK)
             {
-                StreamWriter sw = System.IO.File.AppendText(sfd.FileName);
+                StreamWriter sw = System.IO.File.CreateText(sfd.FileName);
                 string str = this.richTextBoxIap.Text;
                 str = str.Replace("\n", "\r\n");
                 sw.Write(str);

@@ -191,7 +191,7 @@ namespace iConfig
                 classupdate.iapstop = true;
                 Thread.Sleep(500);
                 classupdate.timerStopTick();
-                showUPresult(true);
+                this.Invoke(new MethodInvoker(delegate { showUPresult(true); }));
 
                 DateTime beforeDT = System.DateTime.Now;
                 while (true)

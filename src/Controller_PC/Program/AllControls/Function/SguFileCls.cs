@@ -66,8 +66,9 @@ namespace Device_Manager
                 }
                 return strings;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine(ex.ToString());
                 return null;
             }
         }
