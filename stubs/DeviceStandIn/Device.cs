@@ -367,6 +367,12 @@ namespace DeviceStandIn
             if (d.Length < 46) return 3;
             int len = W(d, 38) | W(d, 40) << 16, plen = W(d, 42), count = W(d, 44);
             if (plen < 2 || plen > 238 || len < 1 || len > 64 << 20 || count != (len + plen - 1) / plen) return 3;
+            if (!Encoding.ASCII.GetString(d, 0, 30).Contains("_" + Name + "_"))
+            {   // a file of another model: taken, but the upgrade faults (anomaly 16, model mismatch)
+                iapState = 3; anomaly |= 16;
+                Program.Log("  " + Sn + " IAP file of another model, state 3");
+                return 0;
+            }
             fileVer = new byte[30]; Array.Copy(d, 0, fileVer, 0, 30);
             fileCrc = new byte[4]; Array.Copy(d, 34, fileCrc, 0, 4);
             fileLen = len; pkgLen = plen; total = count;

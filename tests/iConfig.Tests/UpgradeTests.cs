@@ -197,6 +197,81 @@ namespace iConfig.Tests
             Assert.Equal(1, a.compaAppVer("LCD_SG30KTL_V11_A", "LCD_SG30KTL_V11_A"));
             Assert.Equal(2, a.compaAppVer("LCD_SG30KTL_V11_A", "LCD_SG30KTL_V11_B"));
             Assert.Equal(2, a.compaAppVer("LCD_SG30KTL_V9_A", "LCD_SG30KTL_V10_A"));
+            Assert.Equal(0, a.compaAppVer("LCD_SG30KTL_V11_A", new[] { "nullempt", "LCD_SG30KTL_V10_A" }));
+        }
+
+        [Fact]
+        public void SerialUpgradeOfSeveralDevicesSendsTheFileWhenOneOfThemRefusesIt()
+        {
+            Fixture.NewWorkDir();
+            Settings(Sgu("LCD_SG30KTL_V11_A", 3000, Key));
+            Dbopt.SQLiteHelper.ExecuteSql("INSERT INTO devcomMgr VALUES(1,'" + Port + "','NET0001',2,'SG30KTL'),(2,'" + Port + "','NET0002',1,'SG30KTL')");
+            LanType.channeltype = 1;
+            // NET0002 is of another model: it takes the file record but faults
+            using (StandIn standIn = new StandIn(Port, "--no-udp-any", "NET0001,A001,2,127.0.0.72", "NET0002,A001,1,127.0.0.73,SG60KTL"))
+            using (Dialogs dialogs = new Dialogs())
+            using (mainForm main = Fixture.OpenMain("super3333"))
+            {
+                Fixture.Call(main, "toolStripButton1_Click", main, EventArgs.Empty);
+                main.treeView1.Nodes[0].Nodes[0].Checked = true;
+                Fixture.Call(main, "treeViewClick");
+                Fixture.Field<RadioButton>(main, "radioButtonHMI").Checked = true;
+                Assert.True(Dialogs.Pump(() => Upgraded(main, 1, "Upgrade successful"), 60000), dialogs.All + standIn.Text);
+                Assert.Contains("NET0002 IAP file of another model, state 3", standIn.Text);
+                Assert.Contains("NET0001 IAP image complete, state 4", standIn.Text);
+                Assert.Equal("Upgrade failed", Result(main, 0).Value);
+            }
+        }
+
+        [Fact]
+        public void AWriteThatNoDeviceAnswersFails()
+        {
+            Fixture.NewWorkDir();
+            LanType.channeltype = 1;
+            using (StandIn standIn = new StandIn(Port, "--no-udp-any", "NET0001,A001,1,127.0.0.72"))
+            using (mainForm main = Fixture.OpenMain("super3333"))
+            {
+                main.searchobj.comPort = Port;
+                Assert.True((bool)Fixture.Call(main, "WriteVar", 0, 1, 21017, 1, 0x55));
+                Assert.False((bool)Fixture.Call(main, "WriteVar", 0, 9, 21017, 1, 0x55));
+            }
+        }
+
+        [Fact]
+        public void DspFailuresAreNamedForAnyDspCount()
+        {
+            Device_Manager.updata up = new Device_Manager.updata("DSP_SG30KTL_V11_A");
+            Assert.Equal("", Fixture.Call(up, "getDspFailNumber"));
+            Fixture.Call(up, "BitCount", 0xFFFFFFFDu);
+            up.iapdspnum = 40;
+            Assert.Equal("2", Fixture.Call(up, "getDspFailNumber"));
+        }
+
+        [Fact]
+        public void DeviceAttributesKeepTheirTextsMacsAndEmptyCounts()
+        {
+            byte[] buf = Enumerable.Repeat((byte)0xFF, 230).ToArray();
+            Array.Clear(buf, 10, 20);
+            System.Text.Encoding.ASCII.GetBytes("SN123").CopyTo(buf, 10);
+            Array.Clear(buf, 32, 36);
+            System.Text.Encoding.ASCII.GetBytes("SG30KTL").CopyTo(buf, 32);
+            System.Text.Encoding.ASCII.GetBytes("H1.0").CopyTo(buf, 48);
+            new byte[] { 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E, 0, 0, 0, 0, 0, 0 }.CopyTo(buf, 84);
+            buf[162] = 0; buf[163] = 1;
+            Array.Clear(buf, 164, 30);
+            System.Text.Encoding.ASCII.GetBytes("LCD_SG30KTL_V11_A").CopyTo(buf, 164);
+            ClassAttriAnaly a = new ClassAttriAnaly("");
+            string[,] str = new string[1, 29];
+            Assert.True((bool)Fixture.Call(a, "getDevAttr", buf, str, 0));
+            Assert.Equal(new[] { "SN123", "SG30KTL", "H1.0", "LCD_SG30KTL_V11_A" }, new[] { str[0, 3], str[0, 5], str[0, 6], str[0, 21] });
+            Assert.Equal("00-1A-2B-3C-4D-5E", str[0, 9]);
+            Assert.Equal("nullempt", str[0, 10]);
+            Fixture.Call(a, "struDeviceAttrInfo", new object[] { str });
+            System.Data.DataRow row = Fixture.Field<classGroupTab>(a, "classgroupTab").dtabeAttrInfo.Rows[0];
+            Assert.Equal(DBNull.Value, row["ProtolAddrNumber"]);
+            Assert.Equal(DBNull.Value, row["MaintainProtolNo"]);
+            Assert.Equal(1, row["FirmwareVersionNo"]);
+            Assert.Equal("SN123", row["DevSn"]);
         }
     }
 }
