@@ -23,11 +23,14 @@ namespace iConfig.Tests
                 {
                     box.Text = pwd;
                     Assert.True((bool)Fixture.Call(login, "isValidate", pwd));
-                    Assert.Contains("password=\"" + pwd + "\"", File.ReadAllText("Config/Login.xml"));
+                    Assert.Contains("password=\"\"", File.ReadAllText("Config/Login.xml"));
+                    Assert.DoesNotContain(pwd, File.ReadAllText("Config/Login.xml"));
                 }
                 Assert.False((bool)Fixture.Call(login, "isValidate", "user111"));
                 Assert.False((bool)Fixture.Call(login, "isValidate", ""));
-                Assert.Contains("password=\"super3333\"", File.ReadAllText("Config/Login.xml"));
+                Assert.Contains("password=\"\"", File.ReadAllText("Config/Login.xml"));
+                Fixture.Call(login, "loginForm_Load", login, System.EventArgs.Empty);
+                Assert.Equal("", box.Text);
             }
         }
 

@@ -412,7 +412,7 @@ namespace iConfig
             catch (Exception err)
             {
                 Console.WriteLine(err.ToString());
-                MessageBox.Show("Configuration file error, please reinstall.");
+                MessageBox.Show(err.Message);
             }
 
         }
@@ -488,7 +488,7 @@ namespace iConfig
             {
                 xn1.Attributes["channel"].Value = comboBox2.SelectedIndex.ToString().Trim();
                 xn1.Attributes["language"].Value = comboBox1.SelectedItem.ToString().Trim();
-                xn1.Attributes["password"].Value = textBox1.Text.Trim();
+                xn1.Attributes["password"].Value = "";
                 xmldoc.Save(@"Config/Login.xml");
             }
 
