@@ -115,11 +115,11 @@ namespace iConfig
             {
                 for (int a = ia; a <= ja; a++)
                 {
-                    for (int b = 0; b <= 255; b++)
+                    for (int b = (a == ia ? ib : 0); b <= (a == ja ? jb : 255); b++)
                     {
-                        for (int c = 0; c <= 255; c++)
+                        for (int c = (a == ia && b == ib ? ic : 0); c <= (a == ja && b == jb ? jc : 255); c++)
                         {
-                            for (int d = 0; d <= 255; d++)
+                            for (int d = (a == ia && b == ib && c == ic ? id : 0); d <= (a == ja && b == jb && c == jc ? jd : 255); d++)
                             {
                                 if (!CancelManualSearch)
                                     return;
@@ -136,13 +136,13 @@ namespace iConfig
                     }
                 }
             }
-            if (ib < jb)
+            else if (ib < jb)
             {
                 for (int b = ib; b <= jb; b++)
                 {
-                    for (int c = 0; c <= 255; c++)
+                    for (int c = (b == ib ? ic : 0); c <= (b == jb ? jc : 255); c++)
                     {
-                        for (int d = 0; d <= 255; d++)
+                        for (int d = (b == ib && c == ic ? id : 0); d <= (b == jb && c == jc ? jd : 255); d++)
                         {
                             if (!CancelManualSearch)
                                 return;
@@ -158,6 +158,7 @@ namespace iConfig
                     }
                 }
             }
+            else
             for (int a = ia; a <= ja; a++)
             {
                 for (int b = ib; b <= jb; b++)
@@ -274,7 +275,7 @@ namespace iConfig
                 if (chWork.InitalUDP(502))
                 {
                     int iDelay_sec = searchobj.ReplyMaxDelayTime / 1000;
-                    byte bytDelayFactor = (byte)(searchobj.currSearchCount * iDelay_sec + 10);
+                    byte bytDelayFactor = (byte)Math.Min(searchobj.currSearchCount * iDelay_sec + 10, 255);
                     byte[] byt1 = ModbusAutoSearch.getCmdSetTimeout(ModbusAutoSearch.ProtocolMode.ModbusTcp, bytDelayFactor);
                     chWork.writeData(byt1);
                     Console.WriteLine("设置超时时间：");
@@ -792,7 +793,7 @@ namespace iConfig
             int iRet = -1;
             for (int i = 0; i < table.Rows.Count; i++)
             {
-                if (table.Rows[i][3].ToString().Contains(sn))
+                if (table.Rows[i][3].ToString() == sn)
                 {
                     iRet = i;
                     break;

@@ -48,6 +48,27 @@ namespace iConfig.Tests
             }
         }
 
+        [Fact]
+        public void ManualSearchOverAnIpRangeAcrossTheSecondOctetScansEachIpOnce()
+        {
+            Fixture.NewWorkDir();
+            using (new StandIn(Port, "--no-udp-any", "NET0001,A001,1,127.0.255.254", "NET0002,A002,2,127.1.0.1"))
+            using (Dialogs dialogs = new Dialogs())
+            {
+                dialogs.Answer = (f, text) => f is frmSearch_multi ? FillSearch(f, "127.0.255.254", "127.1.0.1", 4) : DialogResult.OK;
+                using (mainForm main = Fixture.OpenMain("super3333"))
+                {
+                    LanType.channeltype = 0;
+                    main.isFirst = 1;
+                    Fixture.Call(main, "btn_net_Click", main, EventArgs.Empty);
+                    Assert.True(Dialogs.Pump(() => dialogs.All.Contains("2 of 4 devices found"), 30000), dialogs.All);
+                    Assert.Equal(new[] { "127.0.255.254", "127.0.255.255", "127.1.0.0", "127.1.0.1" }, main.oneIpThreads.Select(t => t.ip));
+                    Assert.Equal(new[] { "NET0001|127.0.255.254", "NET0002|127.1.0.1" },
+                        main.table.Rows.Cast<System.Data.DataRow>().Select(r => r[3] + "|" + r[5]).OrderBy(s => s));
+                }
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
