@@ -38,6 +38,7 @@ namespace iConfig
                     if (!isValidateSubweb(ipTextBox2.RangeAValue, ipTextBox2.RangeBValue, ipTextBox2.RangeCValue, ipTextBox2.RangeDValue))
                     {
                         MessageBox.Show(Language.LanType.getText("subweberror"));
+                        return;
                     }
 
                     subweb = new byte[8];

@@ -103,6 +103,44 @@ namespace iConfig.Tests
         }
 
         [Fact]
+        public void StaticAssignmentWithAnInvalidSubnetMaskStopsAtTheWarningAndSendsNothing()
+        {
+            Fixture.NewWorkDir();
+            using (StandIn standIn = new StandIn(Port, Devs))
+            using (Dialogs dialogs = new Dialogs())
+            {
+                Form setting = null;
+                string sent = null;
+                dialogs.Answer = (f, text) =>
+                {
+                    if (f is frmSearch_multi) return FillSearch(f, null, null, 3);
+                    if (text.Contains("The subnet mask is not valid."))
+                    {
+                        Timer later = new Timer { Interval = 3000 };//what the devices got, then the user closes the form
+                        later.Tick += (s, e) => { later.Stop(); sent = standIn.Text; setting.Close(); };
+                        later.Start();
+                        return DialogResult.OK;
+                    }
+                    if (!(f is frmSettingAddr)) return DialogResult.Yes;
+                    setting = f;
+                    Fixture.Field<RadioButton>(f, "radioButton2").Checked = true;
+                    Fixture.Field<ipTextbox.ipTextBox>(f, "ipTextBox2").IPaddress = "255.0.255.0";
+                    f.BeginInvoke((Action)Fixture.Field<Button>(f, "btnYES").PerformClick);
+                    return DialogResult.None;
+                };
+                using (mainForm main = Fixture.OpenMain("super3333"))
+                {
+                    LanType.channeltype = 1;
+                    main.isFirst = 1;
+                    Fixture.Call(main, "btn_net_Click", main, EventArgs.Empty);
+                    Assert.True(Dialogs.Pump(() => sent != null, 30000), dialogs.All);
+                    Assert.DoesNotContain("00 10 13 17", sent);
+                    Assert.DoesNotContain("now address", sent);
+                }
+            }
+        }
+
+        [Fact]
         public void SubmitRefusesAnIpOutsideTheSubnetARepeatedIpAndThePcsOwnIp()
         {
             Fixture.NewWorkDir();
