@@ -182,8 +182,11 @@ namespace iConfig.Tests
                     System.Data.DataRow row = main.table.Rows.Cast<System.Data.DataRow>().First(r => r[3].ToString() == "NET0002");
                     row[0] = true;
                     row[5] = "127.0.0.78";
+                    bool treeOffUiThread = false;
+                    main.treeView1.AfterExpand += (s, e) => treeOffUiThread |= main.treeView1.InvokeRequired;
                     Fixture.Call(main, "submit_Click", main, EventArgs.Empty);
                     Assert.True(Dialogs.Pump(() => dialogs.All.Contains("Update finished"), 10000), dialogs.All);
+                    Assert.False(treeOffUiThread);
                     Assert.Contains("NET0002 now address 2, IP 127.0.0.78", standIn.Text);
                     Dbopt.SQLiteHelper.ExecuteSql("INSERT INTO devcomMgr VALUES(1,'/dev/ttyUSB9','SN0001',3,'SG30KTL')");//saved by an earlier serial run
                     main.Close();

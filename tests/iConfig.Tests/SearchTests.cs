@@ -128,9 +128,12 @@ namespace iConfig.Tests
                 Row(main, "SN0001")[0] = true;
                 Row(main, "SN0001")[4] = 20;
                 dialogs.Answer = (f, text) => DialogResult.OK;
+                bool treeOffUiThread = false;
+                main.treeView1.AfterExpand += (s, e) => treeOffUiThread |= main.treeView1.InvokeRequired;
                 Fixture.Call(main, "submit_Click", null, EventArgs.Empty);
                 Assert.Contains("SN0001 now address 20", standin.Text);
                 Assert.Contains("#20(SN0001)", DeviceNodes(main));
+                Assert.False(treeOffUiThread);
 
                 Row(main, "SN0001")[0] = false;
                 Row(main, "SN0002")[0] = true;

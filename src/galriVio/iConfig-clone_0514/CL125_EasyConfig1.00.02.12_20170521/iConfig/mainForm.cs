@@ -459,7 +459,7 @@ namespace iConfig
 						{
 							int id = Convert.ToInt32(selectRows[i][1]);
 							Device dev = devCommon.getDeviceFrmComm(id);
-							if (alistIP[k].ToString().Equals(dev.Ipaddr))
+							if (alistIP[k].ToString().Equals(dev.Ipaddr) && !((bool)selectRows[i][0] && alistIP[k].ToString().Equals(Convert.ToString(selectRows[i][5]))))
 							{
 								flagIpRepeat = true;
 								break;
@@ -485,7 +485,7 @@ namespace iConfig
                     {
                         int id = Convert.ToInt32(selectRows[z][1]);
                         Device dev = devCommon.getDeviceFrmComm(id);
-                        if (Convert.ToInt32(alistModbusAddr[j]) == dev.Addr)
+                        if (Convert.ToInt32(alistModbusAddr[j]) == dev.Addr && !((bool)selectRows[z][0] && Convert.ToInt32(alistModbusAddr[j]) == Convert.ToInt32(selectRows[z][4])))
                         {
                             flagModbusRepeat = true;
                             break;
@@ -613,13 +613,16 @@ namespace iConfig
                     }
                     else
                     {
-                        this.table.Rows[i][4] = dobj.Addr;
+                        this.Invoke(new MethodInvoker(() => { this.table.Rows[i][4] = dobj.Addr; }));
                         LogOut.Error(string.Format("Confirm inverter fail, channel={0}; sn={1}", devchannel, devsn));
                     }
                 }
             }
-            this.dgv.Refresh();
-            this.addTree_COM();
+            this.Invoke(new MethodInvoker(() =>
+            {
+                this.dgv.Refresh();
+                this.addTree_COM();
+            }));
         }
         private void ModifyAddress_NET(DataRow[] Rows)
         {
@@ -659,8 +662,11 @@ namespace iConfig
                     }
                     else
                     {
-                        this.table.Rows[i][4] = dobj.Addr;
-                        this.table.Rows[i][5] = dobj.Ipaddr;
+                        this.Invoke(new MethodInvoker(() =>
+                        {
+                            this.table.Rows[i][4] = dobj.Addr;
+                            this.table.Rows[i][5] = dobj.Ipaddr;
+                        }));
                         LogOut.Error(string.Format("Confirm inverter fail, channel={0}; sn={1}", devchannel, devsn));
                     }
                 }
@@ -670,8 +676,11 @@ namespace iConfig
             Console.WriteLine("分配地址结束指令：");
             string data = BitConverter.ToString(cmdEnd).Replace('-', ' ');
             Console.WriteLine(data);
-            this.dgv.Refresh();
-            this.addTree_NET();
+            this.Invoke(new MethodInvoker(() =>
+            {
+                this.dgv.Refresh();
+                this.addTree_NET();
+            }));
         }
         private void flowLayoutPanel1_SizeChanged(object sender, EventArgs e)
         {
@@ -685,17 +694,19 @@ namespace iConfig
             string[] strIP = new string[3];
             try
             {
-                System.Management.ManagementObjectSearcher query = new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = 'TRUE'");
-                System.Management.ManagementObjectCollection queryCollection = query.Get();
-                int i = 0;
-                foreach (System.Management.ManagementObject mo in queryCollection)
+                using (System.Management.ManagementObjectSearcher query = new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = 'TRUE'"))
+                using (System.Management.ManagementObjectCollection queryCollection = query.Get())
                 {
-                    string[] addresses = (string[])mo["IPAddress"];
-                    string[]  subnetmasks = (string[])mo["IPSubnet"];
-                    string[] gateways = (string[])mo["DefaultIPGateway"];
-                    strIP[0] = addresses[0];
-                    strIP[1] = subnetmasks[0];
-                    strIP[2] = gateways[0];
+                    int i = 0;
+                    foreach (System.Management.ManagementObject mo in queryCollection)
+                    {
+                        string[] addresses = (string[])mo["IPAddress"];
+                        string[]  subnetmasks = (string[])mo["IPSubnet"];
+                        string[] gateways = (string[])mo["DefaultIPGateway"];
+                        strIP[0] = addresses[0];
+                        strIP[1] = subnetmasks[0];
+                        strIP[2] = gateways[0];
+                    }
                 }
             }
             catch (Exception ex)
