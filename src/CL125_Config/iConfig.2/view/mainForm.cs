@@ -834,7 +834,7 @@ namespace iConfig
 
             foreach (System.Management.ManagementObject mo in moc)
             {
-                if (!(bool)mo["IPEnabled"])
+                if (!(bool)mo["IPEnabled"] || Array.IndexOf ( (string[])mo["IPAddress"] , searchobj.currentip ) < 0)
                     continue;
 
                 inPar = mo.GetMethodParameters ( "EnableStatic" );
@@ -842,6 +842,12 @@ namespace iConfig
                 inPar["SubnetMask"] = new string[] { subweb };
 
                 outPar = mo.InvokeMethod ( "EnableStatic" , inPar , null );
+
+                inPar = mo.GetMethodParameters ( "SetGateways" );
+                inPar["DefaultIPGateway"] = new string[] { gateway };
+                inPar["GatewayCostMetric"] = new int[] { 1 };
+
+                outPar = mo.InvokeMethod ( "SetGateways" , inPar , null );
             }
         }
 
