@@ -203,6 +203,7 @@ namespace iConfig
                 }
                 else if (mode == ChannelAdapter.ChannelMode.Udp)
                 {
+                    chWork.closeChannel();
                     chWork = new ChannelAdapter(mode);
 
                     {
@@ -249,10 +250,10 @@ namespace iConfig
                 TimeSpan ts1 = new TimeSpan(DateTime1.Ticks);//相当于ts1.AddTicks(DateTime1.Tick)；
                 TimeSpan ts2 = new TimeSpan(DateTime2.Ticks);
                 TimeSpan ts = ts1.Subtract(ts2).Duration();//Subtract相减；Duration绝对值   
-                string hours = ts.Hours.ToString();
+                string hours = ((int)ts.TotalHours).ToString();
                 string minutes = ts.Minutes.ToString();
                 string seconds = ts.Seconds.ToString();
-                if (ts.Hours < 10)
+                if (ts.TotalHours < 10)
                 {
                     hours = "0" + ts.Hours.ToString();
                 }
@@ -561,8 +562,7 @@ namespace iConfig
             devtype = "";
             devaddr = 0;
             int addr = 0;
-            listNodes.Reverse();
-            for (int row = 0; row < listNodes.Count; row++)
+            for (int row = listNodes.Count - 1; row >= 0; row--)
             {
                 String valueCell = listNodes[row].Text;
 
