@@ -48,6 +48,27 @@ namespace iConfig.Tests
             }
         }
 
+        [Fact]
+        public void ManualSearchOverAnIpRangeAcrossTheSecondOctetScansEachIpOnce()
+        {
+            Fixture.NewWorkDir();
+            using (new StandIn(Port, "--no-udp-any", "NET0001,A001,1,127.0.255.254", "NET0002,A002,2,127.1.0.1"))
+            using (Dialogs dialogs = new Dialogs())
+            {
+                dialogs.Answer = (f, text) => f is frmSearch_multi ? FillSearch(f, "127.0.255.254", "127.1.0.1", 4) : DialogResult.OK;
+                using (mainForm main = Fixture.OpenMain("super3333"))
+                {
+                    LanType.channeltype = 0;
+                    main.isFirst = 1;
+                    Fixture.Call(main, "btn_net_Click", main, EventArgs.Empty);
+                    Assert.True(Dialogs.Pump(() => dialogs.All.Contains("2 of 4 devices found"), 30000), dialogs.All);
+                    Assert.Equal(new[] { "127.0.255.254", "127.0.255.255", "127.1.0.0", "127.1.0.1" }, main.oneIpThreads.Select(t => t.ip));
+                    Assert.Equal(new[] { "NET0001|127.0.255.254", "NET0002|127.1.0.1" },
+                        main.table.Rows.Cast<System.Data.DataRow>().Select(r => r[3] + "|" + r[5]).OrderBy(s => s));
+                }
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -108,6 +129,44 @@ namespace iConfig.Tests
         }
 
         [Fact]
+        public void StaticAssignmentWithAnInvalidSubnetMaskStopsAtTheWarningAndSendsNothing()
+        {
+            Fixture.NewWorkDir();
+            using (StandIn standIn = new StandIn(Port, Devs))
+            using (Dialogs dialogs = new Dialogs())
+            {
+                Form setting = null;
+                string sent = null;
+                dialogs.Answer = (f, text) =>
+                {
+                    if (f is frmSearch_multi) return FillSearch(f, null, null, 3);
+                    if (text.Contains("The subnet mask is not valid."))
+                    {
+                        Timer later = new Timer { Interval = 3000 };//what the devices got, then the user closes the form
+                        later.Tick += (s, e) => { later.Stop(); sent = standIn.Text; setting.Close(); };
+                        later.Start();
+                        return DialogResult.OK;
+                    }
+                    if (!(f is frmSettingAddr)) return DialogResult.Yes;
+                    setting = f;
+                    Fixture.Field<RadioButton>(f, "radioButton2").Checked = true;
+                    Fixture.Field<ipTextbox.ipTextBox>(f, "ipTextBox2").IPaddress = "255.0.255.0";
+                    f.BeginInvoke((Action)Fixture.Field<Button>(f, "btnYES").PerformClick);
+                    return DialogResult.None;
+                };
+                using (mainForm main = Fixture.OpenMain("super3333"))
+                {
+                    LanType.channeltype = 1;
+                    main.isFirst = 1;
+                    Fixture.Call(main, "btn_net_Click", main, EventArgs.Empty);
+                    Assert.True(Dialogs.Pump(() => sent != null, 30000), dialogs.All);
+                    Assert.DoesNotContain("00 10 13 17", sent);
+                    Assert.DoesNotContain("now address", sent);
+                }
+            }
+        }
+
+        [Fact]
         public void SubmitRefusesAnIpOutsideTheSubnetARepeatedIpAndThePcsOwnIp()
         {
             Fixture.NewWorkDir();
@@ -149,8 +208,11 @@ namespace iConfig.Tests
                     System.Data.DataRow row = main.table.Rows.Cast<System.Data.DataRow>().First(r => r[3].ToString() == "NET0002");
                     row[0] = true;
                     row[5] = "127.0.0.78";
+                    bool treeOffUiThread = false;
+                    main.treeView1.AfterExpand += (s, e) => treeOffUiThread |= main.treeView1.InvokeRequired;
                     Fixture.Call(main, "submit_Click", main, EventArgs.Empty);
                     Assert.True(Dialogs.Pump(() => dialogs.All.Contains("Update finished"), 10000), dialogs.All);
+                    Assert.False(treeOffUiThread);
                     Assert.Contains("NET0002 now address 2, IP 127.0.0.78", standIn.Text);
                     Dbopt.SQLiteHelper.ExecuteSql("INSERT INTO devcomMgr VALUES(1,'/dev/ttyUSB9','SN0001',3,'SG30KTL')");//saved by an earlier serial run
                     main.Close();
