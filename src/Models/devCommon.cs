@@ -25,6 +25,16 @@ namespace iConfig.Models
             return (Device)hashdev[did];
         }
 
+        /// <summary>列表中该 Modbus 地址的设备，没有时为 null</summary>
+        public static Device getDeviceByAddr(int addr)
+        {
+            foreach (Device dev in hashdev.Values)
+            {
+                if (dev.Addr == addr) return dev;
+            }
+            return null;
+        }
+
         /// <summary>没有设备在用的最小 Did（新设备的序号）</summary>
         public static int freeDid()
         {

@@ -35,10 +35,7 @@ namespace iConfig.Usercontrol
         public void SetDevinfo(int maddr, int  raddr, int rcount)
         {
             this.modbusaddr = maddr;
-            foreach (Device dev in devCommon.hashdev.Values)
-            {
-                if (dev.Addr == maddr) this.device = dev;
-            }
+            this.device = devCommon.getDeviceByAddr(maddr) ?? this.device;
             regaddr = raddr;
             regcount = rcount;
         }

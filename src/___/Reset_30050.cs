@@ -26,11 +26,7 @@ namespace iConfig
             InitializeComponent();
             getLanguage(btnset, lblwriten);
             this.modbusaddr = maddr;
-            device = new Models.Device();//广播地址 0 或列表中没有该地址时 IP 为空
-            foreach (Models.Device dev in Models.devCommon.hashdev.Values)
-            {
-                if (dev.Addr == maddr) device = dev;
-            }
+            device = Models.devCommon.getDeviceByAddr(maddr) ?? new Models.Device();//广播地址 0 或列表中没有该地址时 IP 为空
         }
         
 

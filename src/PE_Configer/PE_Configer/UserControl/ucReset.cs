@@ -32,11 +32,7 @@ namespace iConfig
             InitializeComponent();
             getLanguage(btnset, lblwriten);
             modbusaddr = maddr;
-            device = new Device();//广播地址 0 或列表中没有该地址时 IP 为空
-            foreach (Device dev in devCommon.hashdev.Values)
-            {
-                if (dev.Addr == maddr) device = dev;
-            }
+            device = devCommon.getDeviceByAddr(maddr) ?? new Device();//广播地址 0 或列表中没有该地址时 IP 为空
         }
 
         public void getLanguage(string btnset, string lblwriten)
