@@ -54,7 +54,7 @@ namespace iConfig
         public void searchSecond()
         {
             gvs.mainfrm.CancelManualSearch = true;
-            Channel.ChannelAdapter.ChannelMode cmode = (Channel.ChannelAdapter.ChannelMode)(LanType.channeltype==1 ? 0 : 1);
+            Channel.ChannelAdapter.ChannelMode cmode = LanType.channeltype==1 ? Channel.ChannelAdapter.ChannelMode.SerialPort : Channel.ChannelAdapter.ChannelMode.TcpClient;
             if (chWork == null)
             {
                 chWork = new Channel.ChannelAdapter(cmode);
@@ -245,7 +245,7 @@ namespace iConfig
         #region 首次搜索
         public void searchFirst()
         {
-            Channel.ChannelAdapter.ChannelMode cmode = (Channel.ChannelAdapter.ChannelMode)(LanType.channeltype == 1 ? 0 : 3);
+            Channel.ChannelAdapter.ChannelMode cmode = LanType.channeltype == 1 ? Channel.ChannelAdapter.ChannelMode.SerialPort : Channel.ChannelAdapter.ChannelMode.Udp;
             if (chWork == null)
             {
                 chWork = new Channel.ChannelAdapter(cmode);
@@ -254,7 +254,7 @@ namespace iConfig
             {
                 if (chWork.initComProperties(searchobj.comPort, searchobj.baudRate, searchobj.parity, searchobj.dataBits, searchobj.stopBits) && chWork.openChannel())
                 {
-                    int iDelay_sec = (int)searchobj.ReplyMaxDelayTime / 1000;
+                    int iDelay_sec = searchobj.ReplyMaxDelayTime / 1000;
                     byte bytDelayFactor = (byte)(searchobj.currSearchCount + 10);
                     byte[] byt1 = ModbusAutoSearch.getCmdSetTimeout(ModbusAutoSearch.ProtocolMode.ModbusRtu, bytDelayFactor);
                     chWork.writeData(byt1);
@@ -301,12 +301,12 @@ namespace iConfig
             if (LanType.channeltype == 0)
             {
                 Timer30s.Interval = (searchobj.currSearchCount - searchobj.successCount) * searchobj.ReplyMaxDelayTime;
-                TimerGetData.Interval = (int)searchobj.ReplyMaxDelayTime / 2 / 2;
+                TimerGetData.Interval = searchobj.ReplyMaxDelayTime / 2 / 2;
             }
             else
             {
                 Timer30s.Interval = (searchobj.currSearchCount - searchobj.successCount + 10 + 4) * 1000;
-                TimerGetData.Interval = (int)searchobj.ReplyMaxDelayTime / 2 / 2;
+                TimerGetData.Interval = searchobj.ReplyMaxDelayTime / 2 / 2;
             }
             Timer30s.Enabled = true;
             TimerGetData.Enabled = true;
@@ -447,7 +447,7 @@ namespace iConfig
             sendwait.ShowDialog();
             Console.WriteLine("确认包 2");
             //发送广播继续搜索剩下的设备
-            Channel.ChannelAdapter.ChannelMode cmode = (Channel.ChannelAdapter.ChannelMode)(LanType.channeltype == 1 ? 0 : 3);
+            Channel.ChannelAdapter.ChannelMode cmode = LanType.channeltype == 1 ? Channel.ChannelAdapter.ChannelMode.SerialPort : Channel.ChannelAdapter.ChannelMode.Udp;
             if (chWork == null)
             {
                 chWork = new Channel.ChannelAdapter(cmode);
@@ -456,7 +456,7 @@ namespace iConfig
             {
                 if (chWork.initComProperties(searchobj.comPort, searchobj.baudRate, searchobj.parity, searchobj.dataBits, searchobj.stopBits) && chWork.openChannel())
                 {
-                    int iDelay_sec = (int)searchobj.ReplyMaxDelayTime / 1000;
+                    int iDelay_sec = searchobj.ReplyMaxDelayTime / 1000;
                     byte bytDelayFactor = (byte)(searchobj.currSearchCount - dgv.Rows.Count + 10);
                     byte[] byt1 = ModbusAutoSearch.getCmdSetTimeout(ModbusAutoSearch.ProtocolMode.ModbusRtu, bytDelayFactor);
                     chWork.writeData(byt1);
@@ -518,7 +518,7 @@ namespace iConfig
             try
             {
                 byte[] byt_sn = ModbusAutoSearch.snToBytes(sSn, 16);
-                Channel.ChannelAdapter.ChannelMode cmode = (Channel.ChannelAdapter.ChannelMode)(LanType.channeltype == 1 ? 0 : 3);
+                Channel.ChannelAdapter.ChannelMode cmode = LanType.channeltype == 1 ? Channel.ChannelAdapter.ChannelMode.SerialPort : Channel.ChannelAdapter.ChannelMode.Udp;
 
                 if (cmode == Channel.ChannelAdapter.ChannelMode.SerialPort)
                 {
@@ -666,19 +666,17 @@ namespace iConfig
             else
             {
                 byte[] bytSn = new byte[16];
-                int iaddr = (int)bytDevDataA[22];
-                int idevtype = Convert.ToInt32(bytDevDataA[20] + bytDevDataA[19] * 256);
+                int iaddr = bytDevDataA[22];
+                int idevtype = bytDevDataA[20] + bytDevDataA[19] * 256;
                 //方案一：统一为net， serial, udp
-                string snname = Convert.ToString("");
                 int Counter = 0;
                 for (Counter = 0; Counter <= 15; Counter++)
                 {
                     bytSn[Counter] = bytDevDataA[Counter + 3];
                 }
                 string sSn = System.Text.Encoding.UTF8.GetString(bytSn).Replace('\0', ' ').Trim();
-                string vbif = "";
                 Console.WriteLine("Addr:" + iaddr + "  sn:" + sSn);
-                string sSnHex = Convert.ToString(ModbusAutoSearch.bytesToSn(bytSn));
+                string sSnHex = ModbusAutoSearch.bytesToSn(bytSn);
                 Console.WriteLine("######sSnHex:" + sSnHex);
 
                 Device sd = new Device();
@@ -686,7 +684,7 @@ namespace iConfig
                     sd.Channelname = LanType.getText("column_text_net");
                 else
                     sd.Channelname = searchobj.comPort;
-                sd.Sn = sSn.ToString();
+                sd.Sn = sSn;
                 sd.Addr = iaddr;
                 sd.Devtype = Convert.ToString(searchObj.DeviceType[idevtype]);
                 sd.Ipaddr = sIp;
@@ -825,7 +823,6 @@ namespace iConfig
         {
             if (bytBufA.Length - iStart < iLen)
                 return false;
-            int iCounter = 0;
             bytDataA = new byte[iLen - 6];
             Array.Copy(bytBufA, iStart + 6, bytDataA, 0, bytDataA.Length);
             return true;
@@ -835,7 +832,7 @@ namespace iConfig
             if (bytBufA.Length - iStart < iLen)
                 return false;
             int iCounter = 0;
-            bytDataA = new byte[iLen - 1 + 1];
+            bytDataA = new byte[iLen];
             for (iCounter = iStart; iCounter <= iStart + iLen - 1; iCounter++)
                 bytDataA[iCounter - iStart] = bytBufA[iCounter];
             return true;
