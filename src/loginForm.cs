@@ -272,7 +272,7 @@ namespace iConfig
             {
                 System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(formType);
                 resources.ApplyResources(form, "$this");
-                AppLang((Control)form, resources);
+                AppLang(form, resources);
             }
         }
 
@@ -582,7 +582,6 @@ namespace iConfig
                 ManagementObjectSearcher mos = new ManagementObjectSearcher(
           "SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = 'TRUE'");
                 ManagementObjectCollection moc = mos.Get();
-                int i = 0;
                 foreach (ManagementObject mo in moc)
                 {
                     string[] ips = (string[])(mo["IPAddress"]);

@@ -118,7 +118,7 @@ namespace iConfig
         {
             foreach (Control con in autolayout.Controls)
             {
-                con.Width = Convert.ToInt32 ( autolayout.Width - 10 );
+                con.Width = autolayout.Width - 10;
             }
         }
 
@@ -211,7 +211,7 @@ namespace iConfig
             {
                 bytSn[i] = bytDevDataA[i + 3];
             }
-            string sSnHex = System.Convert.ToString ( ModbusAutoSearch.bytesToSn ( bytSn ) );
+            string sSnHex = ModbusAutoSearch.bytesToSn ( bytSn );
             string sSn = System.Text.Encoding.UTF8.GetString ( bytSn ).Replace ( '\0' , ' ' ).Trim ( );
 
             System.Console.WriteLine ( "channel:" + searchobj.comPort + "  addr:" + addr + "  sn:" + sSn );
@@ -224,9 +224,9 @@ namespace iConfig
             Device newDev = new Device ( );
 
             newDev.Channelname = searchobj.comPort;
-            newDev.Sn = sSn.ToString ( );
+            newDev.Sn = sSn;
             newDev.Addr = addr;
-            newDev.Devtype = System.Convert.ToString ( searchObj.DeviceType[System.Convert.ToInt32 ( bytDevDataA[23] * 256 + bytDevDataA[24] )] );
+            newDev.Devtype = System.Convert.ToString ( searchObj.DeviceType[bytDevDataA[23] * 256 + bytDevDataA[24]] );
 
             //判断它的设备列表中是否有该SN号设备
             if (searchObj.SearchDevHash.Contains ( sSn ))
@@ -239,7 +239,7 @@ namespace iConfig
                 this.table.Rows[rowindex][2] = searchobj.comPort;
                 this.table.Rows[rowindex][3] = sSn;
                 this.table.Rows[rowindex][4] = addr;
-                this.table.Rows[rowindex][5] = System.Convert.ToString(searchObj.DeviceType[System.Convert.ToInt32 (bytDevDataA[23] * 256 + bytDevDataA[24] )]);
+                this.table.Rows[rowindex][5] = System.Convert.ToString(searchObj.DeviceType[bytDevDataA[23] * 256 + bytDevDataA[24]]);
 
                 //假如等于设备号的话，更新设备列表
                 olddev.Sn = newDev.Sn;
@@ -560,7 +560,7 @@ namespace iConfig
         /// <summary>
         /// 把字符串转换为16进制的字节
         /// </summary>
-        private static byte[] strToToHexByte(string hexString)
+        private static byte[] strToHexByte(string hexString)
         {
             hexString = hexString.Replace ( " " , "" );
             if ((hexString.Length % 2) != 0)
@@ -579,7 +579,7 @@ namespace iConfig
             {
                 string sendStr = richTextBoxSend.Text.Trim ( );
                 byte[] bytsend = new byte[0];
-                try { bytsend = strToToHexByte ( sendStr ); }
+                try { bytsend = strToHexByte ( sendStr ); }
                 catch (FormatException ex) { this.richTextBoxRecv.AppendText ( ex.Message + "\n" ); return; }
                 int crc = (int)proMgr.CRC16 ( bytsend );
                 if (0 == crc)
@@ -613,7 +613,7 @@ namespace iConfig
 
                 //1.把字符串转换为字节
                 byte[] bytsend = new byte[0];
-                bytsend = strToToHexByte ( sendStr );
+                bytsend = strToHexByte ( sendStr );
 
                 byte[] newsendbytes;
 
@@ -814,7 +814,7 @@ namespace iConfig
             {
                 cip[i] = (byte)((~csub[i]) | cip[i]);
             }
-            broadAddressList.Add ( (IPAddress)new IPAddress ( cip ) );
+            broadAddressList.Add ( new IPAddress ( cip ) );
 
             IPAddress[] baddress = new IPAddress[broadAddressList.Count];
             int ind = 0;

@@ -698,7 +698,7 @@ namespace iConfig
                         {
                             AdjustBaud(0, 9600);
 
-                            if (!BaundWoShou(0, maddr, (Int32)9600))
+                            if (!BaundWoShou(0, maddr, 9600))
                             {
                                 memoEditAppend(Language.LanType.getText("msgUpComFailWsFail"), 1);
                                 return false;
@@ -813,7 +813,7 @@ namespace iConfig
             byte[] cSendData = new byte[7 + len * 2];
             String str = String.Empty;
 
-            long num = (long)PointAddr;
+            long num = PointAddr;
             cSendData[0] = Convert.ToByte(idevAddr);
             cSendData[1] = 16;                                       //16写
             cSendData[2] = (byte)(num / 256);     //0修改监控参数

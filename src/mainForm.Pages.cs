@@ -547,7 +547,7 @@ namespace iConfig
             int devaddr;
             Device device;
             getTypeAddress(out devtype, out devaddr, out device);
-            if ((int)devaddr == 0)
+            if (devaddr == 0)
             {
                 MessageBox.Show(LanType.getText("onlyonedev", ""));
             }
@@ -691,7 +691,7 @@ namespace iConfig
 
             TabPageView(6);
             this.dgvInfo.Columns[3].Width = this.dgvInfo.Columns[3].MinimumWidth;
-            try { this.dgvDebug.Columns[3].Width = -1; } catch (Exception excepabc) { }
+            try { this.dgvDebug.Columns[3].Width = -1; } catch (Exception) { }
         }
 
         private void tsbSnUpdate_Click(object sender, EventArgs e)

@@ -17,7 +17,6 @@ using System.Diagnostics;
 using System.Runtime.InteropServices.ComTypes;
 
 
-#region insert
 
 using iConfig.Controls;
 using Timer = System.Windows.Forms.Timer;
@@ -38,7 +37,6 @@ using iConfig.Language;
 
 
 
-#endregion
 
 
 
@@ -147,7 +145,6 @@ namespace iConfig
 
         private bool listIsContain(List<string> listMisMatch, string sn)
         {
-            bool result = false;
             foreach (string temp in listMisMatch)
             {
                 if (temp == sn)
@@ -155,7 +152,7 @@ namespace iConfig
                     return true;
                 }
             }
-            return result;
+            return false;
         }
 
         public string getrichExitText()

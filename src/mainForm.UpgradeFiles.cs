@@ -385,7 +385,7 @@ namespace iConfig
                 {
                     if (strlogMode != "") objDevSearchList.objIapCfgInfo.iLogMode = Convert.ToInt32(strlogMode);
                     if (strBaudRate != "") objDevSearchList.objIapCfgInfo.iBaudRate = Convert.ToInt32(strBaudRate);
-                    if (strisAllowAdjustBaud != "") objDevSearchList.objIapCfgInfo.isAllowAdjustBaud = strisAllowAdjustBaud.ToLower() == "true" ? true : false;
+                    if (strisAllowAdjustBaud != "") objDevSearchList.objIapCfgInfo.isAllowAdjustBaud = strisAllowAdjustBaud.ToLower() == "true";
                     if (strreSentPackNum != "") objDevSearchList.objIapCfgInfo.ireSentPackNum = Convert.ToInt32(strreSentPackNum);
                     if (strBroadcastInterval != "") objDevSearchList.objIapCfgInfo.iBroadcastInterval = Convert.ToInt32(strBroadcastInterval);
                 }

@@ -563,8 +563,7 @@ namespace iConfig
         }
         private bool ReadDHCP_OFF(int modbusaddr, string Ipaddr)
         {
-            bool IP1 = true;
-            return IP1;
+            return true;
         }
         private byte[] DhcpRead(byte addr)
         {
@@ -686,7 +685,7 @@ namespace iConfig
         {
             foreach (Control c in this.flowLayoutPanel1.Controls)
             {
-                c.Width = Convert.ToInt32(this.flowLayoutPanel1.Width - 8);
+                c.Width = this.flowLayoutPanel1.Width - 8;
             }
         }
         private string[] getLocalSubNet()
@@ -697,7 +696,6 @@ namespace iConfig
                 using (System.Management.ManagementObjectSearcher query = new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = 'TRUE'"))
                 using (System.Management.ManagementObjectCollection queryCollection = query.Get())
                 {
-                    int i = 0;
                     foreach (System.Management.ManagementObject mo in queryCollection)
                     {
                         string[] addresses = (string[])mo["IPAddress"];
@@ -823,7 +821,7 @@ namespace iConfig
         {
             foreach (Control c in parent.Controls)
             {
-                this.res.ApplyResources((object)c, c.Name);
+                this.res.ApplyResources(c, c.Name);
                 Console.WriteLine(c.Name + ":" + c.Text);
                 if (c.Controls.Count > 0)
                 {
