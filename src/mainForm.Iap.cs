@@ -27,10 +27,10 @@ namespace iConfig
         {
             try
             {
-                foreach (nodeup uuc in listUpDev)
+                foreach (nodeup upNode in listUpDev)
                 {
 
-                    string upSnSys = uuc.snodeName;
+                    string upSnSys = upNode.snodeName;
 
                     //获取升级节点设备类型下标
                     List<int> sgdevIndex = new List<int>();
@@ -52,7 +52,7 @@ namespace iConfig
 
                     if (sgdevIndex.Count == 0)
                     {
-                        foreach (nodeupinfo x in uuc.nodeOther)
+                        foreach (nodeupinfo x in upNode.nodeOther)
                         {
                             fillUPresult(x, Language.LanType.getText("msgUpFailNoMatFile"), "");
                         }
@@ -60,14 +60,14 @@ namespace iConfig
                     }
                     else
                     {
-                        foreach (int strtmp in sgdevIndex)
+                        foreach (int fileRow in sgdevIndex)
                         {
                             int isAccessTime = 1;
                             //获取升级设备具体型号
-                            string uptoversion = dataGridViewUP.Rows[strtmp].Cells[3].Value.ToString();
+                            string uptoversion = dataGridViewUP.Rows[fileRow].Cells[3].Value.ToString();
                             if (uptoversion != strUnknow)
                             {
-                                if (!listVersion(upSnSys, uptoversion, uuc.nodeOther))
+                                if (!listVersion(upSnSys, uptoversion, upNode.nodeOther))
                                 {
                                     memoEditAppend(Language.LanType.getText("msgUpExit7"), 2);
 
@@ -78,7 +78,7 @@ namespace iConfig
 
                             memoEditAppend(Language.LanType.getText("msgUpStart0") + " " + uptoversion + ", " + Language.LanType.getText("msgUpStartUp"), 2);
 
-                            foreach (nodeupinfo classforupsn in uuc.nodeOther)
+                            foreach (nodeupinfo classforupsn in upNode.nodeOther)
                             {
                                 if (classforupsn.arySnList.Count == 0) continue;
 
@@ -158,7 +158,7 @@ namespace iConfig
                                     
                                     classupdateManager = new Device_Manager.updateManager(classforupsn.ilevel, 0, 0, part, uptoversion);
                                     classupdateManager.thismf = this;
-                                    classupdateManager.GetUpdateFile(dataGridViewUP.Rows[strtmp].Cells[4].Value.ToString());
+                                    classupdateManager.GetUpdateFile(dataGridViewUP.Rows[fileRow].Cells[4].Value.ToString());
                                     filelen = classupdateManager.Aescodebyte.Length;
                                 }
                                 else
@@ -168,7 +168,7 @@ namespace iConfig
                                     int ilevelx = classforupsn.ilevel;
 
                                     classUDPmanager = new Device_Manager.UdpManager(this, classforupsn.psn, thName, thsn, ilevelx, uptoversion);
-                                    classUDPmanager.GetUpdateFile(dataGridViewUP.Rows[strtmp].Cells[4].Value.ToString());
+                                    classUDPmanager.GetUpdateFile(dataGridViewUP.Rows[fileRow].Cells[4].Value.ToString());
                                     filelen = classUDPmanager.Aescodebyte.Length;
                                 }
 
@@ -177,21 +177,21 @@ namespace iConfig
                                 int allpackagenum = filelen % supportpackagelen == 0 ? filelen / supportpackagelen : (filelen / supportpackagelen + 1);
                                 memoEditAppend(Language.LanType.getText("msgUpFilePackNum") + allpackagenum, 2);
 
-                                int os = 0;
-                                int fx = 10000;
+                                int totalPackNum = 0;
+                                int extraTime = 10000;
 
-                                int tm5 = 0;
+                                int totalTime = 0;
                                 if (classforupsn.ilevel == 1)
                                 {
-                                    tm5 = 300 * allpackagenum * 2;
-                                    os = allpackagenum * 2;
+                                    totalTime = 300 * allpackagenum * 2;
+                                    totalPackNum = allpackagenum * 2;
                                 }
                                 else
                                 {
-                                    tm5 = 300 * allpackagenum;
-                                    os = allpackagenum;
+                                    totalTime = 300 * allpackagenum;
+                                    totalPackNum = allpackagenum;
                                 }
-                                int os30 = tm5 + fx;
+                                int remainTime = totalTime + extraTime;
 
                                 #region 每次都要创建对象，确保下次升级能正常
                                 dTimeStart = DateTime.Now;
@@ -233,13 +233,13 @@ namespace iConfig
                                     dnum = classupdate.upgradedfilelen / supportpackagelen;
                                     
                                     //计算百分比
-                                    int tm7 = classupdate.upgradedfilelen / supportpackagelen * tm1 / allpackagenum;
+                                    int progress = classupdate.upgradedfilelen / supportpackagelen * tm1 / allpackagenum;
 
                                     //计算剩余时间
-                                    os30 = 300 * (os - dnum) + fx;
+                                    remainTime = 300 * (totalPackNum - dnum) + extraTime;
 
                                     //更新进度条与剩余时间
-                                    fillUpProgress(classforupsn, tm7, os30);
+                                    fillUpProgress(classforupsn, progress, remainTime);
 
                                     //休息1秒
                                     System.Threading.Thread.Sleep(1000);
@@ -278,11 +278,11 @@ namespace iConfig
 
                                             dnum = classupdate.DspPackageNum[0];
 
-                                            int tm8 = tm1 + classupdate.DspPackageNum[0] * tm2 / allpackagenum;
-                                            os30 = 300 * (allpackagenum - dnum) + fx;
+                                            int progress = tm1 + classupdate.DspPackageNum[0] * tm2 / allpackagenum;
+                                            remainTime = 300 * (allpackagenum - dnum) + extraTime;
 
                                             //更新进度条与剩余时间
-                                            fillUpProgress(classforupsn, tm8, os30);
+                                            fillUpProgress(classforupsn, progress, remainTime);
 
 
                                             System.Threading.Thread.Sleep(300);
@@ -304,7 +304,7 @@ namespace iConfig
                                         }
                                         else
                                         {
-                                            fillUpProgress(classforupsn, tm1 + tm2, fx);
+                                            fillUpProgress(classforupsn, tm1 + tm2, extraTime);
                                         }
                                     }
                                     else if (classforupsn.ilevel == 1)
@@ -323,11 +323,11 @@ namespace iConfig
 
                                             dnum = classupdate.levelonepagno;
 
-                                            int tm8 = tm1 + classupdate.levelonepagno * tm2 / allpackagenum;
-                                            os30 = 300 * (allpackagenum - dnum) + fx;
+                                            int progress = tm1 + classupdate.levelonepagno * tm2 / allpackagenum;
+                                            remainTime = 300 * (allpackagenum - dnum) + extraTime;
 
                                             //更新进度条与剩余时间
-                                            fillUpProgress(classforupsn, tm8, os30);
+                                            fillUpProgress(classforupsn, progress, remainTime);
 
                                             System.Threading.Thread.Sleep(300);
                                         }
@@ -347,7 +347,7 @@ namespace iConfig
                                         }
                                         else
                                         {
-                                            fillUpProgress(classforupsn, tm1 + tm2, fx);
+                                            fillUpProgress(classforupsn, tm1 + tm2, extraTime);
                                         }
                                     }
                                     //若为level1中的DSP
@@ -367,11 +367,11 @@ namespace iConfig
 
                                             dnum = classupdate.DspPackageNum[0];
 
-                                            int tm8 = tm1 * 2 + classupdate.DspPackageNum[0] * tm3 / allpackagenum;
-                                            os30 = 300 * (allpackagenum - dnum) + fx;
+                                            int progress = tm1 * 2 + classupdate.DspPackageNum[0] * tm3 / allpackagenum;
+                                            remainTime = 300 * (allpackagenum - dnum) + extraTime;
 
                                             //更新进度条与剩余时间
-                                            fillUpProgress(classforupsn, tm8, os30);
+                                            fillUpProgress(classforupsn, progress, remainTime);
 
                                             System.Threading.Thread.Sleep(300);
                                         }
@@ -391,7 +391,7 @@ namespace iConfig
                                         }
                                         else
                                         {
-                                            fillUpProgress(classforupsn, tm1 * 2 + tm3, fx);
+                                            fillUpProgress(classforupsn, tm1 * 2 + tm3, extraTime);
                                         }
                                     }
                                     //等待升级线程结束
