@@ -166,7 +166,7 @@ namespace Device_Manager
             rec[44] = (byte)(tol / 256);
             rec[45] = (byte)(tol % 256);
             show(p.iapaddr, LanType.getText("msgUpSet0", "Set upgrade data:"), 1);
-            return write(p.iapaddr, 20021, rec) && state(p) && p.iapstate == 2;
+            return write(p.iapaddr, 20021, rec) && state(p) && p.iapstate == updata.UPDATE_STATE_IAPING;
         }
 
         //补发缺包，再查询状态直到成功(4)或故障(3)
@@ -184,8 +184,8 @@ namespace Device_Manager
             }
             for (int k = 0; k < 100 && !iapstop; k++)
             {
-                if (!state(p) || p.iapstate == 3) return false;
-                if (p.iapstate == 4) return true;
+                if (!state(p) || p.iapstate == updata.UPDATE_STATE_ERROR) return false;
+                if (p.iapstate == updata.UPDATE_STATE_SUCC) return true;
                 Thread.Sleep(1000);
             }
             return false;

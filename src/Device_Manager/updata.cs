@@ -923,7 +923,7 @@ namespace Device_Manager
                     "$$$$$",
                     this.iapanomaly[addri].ToString()
                 }));
-                if (this.iapstate[addri] != 5U)
+                if (this.iapstate[addri] != UPDATE_STATE_LOWER_IAPING)
                 {
                     if (!this.iaphands(sock, 170, this.iapaddr[addri]) || this.iapstop)
                     {
@@ -970,7 +970,7 @@ namespace Device_Manager
                         result = false;
                         return result;
                     }
-                    if (this.iapstate[addri] != 2U)
+                    if (this.iapstate[addri] != UPDATE_STATE_IAPING)
                     {
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead1", "Inquires the upgrade state") + "," + LanType.getText("msgUpRead3", "upgrade state:") + this.stateShow(this.iapstate[addri].ToString()), 1);
                         this.showUpInfo1();
@@ -980,12 +980,12 @@ namespace Device_Manager
                 }
                 else
                 {
-                    if (this.iapstate[addri] == 4U)
+                    if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                     {
                         this.mainform.formupstate[addri] = 4;
                         this.showUpInfoSucc();
                     }
-                    if (this.iapstate[addri] == 3U)
+                    if (this.iapstate[addri] == UPDATE_STATE_ERROR)
                     {
                         updata.iaplog.Error("Upgrade fault,exit.");
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpExit5", "Upgrade fault,exit."), 2);
@@ -1091,12 +1091,12 @@ namespace Device_Manager
                     }), 1);
                     break;
                 }
-                if (this.iapstate[addri] == 4U)
+                if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                 {
                     this.mainform.formupstate[addri] = 4;
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
                 {
                     this.mainform.memoEditAppend(string.Concat(new object[]
                     {
@@ -1110,7 +1110,7 @@ namespace Device_Manager
                     }), 1);
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 7U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                 {
                     this.mainform.formupstate[addri] = 4;
                     this.mainform.memoEditAppend(string.Concat(new object[]
@@ -1125,7 +1125,7 @@ namespace Device_Manager
                     }), 2);
                     break;
                 }
-                if (this.targetnum == 0 && this.iapstate[addri] == 7U)
+                if (this.targetnum == 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                 {
                     if (!this.iapupstate(sock, addri, 20002, 7))
                     {
@@ -1136,7 +1136,7 @@ namespace Device_Manager
                     if (this.iapdspnum == this.dspnum)
                     {
                         this.mainform.formupstate[addri] = 4;
-                        this.iapstate[addri] = 4U;
+                        this.iapstate[addri] = UPDATE_STATE_SUCC;
                         this.mainform.memoEditAppend(string.Concat(new object[]
                         {
                             "\n",
@@ -1190,12 +1190,12 @@ namespace Device_Manager
                 loops++;
                 Thread.Sleep(UPDATE_TIME_OUT);
             }
-            if (this.targetnum == 0 && (this.iapstate[addri] != 4U || this.iapstop))
+            if (this.targetnum == 0 && (this.iapstate[addri] != UPDATE_STATE_SUCC || this.iapstop))
             {
                 this.showUpInfo1(this.iapaddr[addri]);
                 return false;
             }
-            else if ((this.targetnum != 0 && this.iapstate[addri] == 7U && this.iapdspnum != this.dspnum) || this.iapstop)
+            else if ((this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP && this.iapdspnum != this.dspnum) || this.iapstop)
             {
                 Console.WriteLine(string.Concat(new object[]
                 {
@@ -1219,7 +1219,7 @@ namespace Device_Manager
                 updata.iaplog.Error("升级总数失败,退出");
                 return false;
             }
-            else if (this.iapstate[addri] == 4U)
+            else if (this.iapstate[addri] == UPDATE_STATE_SUCC)
             {
                 this.showUpInfoSucc(this.iapaddr[addri]);
                 return true;
@@ -1457,7 +1457,7 @@ namespace Device_Manager
                     this.iapanomaly[addri].ToString()
                 }));
                 this.showmemoEdit(this.stateShow(this.iapstate[addri].ToString()), this.iapanomaly[addri].ToString());
-                if (this.iapstate[addri] != 5U)
+                if (this.iapstate[addri] != UPDATE_STATE_LOWER_IAPING)
                 {
                     if (!this.iaphands(sock, 170, this.iapaddr[addri]) || this.iapstop)
                     {
@@ -1508,7 +1508,7 @@ namespace Device_Manager
                         result = false;
                         return result;
                     }
-                    if (this.iapstate[addri] != 2U)
+                    if (this.iapstate[addri] != UPDATE_STATE_IAPING)
                     {
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead1", "Inquires the upgrade state") + "," + LanType.getText("msgUpRead3", "upgrade state:") + this.stateShow(this.iapstate[addri].ToString()), 1);
                         this.showUpInfo1();
@@ -1518,17 +1518,17 @@ namespace Device_Manager
                 }
                 else
                 {
-                    if (this.iapstate[addri] == 4U)
+                    if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                     {
                         this.mainform.formupstate[addri] = 4;
                         this.showUpInfoSucc();
                     }
-                    if (this.iapstate[addri] == 3U)
+                    if (this.iapstate[addri] == UPDATE_STATE_ERROR)
                     {
                         updata.iaplog.Error("升级故障,退出");
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpExit5", "Upgrade fault,exit."), 2);
                     }
-                    if (this.iapstate[addri] == 5U)
+                    if (this.iapstate[addri] == UPDATE_STATE_LOWER_IAPING)
                     {
                         while (true)
                         {
@@ -1583,7 +1583,7 @@ namespace Device_Manager
                                 }), 1);
                                 break;
                             }
-                            if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+                            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
                             {
                                 this.mainform.formupstate[addri] = 4;
                                 updata.iaplog.Error(string.Concat(new object[]
@@ -1606,7 +1606,7 @@ namespace Device_Manager
                                 }), 2);
                                 break;
                             }
-                            if (this.targetnum != 0 && this.iapstate[addri] == 7U)
+                            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                             {
                                 this.mainform.formupstate[addri] = 4;
                                 updata.iaplog.Error(string.Concat(new object[]
@@ -1721,7 +1721,7 @@ namespace Device_Manager
                     this.LCDToDsp(addri);
                 }
                 uint lastState = this.iapstate[addri];
-                while (this.iapstate[addri] != 6U && this.iapstate[addri] != 7U && this.iapstate[addri] != 4U && this.iapstate[addri] != 3U)
+                while (this.iapstate[addri] != UPDATE_STATE_LOWER_IAPEND && this.iapstate[addri] != UPDATE_STATE_LOWER_IAPDSP && this.iapstate[addri] != UPDATE_STATE_SUCC && this.iapstate[addri] != UPDATE_STATE_ERROR)
                 {
                     Thread.Sleep(UPDATE_TIME_OUT);
                     if (!this.iapupstate(sock, addri, 20002, 7))
@@ -1753,12 +1753,12 @@ namespace Device_Manager
                     }), 2);
                     break;
                 }
-                if (this.iapstate[addri] == 4U)
+                if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                 {
                     this.mainform.formupstate[addri] = 4;
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
                 {
                     this.mainform.memoEditAppend(string.Concat(new object[]
                     {
@@ -1772,7 +1772,7 @@ namespace Device_Manager
                     }), 1);
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 7U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                 {
                     this.mainform.formupstate[addri] = 4;
                     this.mainform.memoEditAppend(string.Concat(new object[]
@@ -1802,21 +1802,21 @@ namespace Device_Manager
                 }));
                 loops++;
             }
-            if ((this.targetnum != 0 && this.iapstate[addri] == 7U && this.iapdspnum != this.dspnum) || this.iapstop)
+            if ((this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP && this.iapdspnum != this.dspnum) || this.iapstop)
             {
                 string dspFailNumber = this.getDspFailNumber();
                 this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("column_devaddr", "Address: ") + dspFailNumber + "," + LanType.getText("msgUpExit3", "DSP upgrade failure,exit."), 2);
                 updata.iaplog.Error("DSP升级总数失败,退出");
                 return false;
             }
-            if (this.targetnum != 0 && this.iapstate[addri] == 7U && this.iapdspnum == this.dspnum)
+            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP && this.iapdspnum == this.dspnum)
             {
                 this.mainform.formupstate[addri] = 4;
-                this.iapstate[addri] = 4U;
+                this.iapstate[addri] = UPDATE_STATE_SUCC;
                 this.showUpInfoSucc(this.iapaddr[addri]);
                 return true;
             }
-            if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
             {
                 this.mainform.memoEditAppend(string.Concat(new object[]
                 {
@@ -1831,12 +1831,12 @@ namespace Device_Manager
                 updata.iaplog.Error("地址:" + this.iapaddr[addri] + "设备文件传输成功,退出");
                 return true;
             }
-            if (this.targetnum != 0 && this.iapstate[addri] == 4U)
+            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_SUCC)
             {
                 this.showUpInfoSucc(this.iapaddr[addri]);
                 return true;
             }
-            if (this.iapstate[addri] != 4U || this.iapstop)
+            if (this.iapstate[addri] != UPDATE_STATE_SUCC || this.iapstop)
             {
                 this.showUpInfo1(this.iapaddr[addri]);
                 return false;
