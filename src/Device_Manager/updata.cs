@@ -302,8 +302,8 @@ namespace Device_Manager
                 byte[] reply = new byte[256];
                 if (this.modbusread(this.sock, this.iapaddr[j], 20166, 1, reply))
                 {
-                    this.DspPackageNum[j] = (int)(reply[0] * 256 + reply[1]);
-                    updata.iaplog.DebugFormat("HMI向下发包计数:" + this.DspPackageNum[j].ToString(), new object[0]);
+                    this.DspPackageNum[j] = reply[0] * 256 + reply[1];
+                    updata.iaplog.DebugFormat("HMI向下发包计数:" + this.DspPackageNum[j].ToString());
                     this.mainform.memoEditAppend(string.Concat(new string[]
                     {
                         "\n",
@@ -329,8 +329,8 @@ namespace Device_Manager
             byte[] reply = new byte[256];
             if (this.modbusread(sock, this.iapaddr[addri], 19999, 2, reply))
             {
-                int version = (int)(reply[2] * 16 * 16 * 16 + reply[3] * 16 * 16 + reply[0] * 16 + reply[1]);
-                updata.iaplog.DebugFormat("读取设备升级协议版本信息:" + version.ToString(), new object[0]);
+                int version = reply[2] * 16 * 16 * 16 + reply[3] * 16 * 16 + reply[0] * 16 + reply[1];
+                updata.iaplog.DebugFormat("读取设备升级协议版本信息:" + version.ToString());
                 this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead0", "Read the upgrade protocol version of device:") + Convert.ToString(version, 16), 1);
                 result = version;
             }
@@ -345,7 +345,7 @@ namespace Device_Manager
 
         private uint BitCount(uint n)
         {
-            string bits = Convert.ToString((long)((ulong)n), 2).PadLeft(32, '0');
+            string bits = Convert.ToString(n, 2).PadLeft(32, '0');
             for (int i = this.bitArray.Length - 1; i >= 0; i--)
             {
                 this.bitArray[this.bitArray.Length - 1 - i] = bits.Substring(i, 1);
@@ -384,7 +384,7 @@ namespace Device_Manager
                         this.dspnum = this.BitCount(BitConverter.ToUInt32(dspBytes, 0));
                     }
                     this.showmemoEdit(this.stateShow(this.iapstate[addri].ToString()), this.iapanomaly[addri].ToString());
-                    updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString(), new object[0]);
+                    updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString());
                     result = true;
                 }
                 else
@@ -416,7 +416,7 @@ namespace Device_Manager
                 dspBytes[3] = reply[12];
                 this.dspnum = this.BitCount(BitConverter.ToUInt32(dspBytes, 0));
                 this.showmemoEdit(this.stateShow(this.iapstate[addri].ToString()), this.iapanomaly[addri].ToString());
-                updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString(), new object[0]);
+                updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString());
                 result = true;
             }
             else
@@ -631,7 +631,7 @@ namespace Device_Manager
             payload[3] = byte.MaxValue;
             payload[4] = 0;
             payload[5] = (byte)this.targetaddr;
-            updata.iaplog.DebugFormat("设置目标级数=" + this.targetnum.ToString() + " 目标地址= " + this.targetaddr.ToString(), new object[0]);
+            updata.iaplog.DebugFormat("设置目标级数=" + this.targetnum.ToString() + " 目标地址= " + this.targetaddr.ToString());
             Console.WriteLine("设置目标级数=" + this.targetnum.ToString() + " 目标地址= " + this.targetaddr.ToString());
             this.mainform.memoEditAppend("\n" + LanType.getText("msgUpSet7", "Set target series") + "= " + this.targetnum.ToString() + " " + LanType.getText("msgUpSet1", "target address") + "= " + this.targetaddr.ToString(), 1);
             return this.modbuswrite(sock, this.iapaddr[addri], 20018, 3, payload);
@@ -651,8 +651,8 @@ namespace Device_Manager
                 if (this.nret == 1)
                 {
                     updata.iaplog.Debug("升级文件版本与设备软件版本号一致");
-                    this.totelnum = (int)(reply[44] * 256 + reply[45]);
-                    this.curno = (int)(reply[46] * 256 + reply[47]);
+                    this.totelnum = reply[44] * 256 + reply[45];
+                    this.curno = reply[46] * 256 + reply[47];
                     updata.iaplog.Debug("有未完成的升级");
                     if (this.filecrc[0] == reply[34] && this.filecrc[1] == reply[35] && this.filecrc[2] == reply[36] && this.filecrc[3] == reply[37])
                     {
@@ -661,7 +661,7 @@ namespace Device_Manager
                         updata.iaplog.Debug("CRC效验一致");
                         this.iapbeginpkgno = this.curno;
                         this.tolpagnum = this.totelnum;
-                        this.filepkglen = (int)(reply[42] * 256 + reply[43]);
+                        this.filepkglen = reply[42] * 256 + reply[43];
                         result = true;
                     }
                     else
@@ -750,15 +750,15 @@ namespace Device_Manager
             bool result;
             if (this.modbusread(sock, this.iapaddr[addri], 20170, 5, reply))
             {
-                this.iaplostpkgno = (int)(reply[0] * 256 + reply[1]);
+                this.iaplostpkgno = reply[0] * 256 + reply[1];
                 byte[] addrBytes = new byte[4];
                 addrBytes[0] = reply[3];
                 addrBytes[1] = reply[2];
                 addrBytes[2] = reply[5];
                 addrBytes[3] = reply[4];
                 this.iaplostpkgaddr = BitConverter.ToInt32(addrBytes, 0);
-                this.iaplostpkglen = (int)(reply[6] * 256 + reply[7]);
-                this.iaplosttolnum = (int)(reply[8] * 256 + reply[9]);
+                this.iaplostpkglen = reply[6] * 256 + reply[7];
+                this.iaplosttolnum = reply[8] * 256 + reply[9];
                 updata.iaplog.DebugFormat("读包缺数，缺包数={0},缺包地址={1},缺包序号={2},缺包长度={3}", new object[]
                 {
                     this.iaplosttolnum,
@@ -853,7 +853,7 @@ namespace Device_Manager
                 {
                     if (!this.modbuswrite(sock, this.iapaddr[addri], 20044, dataLen / 2 + 4, packet))
                     {
-                        updata.iaplog.ErrorFormat("发送升级文件数据失败 包序号= " + i.ToString(), new object[0]);
+                        updata.iaplog.ErrorFormat("发送升级文件数据失败 包序号= " + i.ToString());
                         return false;
                     }
                 }
@@ -1023,8 +1023,8 @@ namespace Device_Manager
                     byte[] reply = new byte[256];
                     if (this.modbusread(sock, this.iapaddr[addri], 20166, 1, reply))
                     {
-                        this.levelonepagno = (int)(reply[0] * 256 + reply[1]);
-                        updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString(), new object[0]);
+                        this.levelonepagno = reply[0] * 256 + reply[1];
+                        updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString());
                         if (this.mainform.objDevSearchList.objIapCfgInfo.iLogMode == 1)
                         {
                             this.mainform.memoEditAppend(string.Concat(new string[]
@@ -1063,7 +1063,7 @@ namespace Device_Manager
                     byte[] reply = new byte[256];
                     if (this.modbusread(sock, this.iapaddr[addri], 20166, 1, reply))
                     {
-                        this.DspPackageNum[addri] = (int)(reply[0] * 256 + reply[1]);
+                        this.DspPackageNum[addri] = reply[0] * 256 + reply[1];
                         this.mainform.memoEditAppend(this.DspPackageNum[addri].ToString(), 1);
                     }
                 }
@@ -1230,11 +1230,11 @@ namespace Device_Manager
         private string getDspFailNumber()
         {
             string failed = "";
-            for (long i = 0L; i < Math.Min((long)this.iapdspnum, this.bitArray.Length); i++)
+            for (long i = 0L; i < Math.Min(this.iapdspnum, this.bitArray.Length); i++)
             {
                 if (this.bitArray[(int)i] == "0")
                 {
-                    if (i != (long)((ulong)(this.iapdspnum - 1U)))
+                    if (i != this.iapdspnum - 1U)
                     {
                         failed += (i + 1L).ToString() + ",";
                     }
@@ -1280,7 +1280,7 @@ namespace Device_Manager
                 frame[3] = (byte)(beginaddr % 256);
                 frame[4] = (byte)(len / 256);
                 frame[5] = (byte)(len % 256);
-                int expectedLen = (int)(frame[5] * 2);
+                int expectedLen = frame[5] * 2;
                 this.mainform.memoEditAppend(string.Concat(new string[]
                 {
                     "\n",
@@ -1290,7 +1290,7 @@ namespace Device_Manager
                     updata.arrayToString(frame, frame.Length)
                 }), 1);
                 int ret = this.mainform.transData(ref frame);
-                if (ret == 0 && frame[1] == 3 && expectedLen == (int)frame[2])
+                if (ret == 0 && frame[1] == 3 && expectedLen == frame[2])
                 {
                     this.mainform.memoEditAppend(string.Concat(new string[]
                     {
@@ -1535,8 +1535,8 @@ namespace Device_Manager
                             byte[] reply = new byte[256];
                             if (this.modbusread(sock, this.iapaddr[addri], 20166, 1, reply))
                             {
-                                this.levelonepagno = (int)(reply[0] * 256 + reply[1]);
-                                updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString(), new object[0]);
+                                this.levelonepagno = reply[0] * 256 + reply[1];
+                                updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString());
                                 this.mainform.memoEditAppend(string.Concat(new string[]
                                 {
                                     "\n",
@@ -1660,7 +1660,7 @@ namespace Device_Manager
             byte[] reply = new byte[256];
             if (this.modbusread(this.sock, this.targetaddr, 20166, 1, reply))
             {
-                this.levelonepagno = (int)(reply[0] * 256 + reply[1]);
+                this.levelonepagno = reply[0] * 256 + reply[1];
             }
             string richExitText = this.mainform.getrichExitText();
             if (this.dspOnceOnly && this.iapdspnum != 0U)
@@ -1670,7 +1670,7 @@ namespace Device_Manager
                     byte[] dspReply = new byte[256];
                     if (this.modbusread(this.sock, this.iapaddr[addri], 20166, 1, dspReply))
                     {
-                        this.DspPackageNum[addri] = (int)(dspReply[0] * 256 + dspReply[1]);
+                        this.DspPackageNum[addri] = dspReply[0] * 256 + dspReply[1];
                         if (this.mainform.objDevSearchList.objIapCfgInfo.iLogMode == 1)
                         {
                             this.mainform.memoEditAppend(string.Concat(new string[]
