@@ -195,11 +195,11 @@ namespace Device_Manager
                 }
                 if (!prepared)
                 {
-                    this.showUpInfo1();
+                    this.showUpInfoFail();
                 }
                 else if (!this.SendUpFile(sock, Array.IndexOf(this.zerohandstag, 1)) || this.iapstop)
                 {
-                    this.showUpInfo1();
+                    this.showUpInfoFail();
                 }
                 else
                 {
@@ -256,12 +256,12 @@ namespace Device_Manager
                     {
                         if (!this.SendUpFile(sock, 0))
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                         if (this.iapstop)
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                         int lostCount = 0;
@@ -271,25 +271,25 @@ namespace Device_Manager
                         {
                             if (!this.ReadStateLevelOne(sock, i) || this.iapstop)
                             {
-                                this.showUpInfo1();
+                                this.showUpInfoFail();
                                 return;
                             }
                         }
                         this.iapaddr[0] = this.tempaddr0;
                         if (!this.ReadStateLevelOne(sock, 0))
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                         if (this.iapstop)
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                     }
                     else if (this.mainform.formupstate[0] != 4)
                     {
-                        this.showUpInfo1();
+                        this.showUpInfoFail();
                     }
                 }
             }
@@ -911,7 +911,7 @@ namespace Device_Manager
             bool result;
             if (!this.iapupstate(sock, addri, 20004, 3))
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 result = false;
             }
             else
@@ -973,7 +973,7 @@ namespace Device_Manager
                     if (this.iapstate[addri] != UPDATE_STATE_IAPING)
                     {
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead1", "Inquires the upgrade state") + "," + LanType.getText("msgUpRead3", "upgrade state:") + this.stateShow(this.iapstate[addri].ToString()), 1);
-                        this.showUpInfo1();
+                        this.showUpInfoFail();
                         result = false;
                         return result;
                     }
@@ -1192,7 +1192,7 @@ namespace Device_Manager
             }
             if (this.targetnum == 0 && (this.iapstate[addri] != UPDATE_STATE_SUCC || this.iapstop))
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 return false;
             }
             else if ((this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP && this.iapdspnum != this.dspnum) || this.iapstop)
@@ -1444,7 +1444,7 @@ namespace Device_Manager
             bool result;
             if (!this.iapupstate(sock, addri, 20004, 3))
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 result = false;
             }
             else
@@ -1511,7 +1511,7 @@ namespace Device_Manager
                     if (this.iapstate[addri] != UPDATE_STATE_IAPING)
                     {
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead1", "Inquires the upgrade state") + "," + LanType.getText("msgUpRead3", "upgrade state:") + this.stateShow(this.iapstate[addri].ToString()), 1);
-                        this.showUpInfo1();
+                        this.showUpInfoFail();
                         result = false;
                         return result;
                     }
@@ -1838,13 +1838,13 @@ namespace Device_Manager
             }
             if (this.iapstate[addri] != UPDATE_STATE_SUCC || this.iapstop)
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 return false;
             }
             return true;
         }
 
-        private void showUpInfo1(int iaddress)
+        private void showUpInfoFail(int iaddress)
         {
             this.mainform.memoEditAppend(string.Concat(new object[]
             {
@@ -1858,7 +1858,7 @@ namespace Device_Manager
             }), 2);
         }
 
-        private void showUpInfo1()
+        private void showUpInfoFail()
         {
             this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpExit4", "upgrade failure,exit."), 2);
         }
