@@ -25,7 +25,7 @@ namespace Device_Manager
             {
                 string[] strings = new string[3];
                 string key = Common.ClassINI.IniReadValue("IAP", "SguKey", System.Windows.Forms.Application.StartupPath + "\\Config\\SystemMemoParameters.ini");
-                byte[] dataArray = BinFile.TestRead(souPath);
+                byte[] dataArray = BinFile.Read(souPath);
                 int infolen = BitConverter.ToInt32(dataArray, 26);
                 int crcinfo = BitConverter.ToInt32(dataArray, 32);
                 int crccode = BitConverter.ToInt32(dataArray, 38);
@@ -47,8 +47,8 @@ namespace Device_Manager
                     Console.WriteLine("代码区CRC校验错误！");
                     return null;
                 }
-                BinFile.TestWrite(desPath + "\\" + getSguName(souPath) + ".txt", tmpty);
-                BinFile.TestWrite(desPath + "\\" + getSguName(souPath) + ".bin", code);
+                BinFile.Write(desPath + "\\" + getSguName(souPath) + ".txt", tmpty);
+                BinFile.Write(desPath + "\\" + getSguName(souPath) + ".bin", code);
 
                 string readcode = File.ReadAllText(desPath + "\\" + getSguName(souPath) + ".bin", Encoding.Default);
                 string[] sourcearr = readcode.Split('\r');

@@ -39,7 +39,7 @@ namespace Device_Manager
             {
                 throw new Exception("File error");
             }
-            return BinFile.TestRead(Application.StartupPath + "\\" + Path.GetFileNameWithoutExtension(path.Replace('\\', '/')) + ".bin");
+            return BinFile.Read(Application.StartupPath + "\\" + Path.GetFileNameWithoutExtension(path.Replace('\\', '/')) + ".bin");
         }
     }
 
@@ -115,12 +115,12 @@ namespace Device_Manager
     /// </summary>
     public static class BinFile
     {
-        public static byte[] TestRead(string path)
+        public static byte[] Read(string path)
         {
             return File.ReadAllBytes(path);
         }
 
-        public static void TestWrite(string path, byte[] data)
+        public static void Write(string path, byte[] data)
         {
             File.WriteAllBytes(path, data);
         }
