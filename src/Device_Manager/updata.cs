@@ -195,11 +195,11 @@ namespace Device_Manager
                 }
                 if (!prepared)
                 {
-                    this.showUpInfo1();
+                    this.showUpInfoFail();
                 }
                 else if (!this.SendUpFile(sock, Array.IndexOf(this.zerohandstag, 1)) || this.iapstop)
                 {
-                    this.showUpInfo1();
+                    this.showUpInfoFail();
                 }
                 else
                 {
@@ -256,12 +256,12 @@ namespace Device_Manager
                     {
                         if (!this.SendUpFile(sock, 0))
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                         if (this.iapstop)
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                         int lostCount = 0;
@@ -271,25 +271,25 @@ namespace Device_Manager
                         {
                             if (!this.ReadStateLevelOne(sock, i) || this.iapstop)
                             {
-                                this.showUpInfo1();
+                                this.showUpInfoFail();
                                 return;
                             }
                         }
                         this.iapaddr[0] = this.tempaddr0;
                         if (!this.ReadStateLevelOne(sock, 0))
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                         if (this.iapstop)
                         {
-                            this.showUpInfo1();
+                            this.showUpInfoFail();
                             return;
                         }
                     }
                     else if (this.mainform.formupstate[0] != 4)
                     {
-                        this.showUpInfo1();
+                        this.showUpInfoFail();
                     }
                 }
             }
@@ -302,8 +302,8 @@ namespace Device_Manager
                 byte[] reply = new byte[256];
                 if (this.modbusread(this.sock, this.iapaddr[j], 20166, 1, reply))
                 {
-                    this.DspPackageNum[j] = (int)(reply[0] * 256 + reply[1]);
-                    updata.iaplog.DebugFormat("HMI向下发包计数:" + this.DspPackageNum[j].ToString(), new object[0]);
+                    this.DspPackageNum[j] = reply[0] * 256 + reply[1];
+                    updata.iaplog.DebugFormat("HMI向下发包计数:" + this.DspPackageNum[j].ToString());
                     this.mainform.memoEditAppend(string.Concat(new string[]
                     {
                         "\n",
@@ -329,8 +329,8 @@ namespace Device_Manager
             byte[] reply = new byte[256];
             if (this.modbusread(sock, this.iapaddr[addri], 19999, 2, reply))
             {
-                int version = (int)(reply[2] * 16 * 16 * 16 + reply[3] * 16 * 16 + reply[0] * 16 + reply[1]);
-                updata.iaplog.DebugFormat("读取设备升级协议版本信息:" + version.ToString(), new object[0]);
+                int version = reply[2] * 16 * 16 * 16 + reply[3] * 16 * 16 + reply[0] * 16 + reply[1];
+                updata.iaplog.DebugFormat("读取设备升级协议版本信息:" + version.ToString());
                 this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead0", "Read the upgrade protocol version of device:") + Convert.ToString(version, 16), 1);
                 result = version;
             }
@@ -345,7 +345,7 @@ namespace Device_Manager
 
         private uint BitCount(uint n)
         {
-            string bits = Convert.ToString((long)((ulong)n), 2).PadLeft(32, '0');
+            string bits = Convert.ToString(n, 2).PadLeft(32, '0');
             for (int i = this.bitArray.Length - 1; i >= 0; i--)
             {
                 this.bitArray[this.bitArray.Length - 1 - i] = bits.Substring(i, 1);
@@ -384,7 +384,7 @@ namespace Device_Manager
                         this.dspnum = this.BitCount(BitConverter.ToUInt32(dspBytes, 0));
                     }
                     this.showmemoEdit(this.stateShow(this.iapstate[addri].ToString()), this.iapanomaly[addri].ToString());
-                    updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString(), new object[0]);
+                    updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString());
                     result = true;
                 }
                 else
@@ -416,7 +416,7 @@ namespace Device_Manager
                 dspBytes[3] = reply[12];
                 this.dspnum = this.BitCount(BitConverter.ToUInt32(dspBytes, 0));
                 this.showmemoEdit(this.stateShow(this.iapstate[addri].ToString()), this.iapanomaly[addri].ToString());
-                updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString(), new object[0]);
+                updata.iaplog.DebugFormat("查询升级状态 升级状态:" + this.iapstate[addri].ToString() + " 升级异常:" + this.iapanomaly[addri].ToString());
                 result = true;
             }
             else
@@ -631,7 +631,7 @@ namespace Device_Manager
             payload[3] = byte.MaxValue;
             payload[4] = 0;
             payload[5] = (byte)this.targetaddr;
-            updata.iaplog.DebugFormat("设置目标级数=" + this.targetnum.ToString() + " 目标地址= " + this.targetaddr.ToString(), new object[0]);
+            updata.iaplog.DebugFormat("设置目标级数=" + this.targetnum.ToString() + " 目标地址= " + this.targetaddr.ToString());
             Console.WriteLine("设置目标级数=" + this.targetnum.ToString() + " 目标地址= " + this.targetaddr.ToString());
             this.mainform.memoEditAppend("\n" + LanType.getText("msgUpSet7", "Set target series") + "= " + this.targetnum.ToString() + " " + LanType.getText("msgUpSet1", "target address") + "= " + this.targetaddr.ToString(), 1);
             return this.modbuswrite(sock, this.iapaddr[addri], 20018, 3, payload);
@@ -651,8 +651,8 @@ namespace Device_Manager
                 if (this.nret == 1)
                 {
                     updata.iaplog.Debug("升级文件版本与设备软件版本号一致");
-                    this.totelnum = (int)(reply[44] * 256 + reply[45]);
-                    this.curno = (int)(reply[46] * 256 + reply[47]);
+                    this.totelnum = reply[44] * 256 + reply[45];
+                    this.curno = reply[46] * 256 + reply[47];
                     updata.iaplog.Debug("有未完成的升级");
                     if (this.filecrc[0] == reply[34] && this.filecrc[1] == reply[35] && this.filecrc[2] == reply[36] && this.filecrc[3] == reply[37])
                     {
@@ -661,7 +661,7 @@ namespace Device_Manager
                         updata.iaplog.Debug("CRC效验一致");
                         this.iapbeginpkgno = this.curno;
                         this.tolpagnum = this.totelnum;
-                        this.filepkglen = (int)(reply[42] * 256 + reply[43]);
+                        this.filepkglen = reply[42] * 256 + reply[43];
                         result = true;
                     }
                     else
@@ -750,15 +750,15 @@ namespace Device_Manager
             bool result;
             if (this.modbusread(sock, this.iapaddr[addri], 20170, 5, reply))
             {
-                this.iaplostpkgno = (int)(reply[0] * 256 + reply[1]);
+                this.iaplostpkgno = reply[0] * 256 + reply[1];
                 byte[] addrBytes = new byte[4];
                 addrBytes[0] = reply[3];
                 addrBytes[1] = reply[2];
                 addrBytes[2] = reply[5];
                 addrBytes[3] = reply[4];
                 this.iaplostpkgaddr = BitConverter.ToInt32(addrBytes, 0);
-                this.iaplostpkglen = (int)(reply[6] * 256 + reply[7]);
-                this.iaplosttolnum = (int)(reply[8] * 256 + reply[9]);
+                this.iaplostpkglen = reply[6] * 256 + reply[7];
+                this.iaplosttolnum = reply[8] * 256 + reply[9];
                 updata.iaplog.DebugFormat("读包缺数，缺包数={0},缺包地址={1},缺包序号={2},缺包长度={3}", new object[]
                 {
                     this.iaplosttolnum,
@@ -853,7 +853,7 @@ namespace Device_Manager
                 {
                     if (!this.modbuswrite(sock, this.iapaddr[addri], 20044, dataLen / 2 + 4, packet))
                     {
-                        updata.iaplog.ErrorFormat("发送升级文件数据失败 包序号= " + i.ToString(), new object[0]);
+                        updata.iaplog.ErrorFormat("发送升级文件数据失败 包序号= " + i.ToString());
                         return false;
                     }
                 }
@@ -911,7 +911,7 @@ namespace Device_Manager
             bool result;
             if (!this.iapupstate(sock, addri, 20004, 3))
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 result = false;
             }
             else
@@ -923,7 +923,7 @@ namespace Device_Manager
                     "$$$$$",
                     this.iapanomaly[addri].ToString()
                 }));
-                if (this.iapstate[addri] != 5U)
+                if (this.iapstate[addri] != UPDATE_STATE_LOWER_IAPING)
                 {
                     if (!this.iaphands(sock, 170, this.iapaddr[addri]) || this.iapstop)
                     {
@@ -970,22 +970,22 @@ namespace Device_Manager
                         result = false;
                         return result;
                     }
-                    if (this.iapstate[addri] != 2U)
+                    if (this.iapstate[addri] != UPDATE_STATE_IAPING)
                     {
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead1", "Inquires the upgrade state") + "," + LanType.getText("msgUpRead3", "upgrade state:") + this.stateShow(this.iapstate[addri].ToString()), 1);
-                        this.showUpInfo1();
+                        this.showUpInfoFail();
                         result = false;
                         return result;
                     }
                 }
                 else
                 {
-                    if (this.iapstate[addri] == 4U)
+                    if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                     {
                         this.mainform.formupstate[addri] = 4;
                         this.showUpInfoSucc();
                     }
-                    if (this.iapstate[addri] == 3U)
+                    if (this.iapstate[addri] == UPDATE_STATE_ERROR)
                     {
                         updata.iaplog.Error("Upgrade fault,exit.");
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpExit5", "Upgrade fault,exit."), 2);
@@ -1023,8 +1023,8 @@ namespace Device_Manager
                     byte[] reply = new byte[256];
                     if (this.modbusread(sock, this.iapaddr[addri], 20166, 1, reply))
                     {
-                        this.levelonepagno = (int)(reply[0] * 256 + reply[1]);
-                        updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString(), new object[0]);
+                        this.levelonepagno = reply[0] * 256 + reply[1];
+                        updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString());
                         if (this.mainform.objDevSearchList.objIapCfgInfo.iLogMode == 1)
                         {
                             this.mainform.memoEditAppend(string.Concat(new string[]
@@ -1063,7 +1063,7 @@ namespace Device_Manager
                     byte[] reply = new byte[256];
                     if (this.modbusread(sock, this.iapaddr[addri], 20166, 1, reply))
                     {
-                        this.DspPackageNum[addri] = (int)(reply[0] * 256 + reply[1]);
+                        this.DspPackageNum[addri] = reply[0] * 256 + reply[1];
                         this.mainform.memoEditAppend(this.DspPackageNum[addri].ToString(), 1);
                     }
                 }
@@ -1091,12 +1091,12 @@ namespace Device_Manager
                     }), 1);
                     break;
                 }
-                if (this.iapstate[addri] == 4U)
+                if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                 {
                     this.mainform.formupstate[addri] = 4;
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
                 {
                     this.mainform.memoEditAppend(string.Concat(new object[]
                     {
@@ -1110,7 +1110,7 @@ namespace Device_Manager
                     }), 1);
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 7U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                 {
                     this.mainform.formupstate[addri] = 4;
                     this.mainform.memoEditAppend(string.Concat(new object[]
@@ -1125,7 +1125,7 @@ namespace Device_Manager
                     }), 2);
                     break;
                 }
-                if (this.targetnum == 0 && this.iapstate[addri] == 7U)
+                if (this.targetnum == 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                 {
                     if (!this.iapupstate(sock, addri, 20002, 7))
                     {
@@ -1136,7 +1136,7 @@ namespace Device_Manager
                     if (this.iapdspnum == this.dspnum)
                     {
                         this.mainform.formupstate[addri] = 4;
-                        this.iapstate[addri] = 4U;
+                        this.iapstate[addri] = UPDATE_STATE_SUCC;
                         this.mainform.memoEditAppend(string.Concat(new object[]
                         {
                             "\n",
@@ -1190,12 +1190,12 @@ namespace Device_Manager
                 loops++;
                 Thread.Sleep(UPDATE_TIME_OUT);
             }
-            if (this.targetnum == 0 && (this.iapstate[addri] != 4U || this.iapstop))
+            if (this.targetnum == 0 && (this.iapstate[addri] != UPDATE_STATE_SUCC || this.iapstop))
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 return false;
             }
-            else if ((this.targetnum != 0 && this.iapstate[addri] == 7U && this.iapdspnum != this.dspnum) || this.iapstop)
+            else if ((this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP && this.iapdspnum != this.dspnum) || this.iapstop)
             {
                 Console.WriteLine(string.Concat(new object[]
                 {
@@ -1219,7 +1219,7 @@ namespace Device_Manager
                 updata.iaplog.Error("升级总数失败,退出");
                 return false;
             }
-            else if (this.iapstate[addri] == 4U)
+            else if (this.iapstate[addri] == UPDATE_STATE_SUCC)
             {
                 this.showUpInfoSucc(this.iapaddr[addri]);
                 return true;
@@ -1230,11 +1230,11 @@ namespace Device_Manager
         private string getDspFailNumber()
         {
             string failed = "";
-            for (long i = 0L; i < Math.Min((long)this.iapdspnum, this.bitArray.Length); i++)
+            for (long i = 0L; i < Math.Min(this.iapdspnum, this.bitArray.Length); i++)
             {
                 if (this.bitArray[(int)i] == "0")
                 {
-                    if (i != (long)((ulong)(this.iapdspnum - 1U)))
+                    if (i != this.iapdspnum - 1U)
                     {
                         failed += (i + 1L).ToString() + ",";
                     }
@@ -1280,7 +1280,7 @@ namespace Device_Manager
                 frame[3] = (byte)(beginaddr % 256);
                 frame[4] = (byte)(len / 256);
                 frame[5] = (byte)(len % 256);
-                int expectedLen = (int)(frame[5] * 2);
+                int expectedLen = frame[5] * 2;
                 this.mainform.memoEditAppend(string.Concat(new string[]
                 {
                     "\n",
@@ -1290,7 +1290,7 @@ namespace Device_Manager
                     updata.arrayToString(frame, frame.Length)
                 }), 1);
                 int ret = this.mainform.transData(ref frame);
-                if (ret == 0 && frame[1] == 3 && expectedLen == (int)frame[2])
+                if (ret == 0 && frame[1] == 3 && expectedLen == frame[2])
                 {
                     this.mainform.memoEditAppend(string.Concat(new string[]
                     {
@@ -1444,7 +1444,7 @@ namespace Device_Manager
             bool result;
             if (!this.iapupstate(sock, addri, 20004, 3))
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 result = false;
             }
             else
@@ -1457,7 +1457,7 @@ namespace Device_Manager
                     this.iapanomaly[addri].ToString()
                 }));
                 this.showmemoEdit(this.stateShow(this.iapstate[addri].ToString()), this.iapanomaly[addri].ToString());
-                if (this.iapstate[addri] != 5U)
+                if (this.iapstate[addri] != UPDATE_STATE_LOWER_IAPING)
                 {
                     if (!this.iaphands(sock, 170, this.iapaddr[addri]) || this.iapstop)
                     {
@@ -1508,35 +1508,35 @@ namespace Device_Manager
                         result = false;
                         return result;
                     }
-                    if (this.iapstate[addri] != 2U)
+                    if (this.iapstate[addri] != UPDATE_STATE_IAPING)
                     {
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpRead1", "Inquires the upgrade state") + "," + LanType.getText("msgUpRead3", "upgrade state:") + this.stateShow(this.iapstate[addri].ToString()), 1);
-                        this.showUpInfo1();
+                        this.showUpInfoFail();
                         result = false;
                         return result;
                     }
                 }
                 else
                 {
-                    if (this.iapstate[addri] == 4U)
+                    if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                     {
                         this.mainform.formupstate[addri] = 4;
                         this.showUpInfoSucc();
                     }
-                    if (this.iapstate[addri] == 3U)
+                    if (this.iapstate[addri] == UPDATE_STATE_ERROR)
                     {
                         updata.iaplog.Error("升级故障,退出");
                         this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpExit5", "Upgrade fault,exit."), 2);
                     }
-                    if (this.iapstate[addri] == 5U)
+                    if (this.iapstate[addri] == UPDATE_STATE_LOWER_IAPING)
                     {
                         while (true)
                         {
                             byte[] reply = new byte[256];
                             if (this.modbusread(sock, this.iapaddr[addri], 20166, 1, reply))
                             {
-                                this.levelonepagno = (int)(reply[0] * 256 + reply[1]);
-                                updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString(), new object[0]);
+                                this.levelonepagno = reply[0] * 256 + reply[1];
+                                updata.iaplog.DebugFormat("一级向下发包计数:" + this.levelonepagno.ToString());
                                 this.mainform.memoEditAppend(string.Concat(new string[]
                                 {
                                     "\n",
@@ -1583,7 +1583,7 @@ namespace Device_Manager
                                 }), 1);
                                 break;
                             }
-                            if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+                            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
                             {
                                 this.mainform.formupstate[addri] = 4;
                                 updata.iaplog.Error(string.Concat(new object[]
@@ -1606,7 +1606,7 @@ namespace Device_Manager
                                 }), 2);
                                 break;
                             }
-                            if (this.targetnum != 0 && this.iapstate[addri] == 7U)
+                            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                             {
                                 this.mainform.formupstate[addri] = 4;
                                 updata.iaplog.Error(string.Concat(new object[]
@@ -1660,7 +1660,7 @@ namespace Device_Manager
             byte[] reply = new byte[256];
             if (this.modbusread(this.sock, this.targetaddr, 20166, 1, reply))
             {
-                this.levelonepagno = (int)(reply[0] * 256 + reply[1]);
+                this.levelonepagno = reply[0] * 256 + reply[1];
             }
             string richExitText = this.mainform.getrichExitText();
             if (this.dspOnceOnly && this.iapdspnum != 0U)
@@ -1670,7 +1670,7 @@ namespace Device_Manager
                     byte[] dspReply = new byte[256];
                     if (this.modbusread(this.sock, this.iapaddr[addri], 20166, 1, dspReply))
                     {
-                        this.DspPackageNum[addri] = (int)(dspReply[0] * 256 + dspReply[1]);
+                        this.DspPackageNum[addri] = dspReply[0] * 256 + dspReply[1];
                         if (this.mainform.objDevSearchList.objIapCfgInfo.iLogMode == 1)
                         {
                             this.mainform.memoEditAppend(string.Concat(new string[]
@@ -1721,7 +1721,7 @@ namespace Device_Manager
                     this.LCDToDsp(addri);
                 }
                 uint lastState = this.iapstate[addri];
-                while (this.iapstate[addri] != 6U && this.iapstate[addri] != 7U && this.iapstate[addri] != 4U && this.iapstate[addri] != 3U)
+                while (this.iapstate[addri] != UPDATE_STATE_LOWER_IAPEND && this.iapstate[addri] != UPDATE_STATE_LOWER_IAPDSP && this.iapstate[addri] != UPDATE_STATE_SUCC && this.iapstate[addri] != UPDATE_STATE_ERROR)
                 {
                     Thread.Sleep(UPDATE_TIME_OUT);
                     if (!this.iapupstate(sock, addri, 20002, 7))
@@ -1753,12 +1753,12 @@ namespace Device_Manager
                     }), 2);
                     break;
                 }
-                if (this.iapstate[addri] == 4U)
+                if (this.iapstate[addri] == UPDATE_STATE_SUCC)
                 {
                     this.mainform.formupstate[addri] = 4;
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
                 {
                     this.mainform.memoEditAppend(string.Concat(new object[]
                     {
@@ -1772,7 +1772,7 @@ namespace Device_Manager
                     }), 1);
                     break;
                 }
-                if (this.targetnum != 0 && this.iapstate[addri] == 7U)
+                if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP)
                 {
                     this.mainform.formupstate[addri] = 4;
                     this.mainform.memoEditAppend(string.Concat(new object[]
@@ -1802,21 +1802,21 @@ namespace Device_Manager
                 }));
                 loops++;
             }
-            if ((this.targetnum != 0 && this.iapstate[addri] == 7U && this.iapdspnum != this.dspnum) || this.iapstop)
+            if ((this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP && this.iapdspnum != this.dspnum) || this.iapstop)
             {
                 string dspFailNumber = this.getDspFailNumber();
                 this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("column_devaddr", "Address: ") + dspFailNumber + "," + LanType.getText("msgUpExit3", "DSP upgrade failure,exit."), 2);
                 updata.iaplog.Error("DSP升级总数失败,退出");
                 return false;
             }
-            if (this.targetnum != 0 && this.iapstate[addri] == 7U && this.iapdspnum == this.dspnum)
+            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPDSP && this.iapdspnum == this.dspnum)
             {
                 this.mainform.formupstate[addri] = 4;
-                this.iapstate[addri] = 4U;
+                this.iapstate[addri] = UPDATE_STATE_SUCC;
                 this.showUpInfoSucc(this.iapaddr[addri]);
                 return true;
             }
-            if (this.targetnum != 0 && this.iapstate[addri] == 6U)
+            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_LOWER_IAPEND)
             {
                 this.mainform.memoEditAppend(string.Concat(new object[]
                 {
@@ -1831,20 +1831,20 @@ namespace Device_Manager
                 updata.iaplog.Error("地址:" + this.iapaddr[addri] + "设备文件传输成功,退出");
                 return true;
             }
-            if (this.targetnum != 0 && this.iapstate[addri] == 4U)
+            if (this.targetnum != 0 && this.iapstate[addri] == UPDATE_STATE_SUCC)
             {
                 this.showUpInfoSucc(this.iapaddr[addri]);
                 return true;
             }
-            if (this.iapstate[addri] != 4U || this.iapstop)
+            if (this.iapstate[addri] != UPDATE_STATE_SUCC || this.iapstop)
             {
-                this.showUpInfo1(this.iapaddr[addri]);
+                this.showUpInfoFail(this.iapaddr[addri]);
                 return false;
             }
             return true;
         }
 
-        private void showUpInfo1(int iaddress)
+        private void showUpInfoFail(int iaddress)
         {
             this.mainform.memoEditAppend(string.Concat(new object[]
             {
@@ -1858,7 +1858,7 @@ namespace Device_Manager
             }), 2);
         }
 
-        private void showUpInfo1()
+        private void showUpInfoFail()
         {
             this.mainform.memoEditAppend("\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff") + " " + LanType.getText("msgUpExit4", "upgrade failure,exit."), 2);
         }
