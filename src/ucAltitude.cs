@@ -42,7 +42,7 @@ namespace iConfig
 
       
 
-        byte[] etotalControl(byte addr)
+        byte[] altitudeControl(byte addr)
         {
             int val = Convert.ToInt32(numericUpDown1.Value);
             byte[] bytes = BitConverter.GetBytes(val);
@@ -62,7 +62,7 @@ namespace iConfig
         private void btn_uctwrite_Click(object sender, EventArgs e)
         {
             Console.WriteLine("发电量补偿下发控制");
-            byte[] sendbyte = etotalControl((byte)modbusaddr);
+            byte[] sendbyte = altitudeControl((byte)modbusaddr);
             gvs.mainfrm.SendControlBytes(sendbyte, device.Ipaddr);
             string str = BitConverter.ToString(sendbyte).Replace('-', ' ');
             Console.WriteLine(str);
@@ -73,14 +73,14 @@ namespace iConfig
 
         private void button1_Click(object sender, EventArgs e)
         {
-            btnReadEtotal();
+            btnReadAltitude();
         }
-        private void btnReadEtotal()
+        private void btnReadAltitude()
         {
             try
             {
                 Console.WriteLine("发电量补偿回读：");
-                byte[] mbyte = etotalRead((byte)modbusaddr);
+                byte[] mbyte = altitudeRead((byte)modbusaddr);
                 string s = BitConverter.ToString(mbyte).Replace('-', ' ');
                 Console.WriteLine(s);
                 byte[] ReadMsg = gvs.mainfrm.ReadBytes(mbyte, device.Ipaddr);
@@ -112,7 +112,7 @@ namespace iConfig
             }
         }
 
-        byte[] etotalRead(byte addr)
+        byte[] altitudeRead(byte addr)
         {
             switch (LanType.channeltype)
             {
@@ -139,7 +139,7 @@ namespace iConfig
 
         private void timer1_Tick(object sender, EventArgs e)
         {
-            btnReadEtotal();
+            btnReadAltitude();
             timer1.Enabled = false;
         }
     }

@@ -31,7 +31,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("SVG下发控制");
-                byte[] sendbyte = runtimeControl((byte)modbusaddr, rgaddr);
+                byte[] sendbyte = svgControl((byte)modbusaddr, rgaddr);
                 gvs.mainfrm.SendControlBytes(sendbyte, device.Ipaddr);
                 string str = BitConverter.ToString(sendbyte).Replace('-', ' ');
                 Console.WriteLine(str);
@@ -46,7 +46,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        byte[] runtimeControl(byte addr, int regaddr)
+        byte[] svgControl(byte addr, int regaddr)
         {
             byte[] bt = new byte[2];
             bt[0] = 0x00;
@@ -77,7 +77,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("svg回读：");
-                byte[] mbyte = waittimeRead((byte)modbusaddr);
+                byte[] mbyte = svgRead((byte)modbusaddr);
                 string s = BitConverter.ToString(mbyte).Replace('-', ' ');
                 Console.WriteLine(s);
                 byte[] ReadMsg = gvs.mainfrm.ReadBytes(mbyte, device.Ipaddr);
@@ -103,7 +103,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        byte[] waittimeRead(byte addr)
+        byte[] svgRead(byte addr)
         {
             switch (LanType.channeltype)
             {

@@ -20,7 +20,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("故障手动下发控制");
-                byte[] sendb = runtimeControl((byte)modbusaddr, 31191);
+                byte[] sendb = errorClearControl((byte)modbusaddr, 31191);
                 Common.gvs.mainfrm.SendControlBytes(sendb, device.Ipaddr);
                 string mstr = BitConverter.ToString(sendb).Replace('-', ' ');
                 Console.WriteLine(mstr);
@@ -35,7 +35,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] runtimeControl(byte addr, int regaddr)
+        private byte[] errorClearControl(byte addr, int regaddr)
         {
             byte[] sendb = new byte[4];
             sendb[2] = 0xA8;

@@ -39,7 +39,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("电网电压抑制使能回读：");
-                byte[] sendb = waittimeRead((byte)modbusaddr, 3, 31939, 2); //读电网电压抑制使能
+                byte[] sendb = errorMaskRead((byte)modbusaddr, 3, 31939, 2); //读电网电压抑制使能
                 string mstr = BitConverter.ToString(sendb).Replace('-', ' ');
                 Console.WriteLine(mstr);
                 byte[] rst = Common.gvs.mainfrm.ReadBytes(sendb, device.Ipaddr);
@@ -56,7 +56,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] waittimeRead(byte addr, int cmd, int regaddr, int num)
+        private byte[] errorMaskRead(byte addr, int cmd, int regaddr, int num)
         {
             switch (Language.LanType.channeltype)
             {
@@ -107,7 +107,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("电网屏蔽下发控制");
-                byte[] sendb = runtimeControl((byte)modbusaddr, 31939);
+                byte[] sendb = errorMaskControl((byte)modbusaddr, 31939);
                 Common.gvs.mainfrm.SendControlBytes(sendb, device.Ipaddr);
                 string mstr = BitConverter.ToString(sendb).Replace('-', ' ');
                 Console.WriteLine(mstr);
@@ -122,7 +122,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] runtimeControl(byte addr, int regaddr)
+        private byte[] errorMaskControl(byte addr, int regaddr)
         {
             byte[] sendb = new byte[4];
             if (radioButton3.Checked)

@@ -66,7 +66,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("IP回读：");
-                byte[] resbyte = waittimeRead((byte)modbusaddr, 0x03, 0x7B26, 19);
+                byte[] resbyte = netparaRead((byte)modbusaddr, 0x03, 0x7B26, 19);
                 string byteToHexStr = BitConverter.ToString(resbyte).Replace('-', ' ');
                 Console.WriteLine(byteToHexStr);
 
@@ -86,7 +86,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] waittimeRead(byte addr, int cmd, int regaddr, int num)
+        private byte[] netparaRead(byte addr, int cmd, int regaddr, int num)
         {
             switch (Language.LanType.channeltype)
             {
@@ -142,7 +142,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("port下发控制");
-                byte[] portbyte = runtimeControl((byte)modbusaddr, 0x7b38);
+                byte[] portbyte = portControl((byte)modbusaddr, 0x7b38);
                 gvs.mainfrm.SendControlBytes(portbyte, device.Ipaddr);
                 string str2 = BitConverter.ToString(portbyte).Replace('-', ' ');
                 Console.WriteLine(str2);
@@ -193,7 +193,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] runtimeControl(byte addr, int regaddr)
+        private byte[] portControl(byte addr, int regaddr)
         {
             byte[] sendbyte = new byte[2];
             sendbyte[0] = (byte)(numericUpDown1.Value / 0x100);

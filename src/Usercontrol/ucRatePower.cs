@@ -58,7 +58,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("RatePower回读：");
-                byte[] cmd = waittimeRead((byte)modbusaddr, 0x03, 30034, 0x0002);
+                byte[] cmd = ratePowerRead((byte)modbusaddr, 0x03, 30034, 0x0002);
                 string teststrex = BitConverter.ToString(cmd).Replace('-', ' ');
                 Console.WriteLine(teststrex);
 
@@ -77,7 +77,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] waittimeRead(byte addr, int cmd, int regaddr, int num)
+        private byte[] ratePowerRead(byte addr, int cmd, int regaddr, int num)
         {
             switch (LanType.channeltype)
             {
@@ -109,7 +109,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("RatePower下发控制");
-                byte[] cmd = runtimeControl((byte)modbusaddr, 30034);
+                byte[] cmd = ratePowerControl((byte)modbusaddr, 30034);
                 gvs.mainfrm.SendControlBytes(cmd, device.Ipaddr);
                 
                 
@@ -128,7 +128,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] runtimeControl(byte addr, int regaddr)
+        private byte[] ratePowerControl(byte addr, int regaddr)
         {
             byte[] valmsg = new byte[2];
             int runaddr= (int)(numericUpDown1.Value * 10);
