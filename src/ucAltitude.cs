@@ -102,9 +102,9 @@ namespace iConfig
             if (proMgr.CRC16(parabyte) == 0)
             {
                 if (parabyte.Length < 5) throw new Exception("Altitude read reply: " + BitConverter.ToString(parabyte));
-                int k2 = Convert.ToInt16(parabyte[3] * 256 + parabyte[4]);
-                device.newpoint.altitude_30112 = k2;
-                numericUpDown1.Value = k2;
+                int altitude = Convert.ToInt16(parabyte[3] * 256 + parabyte[4]);
+                device.newpoint.altitude_30112 = altitude;
+                numericUpDown1.Value = altitude;
             }
             else
             {

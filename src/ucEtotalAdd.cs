@@ -81,12 +81,12 @@ namespace iConfig
             {
                 Console.WriteLine("发电量补偿回读：");
                 
-                byte[] busys_cmd = etotalRead((byte)modbusaddr);
+                byte[] cmd = etotalRead((byte)modbusaddr);
 
-                string data = BitConverter.ToString(busys_cmd).Replace('-', ' ');
+                string data = BitConverter.ToString(cmd).Replace('-', ' ');
                 System.Console.WriteLine(data);
 
-                byte[] receivedParameters = iConfig.Common.gvs.mainfrm.ReadBytes(busys_cmd, device.Ipaddr);
+                byte[] receivedParameters = iConfig.Common.gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
                 System.Console.WriteLine("回读报文：" + BitConverter.ToString(receivedParameters).Replace('-', ' '));
                 this.lbl1111.Text = iConfig.Language.LanType.getText("readsuccess", "");
                 this.lbl1111.ForeColor = Color.Green;

@@ -63,15 +63,15 @@ namespace iConfig
                 byte[] cmd = languageRead((byte)modbusaddr);
                 Console.WriteLine(BitConverter.ToString(cmd).Replace('-', ' '));
 
-                byte[] test1 = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(test1).Replace('-', ' '));
-                if (test1[1] == 0x84)
+                byte[] rst = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
+                Console.WriteLine("回读报文：" + BitConverter.ToString(rst).Replace('-', ' '));
+                if (rst[1] == 0x84)
                 {
                     lbl_uclwrite.Text = "回复错误！";
                     lbl_uclwrite.ForeColor = System.Drawing.Color.Red;
                     return;
                 }
-                parseData(test1);
+                parseData(rst);
                 lbl_uclwrite.Text = LanType.getText("readsuccess");
                 lbl_uclwrite.ForeColor = System.Drawing.Color.Green;
             }

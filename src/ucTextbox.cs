@@ -126,7 +126,7 @@ namespace iConfig
 
                     device.devpoint.bcEtotal_30037 = etvalue;
 
-                    numericUpDown1.Value = (decimal)etvalue;
+                    numericUpDown1.Value = etvalue;
                     return;
                 }
             }

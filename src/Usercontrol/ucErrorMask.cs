@@ -44,7 +44,7 @@ namespace iConfig.Usercontrol
                 Console.WriteLine(mstr);
                 byte[] rst = Common.gvs.mainfrm.ReadBytes(sendb, device.Ipaddr);
                 Console.WriteLine("回读报文：" + BitConverter.ToString(rst).Replace('-', ' '));
-                int itmp = parseData(rst);
+                parseData(rst);
                 lbl_uclwrite.Text = Language.LanType.getText("readsuccess");
                 lbl_uclwrite.ForeColor = Color.Green;
             }

@@ -66,17 +66,17 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("IP回读：");
-                byte[] resbyte = netparaRead((byte)modbusaddr, 0x03, 0x7B26, 19);
-                string byteToHexStr = BitConverter.ToString(resbyte).Replace('-', ' ');
+                byte[] cmd = netparaRead((byte)modbusaddr, 0x03, 0x7B26, 19);
+                string byteToHexStr = BitConverter.ToString(cmd).Replace('-', ' ');
                 Console.WriteLine(byteToHexStr);
 
-                byte[] packbyte = gvs.mainfrm.ReadBytes(resbyte, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(packbyte).Replace('-', ' '));
+                byte[] rst = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
+                Console.WriteLine("回读报文：" + BitConverter.ToString(rst).Replace('-', ' '));
 
                 lbl_uclwrite.Text = Language.LanType.getText("readsuccess", "");
                 lbl_uclwrite.ForeColor = System.Drawing.Color.Green;
 
-                parseData(packbyte);
+                parseData(rst);
             }
             catch (Exception ex)
             {
@@ -109,8 +109,8 @@ namespace iConfig.Usercontrol
                 {
                     throw new Exception("Netpara read reply: " + BitConverter.ToString(parabyte));
                 }
-                int condata = (parabyte[15] * 0x100) + parabyte[0x10];
-                if (condata == 0x55)
+                int ipMode = (parabyte[15] * 0x100) + parabyte[0x10];
+                if (ipMode == 0x55)
                 {
                     radioButton2.Checked = true;
                     panelNet.Visible = true;
@@ -123,8 +123,8 @@ namespace iConfig.Usercontrol
                     radioButton1.Checked = true;
                     panelNet.Visible = false;
                 }
-                int randata = (parabyte[0x27] * 0x100) + parabyte[40];
-                numericUpDown1.Value = randata;
+                int port = (parabyte[0x27] * 0x100) + parabyte[40];
+                numericUpDown1.Value = port;
             }
             else
             {

@@ -59,15 +59,14 @@ namespace iConfig.Usercontrol
             {
                 Console.WriteLine("RatePower回读：");
                 byte[] cmd = ratePowerRead((byte)modbusaddr, 0x03, 30034, 0x0002);
-                string teststrex = BitConverter.ToString(cmd).Replace('-', ' ');
-                Console.WriteLine(teststrex);
+                Console.WriteLine(BitConverter.ToString(cmd).Replace('-', ' '));
 
-                byte[] test1 = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(test1).Replace('-', ' '));
+                byte[] rst = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
+                Console.WriteLine("回读报文：" + BitConverter.ToString(rst).Replace('-', ' '));
 
                 lbl_uclwrite.Text = LanType.getText("readsuccess");
                 lbl_uclwrite.ForeColor = System.Drawing.Color.Green;
-                parseData(test1);
+                parseData(rst);
             }
             catch (Exception ex)
             {
@@ -99,8 +98,8 @@ namespace iConfig.Usercontrol
                     return;
                 }
 
-                double value30036 = (double)(parabyte[3] * 256 + parabyte[4]) * 0.1;
-                numericUpDown1.Value = (decimal)value30036;
+                double ratePower = (parabyte[3] * 256 + parabyte[4]) * 0.1;
+                numericUpDown1.Value = (decimal)ratePower;
             }
         }
 
@@ -131,10 +130,10 @@ namespace iConfig.Usercontrol
         private byte[] ratePowerControl(byte addr, int regaddr)
         {
             byte[] valmsg = new byte[2];
-            int runaddr= (int)(numericUpDown1.Value * 10);
+            int ratePower= (int)(numericUpDown1.Value * 10);
 
-            valmsg[0] = (byte)(runaddr / 256);
-            valmsg[1] = (byte)(runaddr % 256);
+            valmsg[0] = (byte)(ratePower / 256);
+            valmsg[1] = (byte)(ratePower % 256);
             switch (LanType.channeltype)
             {
                 case 1:
