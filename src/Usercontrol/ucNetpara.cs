@@ -90,10 +90,10 @@ namespace iConfig.Usercontrol
         {
             switch (Language.LanType.channeltype)
             {
-                case 0x01:
+                case 1:
                     return Protocol.proMgr.getCmdReadData2(addr, (byte)cmd, regaddr - 1, 0, (byte)num);
 
-                case 0x00:
+                case 0:
                     return Protocol.proMgr.getCmdReadData2_net(addr, (byte)cmd, regaddr - 1, 0, (byte)num);
 
                 default:
@@ -103,13 +103,13 @@ namespace iConfig.Usercontrol
 
         private void parseData(byte[] parabyte)
         {
-            if (Protocol.proMgr.CRC16(parabyte) == 0L)
+            if (Protocol.proMgr.CRC16(parabyte) == 0)
             {
-                if (parabyte.Length < 0x29)
+                if (parabyte.Length < 41)
                 {
                     throw new Exception("Netpara read reply: " + BitConverter.ToString(parabyte));
                 }
-                int ipMode = (parabyte[15] * 0x100) + parabyte[0x10];
+                int ipMode = (parabyte[15] * 256) + parabyte[16];
                 if (ipMode == 0x55)
                 {
                     radioButton2.Checked = true;
@@ -123,7 +123,7 @@ namespace iConfig.Usercontrol
                     radioButton1.Checked = true;
                     panelNet.Visible = false;
                 }
-                int port = (parabyte[0x27] * 0x100) + parabyte[40];
+                int port = (parabyte[39] * 256) + parabyte[40];
                 numericUpDown1.Value = port;
             }
             else
@@ -182,10 +182,10 @@ namespace iConfig.Usercontrol
             sendbyte[13] = radioButton1.Checked ? (byte)170 : (byte)85;
             switch (Language.LanType.channeltype)
             {
-                case 0x01:
+                case 1:
                     return Protocol.proMgr.getCmdWriteData(addr, 0x10, regaddr - 1, sendbyte);
 
-                case 0x00:
+                case 0:
                     return Protocol.proMgr.getCmdWriteData_net(addr, 0x10, regaddr - 1, sendbyte);
 
                 default:
@@ -196,14 +196,14 @@ namespace iConfig.Usercontrol
         private byte[] portControl(byte addr, int regaddr)
         {
             byte[] sendbyte = new byte[2];
-            sendbyte[0] = (byte)(numericUpDown1.Value / 0x100);
-            sendbyte[1] = (byte)(numericUpDown1.Value % 0x100);
+            sendbyte[0] = (byte)(numericUpDown1.Value / 256);
+            sendbyte[1] = (byte)(numericUpDown1.Value % 256);
             switch (Language.LanType.channeltype)
             {
-                case 0x01:
+                case 1:
                     return Protocol.proMgr.getCmdWriteData(addr, 0x10, regaddr - 1, sendbyte);
 
-                case 0x00:
+                case 0:
                     return Protocol.proMgr.getCmdWriteData_net(addr, 0x10, regaddr - 1, sendbyte);
 
                 default:
