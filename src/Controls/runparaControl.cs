@@ -21,11 +21,11 @@ namespace iConfig.Controls
                 this.adjustaddr = 31209;
                 this.svgaddr = 31603;
                 this.ddsave_addr = 31604;
-                LrunparaControl_new(type, addr,mdev);
+                LoadRunparaControl_new(type, addr,mdev);
             }
             else
             {
-                LrunparaControl(type, addr,mdev);
+                LoadRunparaControl(type, addr,mdev);
             }
 
         }
@@ -35,7 +35,7 @@ namespace iConfig.Controls
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private void LrunparaControl_new(string type, int addr, Device mdev)
+        private void LoadRunparaControl_new(string type, int addr, Device mdev)
         {
             string typeSql = SqlText(type);
             string pwdSql = SqlText(gvs.mainfrm.permi_password);
@@ -143,7 +143,7 @@ namespace iConfig.Controls
         }
 
 
-        private void LrunparaControl(string type, int addr, Device mdev)
+        private void LoadRunparaControl(string type, int addr, Device mdev)
         {
             string typeSql = SqlText(type);
             string pwdSql = SqlText(gvs.mainfrm.permi_password);
