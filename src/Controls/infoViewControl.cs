@@ -673,11 +673,11 @@ namespace iConfig.Controls
                 for (int i = 0; i <= 19; i++)
                     psn[i] = parabyte[3 + i];
 
-                string sn = Convert.ToString(iConfig.Protocol.ModbusAutoSearch.bytesToSn(psn));
-                string hexsn = System.Text.Encoding.UTF8.GetString(psn).Replace('\0', ' ').Trim();
-                Console.WriteLine("设置后回读的SN:" + sn);//设置设备号及回读后的处理。
+                string hexsn = Convert.ToString(iConfig.Protocol.ModbusAutoSearch.bytesToSn(psn));
+                string sn = System.Text.Encoding.UTF8.GetString(psn).Replace('\0', ' ').Trim();
+                Console.WriteLine("设置后回读的SN:" + hexsn);//设置设备号及回读后的处理。
 
-                device.devpoint.HsInfoView[4990] = hexsn;
+                device.devpoint.HsInfoView[4990] = sn;
 
                 int iDeviceType = Convert.ToInt32(parabyte[23] * 256 + parabyte[24]);
                 device.devpoint.HsInfoView[5000] = Convert.ToString(searchObj.DeviceType[iDeviceType]); //通过匹配找到设备类型
@@ -959,11 +959,11 @@ namespace iConfig.Controls
                 for (int i = 0; i <= 19; i++)
                     psn[i] = parabyte[3 + i];
 
-                string sn = Convert.ToString(iConfig.Protocol.ModbusAutoSearch.bytesToSn(psn));
-                string hexsn = System.Text.Encoding.UTF8.GetString(psn).Replace('\0', ' ').Trim();
-                Console.WriteLine("设置后回读的SN:" + sn);//设置设备号及回读后的处理。
+                string hexsn = Convert.ToString(iConfig.Protocol.ModbusAutoSearch.bytesToSn(psn));
+                string sn = System.Text.Encoding.UTF8.GetString(psn).Replace('\0', ' ').Trim();
+                Console.WriteLine("设置后回读的SN:" + hexsn);//设置设备号及回读后的处理。
 
-                device.devpoint.HsInfoView[4990] = hexsn;
+                device.devpoint.HsInfoView[4990] = sn;
 
                 int iDeviceType = Convert.ToInt32(parabyte[23] * 256 + parabyte[24]);
                 device.devpoint.HsInfoView[5000] = Convert.ToString(searchObj.DeviceType[iDeviceType]); //通过匹配找到设备类型
