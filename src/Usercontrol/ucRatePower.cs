@@ -58,16 +58,15 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("RatePower回读：");
-                byte[] cmd = waittimeRead((byte)modbusaddr, 0x03, 30034, 0x0002);
-                string teststrex = BitConverter.ToString(cmd).Replace('-', ' ');
-                Console.WriteLine(teststrex);
+                byte[] cmd = ratePowerRead((byte)modbusaddr, 0x03, 30034, 0x0002);
+                Console.WriteLine(BitConverter.ToString(cmd).Replace('-', ' '));
 
-                byte[] test1 = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(test1).Replace('-', ' '));
+                byte[] rst = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
+                Console.WriteLine("回读报文：" + BitConverter.ToString(rst).Replace('-', ' '));
 
                 lbl_uclwrite.Text = LanType.getText("readsuccess");
                 lbl_uclwrite.ForeColor = System.Drawing.Color.Green;
-                parseData(test1);
+                parseData(rst);
             }
             catch (Exception ex)
             {
@@ -77,7 +76,7 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] waittimeRead(byte addr, int cmd, int regaddr, int num)
+        private byte[] ratePowerRead(byte addr, int cmd, int regaddr, int num)
         {
             switch (LanType.channeltype)
             {
@@ -99,8 +98,8 @@ namespace iConfig.Usercontrol
                     return;
                 }
 
-                double value30036 = (double)(parabyte[3] * 256 + parabyte[4]) * 0.1;
-                numericUpDown1.Value = (decimal)value30036;
+                double ratePower = (parabyte[3] * 256 + parabyte[4]) * 0.1;
+                numericUpDown1.Value = (decimal)ratePower;
             }
         }
 
@@ -109,7 +108,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("RatePower下发控制");
-                byte[] cmd = runtimeControl((byte)modbusaddr, 30034);
+                byte[] cmd = ratePowerControl((byte)modbusaddr, 30034);
                 gvs.mainfrm.SendControlBytes(cmd, device.Ipaddr);
                 
                 
@@ -128,13 +127,13 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] runtimeControl(byte addr, int regaddr)
+        private byte[] ratePowerControl(byte addr, int regaddr)
         {
             byte[] valmsg = new byte[2];
-            int runaddr= (int)(numericUpDown1.Value * 10);
+            int ratePower= (int)(numericUpDown1.Value * 10);
 
-            valmsg[0] = (byte)(runaddr / 256);
-            valmsg[1] = (byte)(runaddr % 256);
+            valmsg[0] = (byte)(ratePower / 256);
+            valmsg[1] = (byte)(ratePower % 256);
             switch (LanType.channeltype)
             {
                 case 1:

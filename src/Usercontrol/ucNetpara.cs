@@ -66,17 +66,17 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("IP回读：");
-                byte[] resbyte = waittimeRead((byte)modbusaddr, 0x03, 0x7B26, 19);
-                string byteToHexStr = BitConverter.ToString(resbyte).Replace('-', ' ');
+                byte[] cmd = netparaRead((byte)modbusaddr, 0x03, 0x7B26, 19);
+                string byteToHexStr = BitConverter.ToString(cmd).Replace('-', ' ');
                 Console.WriteLine(byteToHexStr);
 
-                byte[] packbyte = gvs.mainfrm.ReadBytes(resbyte, device.Ipaddr);
-                Console.WriteLine("回读报文：" + BitConverter.ToString(packbyte).Replace('-', ' '));
+                byte[] rst = gvs.mainfrm.ReadBytes(cmd, device.Ipaddr);
+                Console.WriteLine("回读报文：" + BitConverter.ToString(rst).Replace('-', ' '));
 
                 lbl_uclwrite.Text = Language.LanType.getText("readsuccess", "");
                 lbl_uclwrite.ForeColor = System.Drawing.Color.Green;
 
-                parseData(packbyte);
+                parseData(rst);
             }
             catch (Exception ex)
             {
@@ -86,14 +86,14 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] waittimeRead(byte addr, int cmd, int regaddr, int num)
+        private byte[] netparaRead(byte addr, int cmd, int regaddr, int num)
         {
             switch (Language.LanType.channeltype)
             {
-                case 0x01:
+                case 1:
                     return Protocol.proMgr.getCmdReadData2(addr, (byte)cmd, regaddr - 1, 0, (byte)num);
 
-                case 0x00:
+                case 0:
                     return Protocol.proMgr.getCmdReadData2_net(addr, (byte)cmd, regaddr - 1, 0, (byte)num);
 
                 default:
@@ -103,14 +103,14 @@ namespace iConfig.Usercontrol
 
         private void parseData(byte[] parabyte)
         {
-            if (Protocol.proMgr.CRC16(parabyte) == 0L)
+            if (Protocol.proMgr.CRC16(parabyte) == 0)
             {
-                if (parabyte.Length < 0x29)
+                if (parabyte.Length < 41)
                 {
                     throw new Exception("Netpara read reply: " + BitConverter.ToString(parabyte));
                 }
-                int condata = (parabyte[15] * 0x100) + parabyte[0x10];
-                if (condata == 0x55)
+                int ipMode = (parabyte[15] * 256) + parabyte[16];
+                if (ipMode == 0x55)
                 {
                     radioButton2.Checked = true;
                     panelNet.Visible = true;
@@ -123,8 +123,8 @@ namespace iConfig.Usercontrol
                     radioButton1.Checked = true;
                     panelNet.Visible = false;
                 }
-                int randata = (parabyte[0x27] * 0x100) + parabyte[40];
-                numericUpDown1.Value = randata;
+                int port = (parabyte[39] * 256) + parabyte[40];
+                numericUpDown1.Value = port;
             }
             else
             {
@@ -142,7 +142,7 @@ namespace iConfig.Usercontrol
             try
             {
                 Console.WriteLine("port下发控制");
-                byte[] portbyte = runtimeControl((byte)modbusaddr, 0x7b38);
+                byte[] portbyte = portControl((byte)modbusaddr, 0x7b38);
                 gvs.mainfrm.SendControlBytes(portbyte, device.Ipaddr);
                 string str2 = BitConverter.ToString(portbyte).Replace('-', ' ');
                 Console.WriteLine(str2);
@@ -182,10 +182,10 @@ namespace iConfig.Usercontrol
             sendbyte[13] = radioButton1.Checked ? (byte)170 : (byte)85;
             switch (Language.LanType.channeltype)
             {
-                case 0x01:
+                case 1:
                     return Protocol.proMgr.getCmdWriteData(addr, 0x10, regaddr - 1, sendbyte);
 
-                case 0x00:
+                case 0:
                     return Protocol.proMgr.getCmdWriteData_net(addr, 0x10, regaddr - 1, sendbyte);
 
                 default:
@@ -193,17 +193,17 @@ namespace iConfig.Usercontrol
             }
         }
 
-        private byte[] runtimeControl(byte addr, int regaddr)
+        private byte[] portControl(byte addr, int regaddr)
         {
             byte[] sendbyte = new byte[2];
-            sendbyte[0] = (byte)(numericUpDown1.Value / 0x100);
-            sendbyte[1] = (byte)(numericUpDown1.Value % 0x100);
+            sendbyte[0] = (byte)(numericUpDown1.Value / 256);
+            sendbyte[1] = (byte)(numericUpDown1.Value % 256);
             switch (Language.LanType.channeltype)
             {
-                case 0x01:
+                case 1:
                     return Protocol.proMgr.getCmdWriteData(addr, 0x10, regaddr - 1, sendbyte);
 
-                case 0x00:
+                case 0:
                     return Protocol.proMgr.getCmdWriteData_net(addr, 0x10, regaddr - 1, sendbyte);
 
                 default:
