@@ -99,8 +99,8 @@ namespace iConfig
 
                 for (int index = 0; index < dgvAutoAddr.Rows.Count; index++)
                 {
-                    int sn = Convert.ToInt32(dgvAutoAddr.Rows[index].Cells[0].Value);
-                    Models.Device dev = Models.devCommon.getDeviceFrmComm(sn);
+                    int did = Convert.ToInt32(dgvAutoAddr.Rows[index].Cells[0].Value);
+                    Models.Device dev = Models.devCommon.getDeviceFrmComm(did);
                     dev.Newaddr = Convert.ToInt32(dgvAutoAddr.Rows[index].Cells[3].Value);
                     dev.Newipaddr = Convert.ToString(dgvAutoAddr.Rows[index].Cells[5].Value);
                 }
@@ -110,8 +110,8 @@ namespace iConfig
 
                 for (int index = 0; index < dgvAutoAddr.Rows.Count; index++)
                 {
-                    int sn = Convert.ToInt32(dgvAutoAddr.Rows[index].Cells[0].Value);
-                    Models.Device dev = Models.devCommon.getDeviceFrmComm(sn);
+                    int did = Convert.ToInt32(dgvAutoAddr.Rows[index].Cells[0].Value);
+                    Models.Device dev = Models.devCommon.getDeviceFrmComm(did);
                     dev.Newaddr = Convert.ToInt32(dgvAutoAddr.Rows[index].Cells[3].Value);
                 }
             }
@@ -120,30 +120,30 @@ namespace iConfig
             if (Language.LanType.channeltype == 0 && radioButton2.Checked && flagset)
             {
                 string ipaddr = ipTextBox1.IPaddress;
-                string ipadd1 = ipaddr.Substring(0, ipaddr.LastIndexOf('.') + 1) + "254";
+                string localIp = ipaddr.Substring(0, ipaddr.LastIndexOf('.') + 1) + "254";
                 try
                 {
-                    Common.gvs.mainfrm.SetIpAdapter(ipadd1, ipTextBox2.IPaddress, ipTextBox3.IPaddress);
+                    Common.gvs.mainfrm.SetIpAdapter(localIp, ipTextBox2.IPaddress, ipTextBox3.IPaddress);
                 }
                 catch (Exception ex)
                 {
                     LOG.LogOut.Error(ex.ToString());
                 }
-                Common.gvs.mainfrm.searchobj.currentip = ipadd1;
+                Common.gvs.mainfrm.searchobj.currentip = localIp;
                 Common.gvs.mainfrm.searchobj.subnets = ipTextBox2.IPaddress;
                 Common.gvs.mainfrm.searchobj.defaultGateway = ipTextBox3.IPaddress;
                 
-                int aa = 1;
+                int tries = 1;
                 while (true)
                 {
-                    Console.WriteLine("ping time:  " + aa * 1000);
+                    Console.WriteLine("ping time:  " + tries * 1000);
                     Thread.Sleep(1000);
                     if (Common.gvs.CheckIPAddr(Convert.ToString(Common.gvs.mainfrm.table.Rows[0][5])))
                     {
                         break;
                     }
-                    aa++;
-                    if (aa == 10)
+                    tries++;
+                    if (tries == 10)
                     {
                         MessageBox.Show(Convert.ToString(Common.gvs.mainfrm.table.Rows[0][5]) + ";" + Language.LanType.getText("ipUnreachable", ""));   
                         this.Invoke(new MethodInvoker(() => { assignAddrWait.Close(); }));
@@ -270,11 +270,11 @@ namespace iConfig
             ArrayList aList = new ArrayList(Models.devCommon.hashdev.Keys);
 
             aList.Sort();
-            foreach (int _sn in aList)
+            foreach (int did in aList)
             {
                 row = tabledgv.NewRow();
-                Models.Device dev = (Models.Device)Models.devCommon.hashdev[_sn];
-                row[0] = _sn;
+                Models.Device dev = (Models.Device)Models.devCommon.hashdev[did];
+                row[0] = did;
                 row[1] = dev.Sn;
                 row[2] = dev.Addr;
                 row[3] = dev.Addr;
@@ -290,11 +290,11 @@ namespace iConfig
             ArrayList aList = new ArrayList(Models.devCommon.hashdev.Keys);
 
             aList.Sort();
-            foreach (int _sn in aList)
+            foreach (int did in aList)
             {
                 row = tabledgv.NewRow();
-                Models.Device dev = (Models.Device)Models.devCommon.hashdev[_sn];
-                row[0] = _sn;
+                Models.Device dev = (Models.Device)Models.devCommon.hashdev[did];
+                row[0] = did;
                 row[1] = dev.Sn;
                 row[2] = dev.Addr;
                 row[3] = dev.Addr;
@@ -321,11 +321,11 @@ namespace iConfig
         // 自动分配地址
         private void numericUpDown1_ValueChanged(object sender, EventArgs e)
         {
-            int stadrr = Convert.ToInt32(numericUpDown1.Value);
+            int startAddr = Convert.ToInt32(numericUpDown1.Value);
 
             for (int i = 0; i < dgvAutoAddr.Rows.Count; i++)
             {
-                dgvAutoAddr.Rows[i].Cells[3].Value = stadrr + i;// 新的Modbus地址
+                dgvAutoAddr.Rows[i].Cells[3].Value = startAddr + i;// 新的Modbus地址
             }
         }
 
@@ -369,8 +369,8 @@ namespace iConfig
         private void modifyIP()
         {
             int index = ipTextBox1.RangeDValue;
-            bool indexalg = index + dgvAutoAddr.Rows.Count <= 254 ? true : false;
-            if (indexalg)
+            bool ipsFit = index + dgvAutoAddr.Rows.Count <= 254 ? true : false;
+            if (ipsFit)
             {
                 for (int i = 0; i < dgvAutoAddr.Rows.Count; i++)
                 {
@@ -423,7 +423,7 @@ namespace iConfig
             }
         }
 
-        private string moveBytes(byte everybt)
+        private string toBitString(byte everybt)
         {
             string temp = Convert.ToString(everybt, 2);
             int indexzero = temp.Length;
@@ -438,7 +438,7 @@ namespace iConfig
         {
             //检查输入的子网掩码是否有效
             bool flagIsSubweb = false;
-            string strSubweb = moveBytes((byte)sub1) + moveBytes((byte)sub2) + moveBytes((byte)sub3) + moveBytes((byte)sub4);
+            string strSubweb = toBitString((byte)sub1) + toBitString((byte)sub2) + toBitString((byte)sub3) + toBitString((byte)sub4);
             if (strSubweb != ""
                 && !strSubweb.Contains("01"))
             {
