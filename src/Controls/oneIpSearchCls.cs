@@ -138,15 +138,13 @@ namespace iConfig.Controls
             byte[] bytesn;
             bytesn = new byte[20];
             int codeid = bytDevDataA[0];   // the unit the reply answers: a reply later than 50 ms is read after the next address is asked
-            int localaddr = Convert.ToInt32(bytDevDataA[24] + bytDevDataA[23] * 256);
-            string sSnHex = Convert.ToString("");
+            int idevtype = bytDevDataA[24] + bytDevDataA[23] * 256;
             for (int i = 0; i <= 19; i++)
             {
                 bytesn[i] = bytDevDataA[i + 3];
             }
-            sSnHex = Convert.ToString(ModbusAutoSearch.bytesToSn(bytesn));
+            string sSnHex = ModbusAutoSearch.bytesToSn(bytesn);
             string strsn = Encoding.UTF8.GetString(bytesn).Replace('\0', ' ').Trim();
-            string sDriverVer = "";
             Console.WriteLine("channel:" + (gvs.mainfrm.searchobj.comPort) + "  addr:" + codeid + "  sn:" + strsn);
             Console.WriteLine("######sSnHex:" + sSnHex);
             gvs.mainfrm.searchobj.successCount++;
@@ -154,9 +152,9 @@ namespace iConfig.Controls
             Device dev = new Device();
             dev.Channelname = LanType.getText("column_text_net");
             dev.Ipaddr = ip;
-            dev.Sn = strsn.ToString();
+            dev.Sn = strsn;
             dev.Addr = codeid;
-            dev.Devtype = Convert.ToString(searchObj.DeviceType[localaddr]);
+            dev.Devtype = Convert.ToString(searchObj.DeviceType[idevtype]);
 
 
             #region 添加store
@@ -169,7 +167,7 @@ namespace iConfig.Controls
                 gvs.mainfrm.table.Rows[row][3] = strsn;
                 gvs.mainfrm.table.Rows[row][4] = codeid;
                 gvs.mainfrm.table.Rows[row][5] = ip;
-                gvs.mainfrm.table.Rows[row][6] = Convert.ToString(searchObj.DeviceType[localaddr]);
+                gvs.mainfrm.table.Rows[row][6] = Convert.ToString(searchObj.DeviceType[idevtype]);
 
                 devinfo.Sn = dev.Sn;
                 devinfo.Addr = dev.Addr;
