@@ -111,7 +111,7 @@ namespace iConfig.Protocol
                     {
                         bytData[i] = bytSN[i];
                     }
-                    bytData[17] = (byte)bytAddr;
+                    bytData[17] = bytAddr;
                     dat = proMgr.getCmdWriteData(0, 16, 4873, bytData);
                     Console.WriteLine("@@@@@&&&&&&&&&&*********ModbusAutoSearch: " + BitConverter.ToString(dat));
 
@@ -140,7 +140,7 @@ namespace iConfig.Protocol
 
         public static byte[] getCmdSetTimeout(ProtocolMode pMode, byte bytTime)
         { 
-            byte[] bytData = new byte[2]; bytData[0] = 0; bytData[1] = (byte)bytTime;
+            byte[] bytData = new byte[2]; bytData[0] = 0; bytData[1] = bytTime;
             byte[] dat;
 
             switch (pMode)

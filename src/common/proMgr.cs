@@ -89,11 +89,11 @@ namespace iConfig.Protocol
                         CRCByte2 = Convert.ToByte(CRCByte2 / 2);
                         CRCByte1 = Convert.ToByte(CRCByte1 / 2);
 
-                        if ((byte)(BitMove1 & (byte)0x01) == 1)
+                        if ((BitMove1 & 0x01) == 1)
                         {
-                            CRCByte1 = (byte)(byte)(CRCByte1 | (byte)0x80);
+                            CRCByte1 = (byte)(CRCByte1 | 0x80);
                         }
-                        if ((byte)(BitMove2 & (byte)0x01) == 1)
+                        if ((BitMove2 & 0x01) == 1)
                         {
                             CRCByte2 = (byte)(CRCByte2 ^ AddByte2);
                             CRCByte1 = (byte)(CRCByte1 ^ AddByte1);
@@ -195,7 +195,7 @@ namespace iConfig.Protocol
             int i = 0;
             int j = 0;
 
-            iDataLen = (int)bytDataA.GetLength(0);//数据的长度
+            iDataLen = bytDataA.GetLength(0);//数据的长度
            
             bytCmdWriteA = new Byte[9 + iDataLen];//增加9个字节
             bytCmdCRC = new Byte[9 + iDataLen - 2];
@@ -237,7 +237,7 @@ namespace iConfig.Protocol
             int iDataLen = 0;
             int i = 0;
 
-            iDataLen = (int)bytDataA.GetLength(0);//数据的长度
+            iDataLen = bytDataA.GetLength(0);//数据的长度
             
            
 
