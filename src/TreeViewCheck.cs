@@ -45,18 +45,18 @@ namespace iConfig
         /// </summary>
         public static void CheckParentNode(TreeNode curNode)
         {
-            bool b = false;
+            bool anyChecked = false;
             if (curNode.Parent != null)
             {
-                foreach (TreeNode parentNode in curNode.Parent.Nodes)
+                foreach (TreeNode siblingNode in curNode.Parent.Nodes)
                 {
-                    if (parentNode.Checked)
+                    if (siblingNode.Checked)
                     {
-                        b = true;
+                        anyChecked = true;
                         break;
                     }
                 }
-                if (b)
+                if (anyChecked)
                 {
                     curNode.Parent.Checked = true;
                     CheckParentNode(curNode.Parent);
