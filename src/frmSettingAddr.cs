@@ -426,8 +426,8 @@ namespace iConfig
         private string toBitString(byte everybt)
         {
             string temp = Convert.ToString(everybt, 2);
-            int indexzero = temp.Length;
-            for (int i = 0; i < 8 - indexzero; i++)
+            int bitCount = temp.Length;
+            for (int i = 0; i < 8 - bitCount; i++)
             {
                 temp = "0" + temp;
             }
