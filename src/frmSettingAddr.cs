@@ -369,7 +369,7 @@ namespace iConfig
         private void modifyIP()
         {
             int index = ipTextBox1.RangeDValue;
-            bool ipsFit = index + dgvAutoAddr.Rows.Count <= 254 ? true : false;
+            bool ipsFit = index + dgvAutoAddr.Rows.Count <= 254;
             if (ipsFit)
             {
                 for (int i = 0; i < dgvAutoAddr.Rows.Count; i++)

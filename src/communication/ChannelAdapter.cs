@@ -466,7 +466,7 @@ namespace iConfig.Channel
                             {
                                 if (m_ComPropties.SerialPort.IsOpen == true)
                                 {
-                                    bytDataA = new byte[m_ComPropties.SerialPort.BytesToRead - 1 + 1];
+                                    bytDataA = new byte[m_ComPropties.SerialPort.BytesToRead];
                                     if (bytDataA.Length > 0)//Mono 读 0 字节时要等到 ReadTimeout
                                         m_ComPropties.SerialPort.Read(bytDataA, 0, bytDataA.Length);
                                     return true;
@@ -488,7 +488,7 @@ namespace iConfig.Channel
                                     if (m_NetProperties.socWork.Connected == true)
                                     {
                                         
-                                        bytDataA = new byte[m_NetProperties.socWork.Available - 1 + 1];
+                                        bytDataA = new byte[m_NetProperties.socWork.Available];
                                         m_NetProperties.socWork.Receive(bytDataA, bytDataA.Length , SocketFlags.None);
 
                                         return true;
@@ -507,7 +507,7 @@ namespace iConfig.Channel
                         case ChannelMode.Udp:
                                 if (m_udpProperties.udpWork != null)
                                 {
-                                    bytDataA = new byte[m_udpProperties.udpWork.Available - 1 + 1];
+                                    bytDataA = new byte[m_udpProperties.udpWork.Available];
                                     m_udpProperties.udpWork.Client.ReceiveTimeout = 1000;
                                     System.Console.WriteLine(" m_udpProperties.iep" + m_udpProperties.iep + "pre get bytes:");
                                       
