@@ -169,24 +169,24 @@ namespace iConfig
 
             if (bytData_Total != null)
             {
-                int aa = 0;
+                int offset = 0;
 
                 //此时的总数据中，含有：读取SN号和读取设备类型的报文数据
                 //                    读取SN号的报文长度是27长度
                 //                    读取设备类型的报文长度是7长度
-                for (aa = 0; aa <= bytData_Total.Length - 1; aa++)
+                for (offset = 0; offset <= bytData_Total.Length - 1; offset++)
                 {
-                   if (aa > bytData_Total.Length - 1)
+                   if (offset > bytData_Total.Length - 1)
                     {
                         break;
                     }
                    byte[] bytDataAA = new byte[0];
-                   if (getSubBytes ( bytData_Total ,aa , 27 , ref bytDataAA ))//换成读取27长度的
+                   if (getSubBytes ( bytData_Total ,offset , 27 , ref bytDataAA ))//换成读取27长度的
                    {
                        if (proMgr.CRC16 ( bytDataAA ) == 0)
                        {
                            parseSecondData ( bytDataAA , iaddr );
-                           aa = aa + 27 - 1;//跳过已解析的报文
+                           offset = offset + 27 - 1;//跳过已解析的报文
                        }
                    }
                    
@@ -533,11 +533,11 @@ namespace iConfig
             //删除前6个标志位：TCP协议帧中前面6个为nmodbus tcp 帧头标签，后面地址标志位略过
             if (bytDataA!=null)
             {
-                byte[] bb = new byte[bytDataA.Length - 6];
-                System.Array.Copy ( bytDataA , 6 , bb , 0 , bb.Length );
+                byte[] pdu = new byte[bytDataA.Length - 6];
+                System.Array.Copy ( bytDataA , 6 , pdu , 0 , pdu.Length );
 
-                bytDataA = new byte[bb.Length];
-                System.Array.Copy ( bb , 0 , bytDataA , 0 , bb.Length );
+                bytDataA = new byte[pdu.Length];
+                System.Array.Copy ( pdu , 0 , bytDataA , 0 , pdu.Length );
             }
             return bytDataA;
         }
@@ -643,8 +643,8 @@ namespace iConfig
                     bytRS_R = this.ReadBytes ( bytsend , this.ipTextBox1.IPaddress );
                 }
 
-                string ss = System.BitConverter.ToString ( bytRS_R ).Replace ( '-' , ' ' );
-                this.richTextBoxRecv.AppendText ( ss + "\n" );
+                string recvHex = System.BitConverter.ToString ( bytRS_R ).Replace ( '-' , ' ' );
+                this.richTextBoxRecv.AppendText ( recvHex + "\n" );
                 this.richTextBoxRecv.Focus ( );
             }
             catch (System.Exception ex)

@@ -657,8 +657,8 @@ namespace iConfig
                 return false;
             }
 
-            int aa = cResultData[0] * 256 + cResultData[1];
-            string[] sd = ClassINI.Int16ToBinary(aa);
+            int setBits = cResultData[0] * 256 + cResultData[1];
+            string[] sd = ClassINI.Int16ToBinary(setBits);
 
             memoEditAppend(sd[3], 1);
             int iSetBind = Convert.ToInt32(sd[3]);
@@ -1027,9 +1027,9 @@ namespace iConfig
             }
             if (recbytes != null && recbytes.Length > 6)
             {
-                byte[] testb = new byte[recbytes.Length - 6];
-                Array.Copy(recbytes, 6, testb, 0, testb.Length);
-                return testb;
+                byte[] pdu = new byte[recbytes.Length - 6];
+                Array.Copy(recbytes, 6, pdu, 0, pdu.Length);
+                return pdu;
             }
             else
                 return recbytes;

@@ -121,8 +121,8 @@ namespace iConfig.Usercontrol
             if (proMgr.CRC16(parabyte) == 0)
             {
                 if (parabyte.Length < 5) throw new Exception("svg read reply: " + BitConverter.ToString(parabyte));
-                int k2 = (parabyte[3] * 256 + parabyte[4]);
-                if (k2 == 0xFFFF)
+                int svgMode = (parabyte[3] * 256 + parabyte[4]);
+                if (svgMode == 0xFFFF)
                 {
                     radioButton1.Checked = false;
                     radioButton2.Checked = false;
@@ -131,7 +131,7 @@ namespace iConfig.Usercontrol
                 }
                 else
                 {
-                    if (k2 == 0xAA)
+                    if (svgMode == 0xAA)
                         radioButton1.Checked = true;
                     else
                         radioButton2.Checked = true;
